@@ -1,0 +1,12 @@
+public class AServDummyStatusChangeResponse : VELRATO.AServData {
+	public string newstatus;
+
+	/// <summary>
+	/// Sets the command name that CustomAServActionController matches when dispatching status
+	/// changes.
+	/// </summary>
+	public AServDummyStatusChangeResponse ()
+	{
+		cmd = "statuschange";
+	}
+}

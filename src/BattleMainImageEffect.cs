@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class BattleMainImageEffect : MonoBehaviour 
+{
+    public Material Material;
+
+    public BattleMainImageEffect()
+    {
+    }
+
+    /// <summary>
+    /// Every rendered frame passes through Material.
+    /// </summary>
+    private void OnRenderImage(RenderTexture source, RenderTexture destination)
+    {
+        Graphics.Blit(source, destination, Material);
+    }
+}

@@ -1,0 +1,4 @@
+public class WeaponAutomatic : WeaponBase {
+    public WeaponAutomatic(AutomaticWeaponStats stats) : base(stats) {
+    }
+}
