@@ -31,7 +31,7 @@ public class AIExploder : MonoBehaviour
 
     public Source DamageSource;
 
-    public void CreateExplosion(Transform origin, float damage, float kickforce, float? overrideRange = null)
+    public void CreateExplosion(Transform origin, float damage, float kickforce = 1f, float? overrideRange = null)
     {
         float range = overrideRange.HasValue ? overrideRange.Value : Range;
 

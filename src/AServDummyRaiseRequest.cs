@@ -1,4 +1,4 @@
-public class AServDummyRaiseRequest : VELRATO.AServData
+public class AServDummyRaiseRequest : IQ.AServData
 {
 	public int amount;
 

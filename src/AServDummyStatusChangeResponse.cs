@@ -1,4 +1,4 @@
-public class AServDummyStatusChangeResponse : VELRATO.AServData {
+public class AServDummyStatusChangeResponse : IQ.AServData {
 	public string newstatus;
 
 	/// <summary>

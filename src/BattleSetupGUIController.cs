@@ -60,7 +60,7 @@ public class BattleSetupGUIController : GUIControllerBase {
 	
 	void Update() {
 		// Button shows only while briravel is loading and a video is ready.
-		if(BriraVelSystem.BBState == BriraVelSystem.BriraVelState.LOADING)
+		if(BriraVelSystem.BBState == BriraVelSystem.State.UNAVAILABLE)
 			BriraVelAdButton.SetActive(Advertisement.IsAdAvailable());
 		else
 			BriraVelAdButton.SetActive(false);

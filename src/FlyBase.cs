@@ -685,7 +685,7 @@ public abstract class FlyBase : EntityBase
         }
     }
 
-    protected void SpawnMultiSplat(float radius, int splatCount, bool atBottom)
+    protected void SpawnMultiSplat(float radius, int splatCount, bool atBottom = false)
     {
         for (int i = 0; i < splatCount; i++)
         {

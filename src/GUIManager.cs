@@ -121,7 +121,7 @@ public class GUIManager : MonoBehaviour
 		}
 	}
 
-	public void OpenCurrencyShop(bool hideBoosterShop)
+	public void OpenCurrencyShop(bool hideBoosterShop = false)
 	{
 		GUIShopController.Instance.HideAnother = hideBoosterShop;
 		GUIShopController.Instance.OnClick_OpenCurrencyShop();

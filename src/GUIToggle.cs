@@ -59,7 +59,7 @@ public class GUIToggle : MonoBehaviour
 	/// <summary>
 	/// Sets the state without raising OnToggled.
 	/// </summary>
-	public void Setup(bool enabled)
+	public void Setup(bool enabled = true)
 	{
 		ToggleEnabled = enabled;
 		ToggleItem.transform.localPosition = ClampToBounds(!ToggleEnabled ? MinX : MaxX);

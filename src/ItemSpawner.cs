@@ -190,7 +190,7 @@ public class ItemSpawner : MonoBehaviour
             List<WeaponType> types = new List<WeaponType>(2);
             foreach(var w in _equippedWeapons)
             {
-                if (w != null && w.Stats.GetWeaponType() != WeaponType.Primary && w.RoundsInClip < w.MaxRoundsInClip)
+                if (w != null && w.Stats.GetWeaponType() != WeaponType.MELEE && w.RoundsInClip < w.MaxRoundsInClip)
                     types.Add(w.Stats.GetWeaponType());
             }
 

@@ -26,6 +26,7 @@ public class Particle : MonoBehaviour
 
     private Vector3 _velocity;
     private float _rotation;
+    private float _gravity;
 
     private void Awake()
     {
@@ -40,9 +41,10 @@ public class Particle : MonoBehaviour
     /// A fadeTime of -1 means no fade and no timed release, so the particle lives until something
     /// else releases it.
     /// </summary>
-    public void Setup(Vector3 velocity, float fadeTime = -1, float fadeDelay = 0, string spriteName = "", float scaleRate = 0)
+    public void Setup(Vector3 velocity, float fadeTime = -1, float fadeDelay = 0, string spriteName = "", float scaleRate = 0, float gravity = 1)
     {
         _velocity = velocity;
+        _gravity = gravity;
         _rotation = Random.Range(RotationSpeedRange.x, RotationSpeedRange.y);
 
         if (Sprite != null && !string.IsNullOrEmpty(spriteName))
@@ -87,7 +89,7 @@ public class Particle : MonoBehaviour
         else
         {
             // Fall under gravity while spinning at a constant rate.
-            _velocity += (Vector3)Physics2D.gravity * Time.deltaTime;
+            _velocity += (Vector3)Physics2D.gravity * _gravity * Time.deltaTime;
             // Growing particles also move faster, up to 1.6 times at intensity 4.
             _transform.position += _velocity * (1.0f + _scaleIntensity * 0.15f) * Time.deltaTime;
             _transform.Rotate(0, 0, _rotation * Time.deltaTime);

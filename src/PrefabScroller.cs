@@ -26,7 +26,7 @@ public class PrefabScroller : MonoBehaviour
 		// Prepare
 		foreach(string prefab in PrefabPool)
 		{
-			PoolingSystem.Instance.Prepare(prefab, 3, prepareGameObject: false);
+			PoolingSystem.Instance.Prepare(prefab, 3, force: false);
 		}
 
 		// Spawn initial prefabs

@@ -8,7 +8,7 @@ public class ShopSceneController : MonoBehaviour
 	public static ShopSceneController Instance;
 	
 	//Determines the target shop (showing another shop)
-	public enum TargetShopType { None, Treasure, Booster, WeaponUpgrade }
+	public enum TargetShopType { None, Treasure, Booster, WeaponUpgrade, DEFAULT }
 	/// <summary>
 	/// Static so another scene can pick the shop before this one is enabled. It is reset to None on
 	/// disable.

@@ -62,7 +62,7 @@ public class WeaponSlotController : MonoBehaviour
 		{
 			// A WeaponIndex of -1 marks a slot that always shows the long gun instead of reading
 			// the loadout.
-			var type = (WeaponIndex == -1) ? WeaponType.LONG_GUN : Profile.GetInventory().EquippedWeapons[WeaponIndex];
+			var type = (WeaponIndex == -1) ? WeaponType.MELEE : Profile.GetInventory().EquippedWeapons[WeaponIndex];
 			Equip(GameController.Instance.Player.WeaponController.GetWeaponByType(type), true);
 
 			// Guarantee that first slot has gun when inventory is empty

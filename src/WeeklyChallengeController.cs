@@ -265,7 +265,7 @@ public class WeeklyChallengeController : GameModeBase
 		{
 			// Generates three seconds less than the wave duration and passes 3 as the last
 			// argument.
-			LevelData generatedLevel = waveGen.GenerateWave(
+			GameController.Wave generatedLevel = waveGen.GenerateWave(
 				wave.GenerationDuration - 3, wave.GenerationDifficulty,
 				wave.GenerationSeed, 3);
 

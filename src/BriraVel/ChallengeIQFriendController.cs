@@ -36,7 +36,7 @@ namespace BriraVel
 		}
 
 		void ScoresUpdated(ScoreModel.ScoreType score) {
-			if (score == ScoreModel.ScoreType.weekScores) {
+			if (score == ScoreModel.ScoreType.FRIEND) {
 				Setup(IQLogic.GetInstance().IQF.scoreModel.GetFriendScores(100));
 			}
 		}

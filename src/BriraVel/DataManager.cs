@@ -20,6 +20,12 @@ namespace BriraVel
 
 		private const string data_url = "https://briravel-static.example/1-2-4.zip";
 
+		/// <summary>
+		/// Where LoadDataRoutine downloads the data archive from; the host and tests point it at
+		/// the zip the build makes from data/.
+		/// </summary>
+		public static string DataUrl = data_url;
+
 		private static DataManager _instance;
 
 		private static WWW __wwwData;
@@ -177,7 +183,7 @@ namespace BriraVel
 			{
 				LoadingProgress = 0;
 
-				__wwwData = new WWW(data_url);
+				__wwwData = new WWW(DataUrl);
 				yield return __wwwData;
 
 				// A zero-size response counts as a failure as well as an error, since an empty

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using IQ.JSON;
+using VELRATO;
 
 
 namespace IQ

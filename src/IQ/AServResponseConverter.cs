@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using VELRATO;
 
 namespace IQ {
     public class AServResponseConverter : JsonConverter {
@@ -68,6 +69,9 @@ namespace IQ {
             AServMessage message = null;
 
             Type controllerType = GetTypeByName(string.Format("{0}.AServ{1}Response", GetType().Namespace, cmd));
+            if(controllerType == null) {
+                controllerType = GetTypeByName(string.Format("{0}.AServ{1}Response", typeof(AServMessage).Namespace, cmd));
+            }
             if(controllerType != null) {
                 message = CreateMessage(controllerType, type, serializer, data);
             } else {

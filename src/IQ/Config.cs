@@ -124,7 +124,8 @@ namespace IQ
 
 		public static string STATICDOMAIN { get { return "iq-static.sydetix.net"; } }
 
-		public static string APIDOMAIN { get { return "iq.sydetix.com"; } }
+		private static string _apiDomain = "iq.sydetix.com";
+		public static string APIDOMAIN { get { return _apiDomain; } set { _apiDomain = value; } }
 		
 		public static string BASEURL { get { return SrcParams["baseurl"]; } }
 

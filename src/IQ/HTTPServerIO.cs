@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using System;
 using NDF;
 using Debug = NDF.Debug;
+using VELRATO;
 
 namespace IQ {
     public class HTTPServerIO : ServerIO {

@@ -29,7 +29,8 @@ namespace IQ
             IQUser,
             IQUserCompact,
             BuddyUser,
-            MessagesUser
+            MessagesUser,
+            FBUser = IQUser
         }
 
         public delegate void ChangedDelegate(KeyType changedKey);

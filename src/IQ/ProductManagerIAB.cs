@@ -7,6 +7,7 @@ using UnityEngine;
 using MiniJSON;
 using OnePF;
 using Debug = NDF.Debug;
+using VELRATO;
 
 
 namespace IQ

@@ -4,6 +4,7 @@ using Facebook.Unity;
 using IQ;
 using IQ.JSON;
 using Newtonsoft.Json;
+using VELRATO;
 
 
 namespace IQ

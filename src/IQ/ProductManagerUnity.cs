@@ -10,6 +10,7 @@ using UnityEngine.Purchasing.Extension;
 
 using NDF;
 using Debug = NDF.Debug;
+using VELRATO;
 
 
 namespace IQ

@@ -4,6 +4,8 @@ namespace IQ
 {
     public interface IServerController
     {
+        void DataReceived(Data aCommand);
+        void DataReceived(Data aCommand, Message message);
     }
 
     public abstract class ServerController : IServerController

@@ -1,5 +1,6 @@
 using UnityEngine;
 using VELRATO;
+using IQ;
 
 namespace MyGame
 {

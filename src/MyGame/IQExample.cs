@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using Facebook.Unity;
 using VELRATO;
 using VELRATO.JSON;
+using IQ;
+using IQ.JSON;
 using UnityEngine.UI;
 
 namespace MyGame
@@ -32,6 +34,8 @@ namespace MyGame
 		void Start ()
 		{
 			IQHTTP = new IQFrontHTTP ();
+			IQAserv = new IQFrontAServ ();
+			IQAserv.SetActionController (new CustomAServActionController (IQAserv));
 
 			Debug.Log ("Starting game");
 

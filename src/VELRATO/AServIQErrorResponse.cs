@@ -1,4 +1,6 @@
 using VELRATO.JSON;
+using IQ;
+using IQ.JSON;
 
 namespace VELRATO
 {

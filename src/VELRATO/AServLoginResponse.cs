@@ -1,5 +1,6 @@
 using System;
 using VELRATO.JSON;
+using IQ;
 
 namespace VELRATO
 {

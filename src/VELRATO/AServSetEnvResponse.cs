@@ -1,4 +1,5 @@
 using VELRATO.JSON;
+using IQ;
 
 namespace VELRATO
 {

@@ -6,6 +6,8 @@ using NDF.JSON;
 using NDF;
 using VELRATO;
 using VELRATO.JSON;
+using IQ;
+using IQ.JSON;
 
 namespace VELRATO
 {

@@ -1,3 +1,5 @@
+using IQ;
+
 namespace VELRATO
 {
     /// <summary>

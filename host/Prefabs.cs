@@ -1,0 +1,440 @@
+// The Resources paths the code loads, each a prefab built in code with blank art: the components,
+// serialized fields, layers and colliders the scripts read.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Layers
+{
+	public const int Bee = 8, Fly = 9, Projectile = 10, BeeProjectile = 11, Item = 12, GUI = 13;
+
+	public static void Name()
+	{
+		LayerMask.SetLayerName(Bee, "Bee");
+		LayerMask.SetLayerName(Fly, "Fly");
+		LayerMask.SetLayerName(Projectile, "Projectile");
+		LayerMask.SetLayerName(BeeProjectile, "BeeProjectile");
+		LayerMask.SetLayerName(Item, "Item");
+		LayerMask.SetLayerName(GUI, "GUI");
+	}
+
+	public static LayerMask Mask(params int[] layers)
+	{
+		int m = 0;
+		foreach (int l in layers)
+			m |= 1 << l;
+		return m;
+	}
+}
+
+public static class Prefabs
+{
+	static void P(string path, Action<GameObject> build)
+	{
+		string name = path.Substring(path.LastIndexOf('/') + 1);
+		EngineHost.RegisterResource(path, () => EngineHost.MakeAsset(() =>
+		{
+			var go = new GameObject(name);
+			build(go);
+			return go;
+		}));
+	}
+
+	/// <summary>A pooled piece of art that goes back to its pool after a while.</summary>
+	static void Effect(string path, float release = 1f)
+	{
+		P(path, go =>
+		{
+			Build.Add<tk2dSprite>(go);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = release);
+		});
+	}
+
+	static void Sprite(GameObject go, int layer)
+	{
+		go.layer = layer;
+		Build.Add<tk2dSprite>(go);
+	}
+
+	static T Circle<T>(GameObject go, float radius, bool trigger) where T : Component
+	{
+		var c = go.GetComponent<CircleCollider2D>() ?? go.AddComponent<CircleCollider2D>();
+		c.radius = radius;
+		c.isTrigger = trigger;
+		return go.GetComponent<T>();
+	}
+
+	static void Fly<T>(string path, string flyType) where T : FlyBase
+	{
+		P(path, go =>
+		{
+			Sprite(go, Layers.Fly);
+			Circle<Collider2D>(go, 0.5f, true);
+			Build.Add<AIWanderer>(go);
+			Build.Add<T>(go, f =>
+			{
+				f.FlyType = flyType;
+				f.CorpseHitMask = Layers.Mask(Layers.Fly);
+				f.CorpseHitSphereRadius = 1f;
+				f.SplatRadius = 1f;
+				f.SplatPieceCountRange = new Vector2(2, 4);
+				f.HealthBarOffset = new Vector3(0, 0.8f, 0);
+			});
+			Build.Add<Health>(go);
+			FlyParts(go, flyType);
+			Build.Add<PoolAnchor>(go);
+		});
+	}
+
+	/// <summary>What some kinds of fly add: the AI parts they look up and the prefabs they spawn.</summary>
+	static void FlyParts(GameObject go, string flyType)
+	{
+		switch (flyType)
+		{
+			case "fly_bomber": go.GetComponent<FlyBomber>().BombPrefab = "Enemies/Projectiles/Bomb"; break;
+			case "fly_boom":
+			case "fly_speeder": Build.Add<AIExploder>(go, e => { e.Range = 2f; e.TargetMask = Layers.Mask(Layers.Bee); }); break;
+			case "fly_colonel": go.GetComponent<FlyColonel>().ClonePrefab = "Enemies/FlySoldier"; break;
+			case "fly_messy":
+				Build.Add<AIAdvancer>(go);
+				go.GetComponent<FlyMessy>().SpawnPrefab = "Enemies/FlyParasite";
+				break;
+			case "fly_missile":
+				Build.Add<AIBeeTargeter>(go);
+				go.GetComponent<FlyMissile>().ProjectilePrefab = "Enemies/Projectiles/Missile";
+				break;
+			case "fly_red": Build.Add<AIAdvancer>(go); break;
+		}
+	}
+
+	static void Item<T>(string path) where T : ItemBase
+	{
+		P(path, go =>
+		{
+			Sprite(go, Layers.Item);
+			Build.Add<T>(go);
+			Circle<Collider2D>(go, 0.6f, true);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+	}
+
+	static void Usable<T>(string path) where T : UsableItemBase
+	{
+		P(path, go =>
+		{
+			Sprite(go, Layers.Item);
+			Build.Add<T>(go);
+			Circle<Collider2D>(go, 1f, true);
+			Build.Add<PoolAnchor>(go);
+		});
+	}
+
+	static void Bee(int level, string weaponPrefab)
+	{
+		P("Battle/Bee_" + level, go =>
+		{
+			Sprite(go, Layers.Bee);
+			Circle<Collider2D>(go, 0.6f, true);
+			Build.Add<BeeController>(go, b =>
+			{
+				b.Level = level;
+				b.WeaponPrefab = weaponPrefab;
+				b.AttackTargetMask = Layers.Mask(Layers.Fly, Layers.Projectile);
+				b.HealthBarOffset = new Vector3(0, 0.9f, 0);
+			});
+			Build.Add<Health>(go);
+			Build.Add<AIWanderer>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+	}
+
+	static void BeeWeapon<T>(string path) where T : BeeWeaponBase
+	{
+		P(path, go =>
+		{
+			Build.Add<T>(go, w =>
+			{
+				w.AutoFire = true;
+				w.TargetMask = Layers.Mask(Layers.Fly, Layers.Projectile);
+				w.CasingPrefab = "Battle/BeeWeapons/BulletCasing";
+			});
+			Build.Add<PoolAnchor>(go);
+		});
+	}
+
+	static void Bullet(string path, bool ability = false)
+	{
+		P(path, go =>
+		{
+			Sprite(go, Layers.BeeProjectile);
+			Build.Add<BeeWeaponBullet>(go, b => b.IsAbility = ability);
+			Circle<Collider2D>(go, 0.2f, true);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+	}
+
+	static void Missile(string path, int targetLayer)
+	{
+		P(path, go =>
+		{
+			Sprite(go, Layers.Projectile);
+			Build.Add<ProjectileMissile>(go);
+			Build.Add<AIExploder>(go, e =>
+			{
+				e.Range = 1.5f;
+				e.TargetMask = Layers.Mask(targetLayer);
+			});
+			Circle<Collider2D>(go, 0.3f, true);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+	}
+
+	static void Grenade(string path, int targetLayer)
+	{
+		P(path, go =>
+		{
+			Sprite(go, Layers.Projectile);
+			Build.Add<ProjectileGrenade>(go, g => g.CollisionMask = Layers.Mask(targetLayer));
+			Build.Add<AIExploder>(go, e =>
+			{
+				e.Range = 2f;
+				e.TargetMask = Layers.Mask(targetLayer);
+			});
+			Circle<Collider2D>(go, 0.3f, true);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+	}
+
+	static readonly string[] _fx =
+	{
+		"FX/GenericExplosion", "FX/SmokeTrail", "FX/PuffEffect", "FX/PuffEffectLarge", "FX/CommonSparkleGUI",
+		"FX/FlowerSparkle", "FX/BugSprayCloud", "FX/BulletHole", "FX/Flamethrower", "FX/FlySwatterHit",
+		"FX/BaseballBatHit", "FX/MagnumHole", "FX/ShotgunHole", "FX/SMGHole", "FX/KatanaEffect",
+		"FX/BloodSplatterExtraTiny", "FX/BloodSplatterTiny", "FX/BloodSplatterSmall", "FX/BloodSplatterMedium",
+		"FX/BloodSplatterLarge", "FX/BloodSplatterHuge", "FX/CommonSparkle", "FX/ExplosiveBarrelExplosion",
+		"Battle/BeeSwapEffect", "Battle/WipeWave", "LightRay",
+	};
+
+	static readonly string[] _announcements = { "Splats", "Boom", "Whip", "Crunch", "BriraVel" };
+
+	static readonly Dictionary<string, Type> _flies = new Dictionary<string, Type>
+	{
+		{ "fly_bomber", typeof(FlyBomber) }, { "fly_boom", typeof(FlyBoom) }, { "fly_cyborg", typeof(FlyCyborg) },
+		{ "fly_colonel", typeof(FlyColonel) }, { "fly_diver", typeof(FlyDiver) }, { "fly_gas", typeof(FlyGas) },
+		{ "fly_mad", typeof(FlyMad) }, { "fly_marine", typeof(FlyMarine) }, { "fly_mariner", typeof(FlyMariner) },
+		{ "fly_messy", typeof(FlyMessy) }, { "fly_missile", typeof(FlyMissile) }, { "fly_monster", typeof(FlyMonster) },
+		{ "fly_officer", typeof(FlyOfficer) }, { "fly_parasite", typeof(FlyBasic) }, { "fly_red", typeof(FlyRed) },
+		{ "fly_sergeant", typeof(FlyBasic) }, { "fly_shark", typeof(FlyShark) }, { "fly_siren", typeof(FlySiren) },
+		{ "fly_soldier", typeof(FlyBasic) }, { "fly_speeder", typeof(FlySpeeder) }, { "fly_sucker", typeof(FlyBasic) },
+		{ "fly_weed", typeof(FlyBasic) }, { "fly_ricochet", typeof(FlyRicochet) },
+	};
+
+	public static void RegisterAll()
+	{
+		Layers.Name();
+
+		P("SceneFader", go => Build.Add<SceneFader>(go, f => f.Fader = go.GetComponent<SpriteFader>()));
+		P("BlockProgress", go =>
+		{
+			go.AddComponent<Renderer>();
+			go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		});
+
+		foreach (string path in _fx)
+			Effect(path);
+		P("TutorialPointer", go =>
+		{
+			Build.Add<tk2dSprite>(go);
+			Build.Add<TransformPositionTweener>(go, t =>
+			{
+				t.PlayOnEnable = true;
+				t.TweenTime = 1f;
+			});
+			Build.Add<PoolAnchor>(go);
+		});
+		P("FX/GasFlyCloud", go =>
+		{
+			Build.Add<tk2dSprite>(go);
+			Build.Add<GasCloud>(go);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 3f);
+		});
+
+		// battle: announcements, bees and their weapons
+		foreach (string a in _announcements)
+			P("Battle/Announcement" + a, go =>
+			{
+				Build.Add<tk2dSprite>(go);
+				Build.Add<Announcement>(go, n =>
+				{
+					n.EaseRange = new Vector2(0, 1);
+					n.EaseDuration = 0.3f;
+				});
+				Build.Add<PoolAnchor>(go, r => r.ReleaseTimer = 1f);
+			});
+		P("Battle/AnnouncementKill", go =>
+		{
+			Build.Add<KillAnnouncementController>(go);
+			Build.Add<PoolAnchor>(go, r => r.ReleaseTimer = 1f);
+		});
+		P("Battle/BeeAnchor", go =>
+		{
+			Build.Add<BeeAnchor>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+		Bee(2, "Battle/BeeWeapons/MachineGun");
+		Bee(3, "Battle/BeeWeapons/Sniper");
+		Bee(4, "Battle/BeeWeapons/Flamethrower");
+		Bee(5, "Battle/BeeWeapons/Minigun");
+		Bee(6, "Battle/BeeWeapons/RocketLauncher");
+		BeeWeapon<BeeWeaponMachineGun>("Battle/BeeWeapons/MachineGun");
+		BeeWeapon<BeeWeaponSniper>("Battle/BeeWeapons/Sniper");
+		BeeWeapon<BeeWeaponFlamethrower>("Battle/BeeWeapons/Flamethrower");
+		BeeWeapon<BeeWeaponMinigun>("Battle/BeeWeapons/Minigun");
+		BeeWeapon<BeeWeaponRocketLauncher>("Battle/BeeWeapons/RocketLauncher");
+		P("Battle/HealthBar", go =>
+		{
+			Build.Add<tk2dSprite>(go);
+			Build.Add<HealthBar>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+		Bullet("Battle/BeeWeapons/MachineGunBullet");
+		Bullet("Battle/BeeWeapons/MinigunBullet");
+		Bullet("Battle/BeeWeapons/SniperBullet");
+		Bullet("Battle/BeeWeapons/SniperCharge", true);
+		Bullet("Battle/BeeWeapons/MinigunBarrage", true);
+		P("Battle/BeeWeapons/FlamethrowerEffect", go =>
+		{
+			Sprite(go, Layers.BeeProjectile);
+			Build.Add<RainbowBlastProjectile>(go);
+			Build.Add<SpriteScaler>(go);
+			Circle<Collider2D>(go, 0.4f, true);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+		Missile("Battle/BeeWeapons/Missile", Layers.Fly);
+		Missile("Battle/BeeWeapons/MissileBombardment", Layers.Fly);
+		Grenade("Battle/BeeWeapons/Grenade", Layers.Fly);
+		Grenade("Battle/BeeWeapons/Molotov", Layers.Fly);
+		P("Battle/BeeWeapons/BulletCasing", go =>
+		{
+			Build.Add<Particle>(go, p => p.Sprite = Build.Add<tk2dSprite>(go));
+			Build.Add<SpriteFader>(go);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 1f);
+		});
+		P("Battle/TapChargeIndicator", go =>
+		{
+			Build.Add<ChargeIndicatorController>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+		P("Battle/SniperScope", go => Build.Add<SnipeScopeController>(go));
+
+		// the game mode
+		P("Battle/Modes/WeeklyChallenge/WeeklyChallengeController", go =>
+			Build.Add<WeeklyChallengeController>(go, w =>
+			{
+				w.BottomBar = Build.Child<WeeklyChallengeBottomBar>(go, "BottomBar", b => b.BarSmoothTime = 0.3f);
+				w.PunchAFriend = Build.Child<PunchAFriend>(go, "PunchAFriend");
+				w.WaveStartDelay = 1f;
+				w.WaveEndDelay = 1f;
+				w.RescueDelay = 1f;
+			}));
+		P("Battle/Modes/WeeklyChallenge/WeeklyChallengeWaveAnnouncement", go =>
+		{
+			Build.Add<WeeklyChallengeWaveAnnouncement>(go, a =>
+			{
+				a.Duration = 2f;
+				a.DurationNextWave = 2f;
+			});
+			Build.Add<PoolAnchor>(go);
+		});
+		P("Battle/Modes/WeeklyChallenge/IQPlayerAnnouncement", go =>
+		{
+			Build.Add<IQPlayerAnnouncement>(go);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 3f);
+		});
+
+		// enemies
+		foreach (var fly in _flies)
+		{
+			string path = BriraVel.DataManager.GetBattleFlyPrefab(fly.Key);
+			var make = typeof(Prefabs).GetMethod("Fly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+				.MakeGenericMethod(fly.Value);
+			make.Invoke(null, new object[] { path, fly.Key });
+		}
+		P("Enemies/FlyPiece", go =>
+		{
+			Build.Add<Particle>(go, p => p.Sprite = Build.Add<tk2dSprite>(go));
+			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 1f);
+		});
+		P("Enemies/SpawnHoleParticle", go =>
+		{
+			Build.Add<Particle>(go, p => p.Sprite = Build.Add<tk2dSprite>(go));
+			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 1f);
+		});
+		P("Enemies/MonsterSpawnHole", go =>
+		{
+			Build.Add<tk2dSprite>(go);
+			Build.Add<MonsterHoleController>(go, m => m.OpeningSpeed = 1f);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 3f);
+		});
+		Grenade("Enemies/Projectiles/Grenade", Layers.Bee);
+		P("Enemies/Projectiles/Bomb", go =>
+		{
+			Sprite(go, Layers.Projectile);
+			Circle<Collider2D>(go, 0.4f, true);
+			Build.Add<ProjectileBomb>(go, b => b.ExplodeTimer = 3f);
+			Build.Add<Health>(go);
+			Build.Add<AIExploder>(go, e => { e.Range = 2f; e.TargetMask = Layers.Mask(Layers.Bee); });
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+		Missile("Enemies/Projectiles/Missile", Layers.Bee);
+		P("Enemies/Projectiles/FlyDiverProjectile", go =>
+		{
+			Sprite(go, Layers.Projectile);
+			Build.Add<ProjectileFlyDiver>(go, p => p.Damage = 1);
+			Circle<Collider2D>(go, 0.3f, true);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+
+		// items
+		Item<ItemDamage>("Items/ItemDamageBoost");
+		Item<ItemHealthPack>("Items/ItemHealthPack");
+		Item<ItemHoneyLoot>("Items/ItemHoneyLoot");
+		Item<ItemLootBonus>("Items/ItemLootBoost");
+		Item<ItemRadiation>("Items/ItemRadiationReducer");
+		Item<ItemSlowDown>("Items/ItemSlowdown");
+		Item<ItemWeapon>("Items/ItemWeapon");
+		Item<ItemAmmoCrate>("Items/ItemAmmoCrate");
+		Item<ItemBomb>("Items/ItemBomb");
+		Usable<UsableItemScythe>("Items/UsableItemScythe");
+		Usable<UsableItemExplosiveBarrel>("Items/UsableItemExplosiveBarrel");
+		Usable<UsableItemWreckingBall>("Items/UsableItemWreckingBall");
+
+		// scenery
+		P("Backgrounds/meadows", go => { });
+
+		// lobby and popups' contents
+		P("Meta/FriendScoreTargetDisplay", go =>
+		{
+			Build.Add<WeeklyChallengeScoreDisplay>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+		P("Meta/BonusBoosterItem", go =>
+		{
+			Build.Add<BonusBoosterItem>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+		P("Meta/DailyReward", go =>
+		{
+			Build.Add<DailyRewardDisplay>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+		P("WorldMap/GUIAchievementItem", go =>
+		{
+			Build.Add<AchievementGUIItem>(go);
+			Build.Add<PoolAnchor>(go);
+		});
+		for (int i = 1; i <= 5; i++)
+			EngineHost.RegisterResource("ImaginaryFriends/fly_general_" + i, () => new Texture2D(64, 64));
+	}
+}

@@ -1,0 +1,22 @@
+// The Bootstrap scene: the loading screen with its watchdog, the lifetime object and what the
+// loading screen needs while a sign-in runs (the popup panel's profile selector).
+using UnityEngine;
+
+public static class Boot
+{
+	public static void Bootstrap()
+	{
+		Common.MainCamera(Vector3.zero);
+		Common.Managers();
+
+		GameObject lifetime = Build.Root("LifetimeObject");
+		Build.Add<LifetimeObject>(lifetime);
+		Build.Child(lifetime, "PlaylistMusic").AddComponent<DarkTonic.MasterAudio.PlaylistController>();
+
+		GameObject loading = Build.Root("LoadingScreen");
+		Build.Add<LoadingScreen>(loading);
+		Build.Add<ReloadGameAfter>(loading);
+
+		Common.PopUps(new Vector3(0, 0, -5), Popups.ProfileSelector());
+	}
+}

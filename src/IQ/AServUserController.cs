@@ -1,0 +1,7 @@
+namespace IQ
+{
+    public class AServUserController : ServerController
+    {
+        public AServUserController(IQFront aIQ) : base(aIQ) { }
+    }
+}

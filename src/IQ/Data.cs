@@ -1,0 +1,10 @@
+namespace IQ
+{
+    /// <summary>
+    /// Base of every payload a front sends or receives.
+    /// </summary>
+    public class Data
+    {
+        public Data() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IQ
+{
+    public interface IConfigModel
+    {
+        void SetData(IConfigResponse aConfigResponse);
+    }
+}

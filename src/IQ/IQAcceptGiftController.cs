@@ -1,0 +1,7 @@
+namespace IQ
+{
+    public class IQAcceptGiftController : ServerController
+    {
+        public IQAcceptGiftController(IQFront aIQ) : base(aIQ) { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IQ
+{
+    public class IQAwardAchievementController : ServerController
+    {
+        public IQAwardAchievementController(IQFront aIQ) : base(aIQ) { }
+    }
+}

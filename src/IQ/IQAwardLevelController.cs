@@ -1,0 +1,7 @@
+namespace IQ
+{
+    public class IQAwardLevelController : ServerController
+    {
+        public IQAwardLevelController(IQFront aIQ) : base(aIQ) { }
+    }
+}

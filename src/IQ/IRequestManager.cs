@@ -1,0 +1,9 @@
+using IQ.JSON;
+
+namespace IQ
+{
+    public interface IRequestManager
+    {
+        void AddToQueue(IQSingleMessage aMessage);
+    }
+}

@@ -1,0 +1,7 @@
+namespace IQ.JSON
+{
+    public class IQAwardLevelRequest : IQData
+    {
+        public int id;
+    }
+}

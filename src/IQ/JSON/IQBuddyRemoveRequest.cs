@@ -1,0 +1,7 @@
+namespace IQ.JSON
+{
+    public class IQBuddyRemoveRequest : IQData
+    {
+        public int user_id;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IQ.JSON
+{
+    public class IQBuddyRequestAcceptRequest : IQData
+    {
+        public int author_id;
+    }
+}

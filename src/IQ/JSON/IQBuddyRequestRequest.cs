@@ -1,0 +1,7 @@
+namespace IQ.JSON
+{
+    public class IQBuddyRequestRequest : IQData
+    {
+        public int receiver_id;
+    }
+}

@@ -1,0 +1,9 @@
+namespace IQ.JSON
+{
+    public class IQConsumeRequest : IQData
+    {
+        public string id;
+        public int level;
+        public int amount;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IQ.JSON
+{
+    public class IQPurchaseResponse : IQData
+    {
+        public bool ok;
+    }
+}

@@ -1,0 +1,6 @@
+namespace IQ.JSON
+{
+    public class IQTimeRequest : IQData
+    {
+    }
+}

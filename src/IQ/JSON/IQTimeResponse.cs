@@ -1,0 +1,7 @@
+namespace IQ.JSON
+{
+    public class IQTimeResponse : IQData
+    {
+        public int unix_time;
+    }
+}

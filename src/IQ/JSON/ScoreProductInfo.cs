@@ -1,0 +1,9 @@
+namespace IQ.JSON
+{
+    /// <summary>
+    /// A product used during a scored round.
+    /// </summary>
+    public class ScoreProductInfo
+    {
+    }
+}

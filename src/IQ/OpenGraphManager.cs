@@ -1,0 +1,7 @@
+namespace IQ
+{
+    public class OpenGraphManager
+    {
+        public OpenGraphManager(IQFront aIQ) { }
+    }
+}

@@ -1,0 +1,4 @@
+namespace IQ.UI
+{
+    // Named only in using lines (BriraVelIQConfigModel.cs, IQFrontAServ.cs); it holds no types.
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using System.Collections;
+using BriraVel;
+
+/// <summary>
+/// The Bootstrap scene's loader. It starts the profile, the server connection and the services,
+/// then loads the lobby once the profile is loaded and no sign-in started from here is still
+/// running.
+/// </summary>
+public class LoadingScreen : MonoBehaviour
+{
+	public static LoadingScreen Instance { get; private set; }
+
+	/// <summary>
+	/// Set while a sign-in started from the Bootstrap scene runs (IQLogic), in place of the
+	/// blocker; cleared when it fails or the online profile has been merged. The lobby waits for it.
+	/// </summary>
+	public static bool __DO_NOT_TOUCH_BLOCK = false;
+
+	void Awake()
+	{
+		Instance = this;
+		__DO_NOT_TOUCH_BLOCK = false;
+	}
+
+	IEnumerator Start()
+	{
+		// 1 on a 16:9 screen; wider screens move things further.
+		Profile.AspectRatioFactor = ((float)Screen.width / Screen.height) / (16f / 9f);
+
+		IQ.ConnectionChecker.OnLoad();
+		DataManager.LoadData();
+		Profile.LoadProfile();
+		IQLogic.GetInstance().Init(PlayerPrefsPlus.GetBool("BRIRAVEL::YESPLEASECONNECTOFB", false));
+		TimeManager.StartSyncing();
+		FreeBoosterManager.GetInstance().Init();
+		Advertisement.Init();
+		SocialPlatform.Authenticate();
+
+		while (!Profile.Loaded || __DO_NOT_TOUCH_BLOCK)
+		{
+			yield return 0;
+		}
+
+		NDF.Debug.Log("Profile loaded. Loading the lobby.", NDF.Debug.cat.INFRASTRUCTURE);
+		Profile.LoadMeta();
+	}
+
+	void OnDestroy()
+	{
+		if (Instance == this)
+			Instance = null;
+	}
+
+	public void ReloadGame()
+	{
+		Profile.ReloadGame();
+	}
+}

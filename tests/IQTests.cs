@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using BriraVel;
+using Facebook.Unity;
+using IQ;
+using IQ.JSON;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+using Server = IQServer.Server;
+
+// The server client's jobs through IQFrontHTTP as the game joins it (IQLogic), against the server
+// stand-in started in this process on a free loopback port.
+[Collection("Engine")]
+public class IQTests : IDisposable
+{
+	readonly int Port = Server.Start();
+
+	static IQFrontHTTP IQF { get { return IQLogic.GetInstance().IQF; } }
+
+	public IQTests()
+	{
+		EngineHost.Reset();
+		Config.PROTOCOL = "http";
+		Config.APIDOMAIN = "127.0.0.1:" + Port;
+	}
+
+	public void Dispose()
+	{
+		Server.Stop();
+		Server.AllowPurchases = false;
+		UnityPurchasing.NextPurchaseSucceeds = false;
+	}
+
+	// Runs frames until done() holds; the replies arrive on other threads, so frames are paced.
+	static void Pump(Func<bool> done)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (!done())
+		{
+			Assert.True(watch.Elapsed.TotalSeconds < 60, "timed out waiting for the server");
+			EngineHost.Frame();
+			Thread.Sleep(2);
+		}
+	}
+
+	static void LogInToFacebook()
+	{
+		bool ready = false;
+		if (!IQF.facebookManager.IsInitialized)
+		{
+			IQF.facebookManager.Init(Config.APP_ID, () => ready = true);
+			Pump(() => ready);
+		}
+		ready = IQF.facebookManager.IsLoggedIn;
+		if (!ready)
+			IQF.facebookManager.Login(() => ready = true);
+		Pump(() => ready);
+	}
+
+	// What IQLogic asks for with "auth".
+	static List<IQSingleMessage> AuthIncludes()
+	{
+		return new List<IQSingleMessage> {
+			new IQSingleMessage("user", new IQUserRequest()),
+			new IQSingleMessage("stats", new IQUserRequest()),
+			new IQSingleMessage("config", new IQConfigRequest()),
+			new IQSingleMessage("countries", new IQCountriesRequest()),
+			new IQSingleMessage("cities", new IQCitiesRequest())
+		};
+	}
+
+	// Authenticates and returns the event's value.
+	static bool Authenticate()
+	{
+		bool? result = null;
+		AuthenticationModel.AuthenticatedDelegate handler = a => result = a;
+		IQF.authenticationModel.AuthenticatedEvent += handler;
+		IQF.authenticationManager.Authenticate(false, AuthIncludes());
+		Pump(() => result.HasValue);
+		IQF.authenticationModel.AuthenticatedEvent -= handler;
+		return result.Value;
+	}
+
+	static void SignIn()
+	{
+		LogInToFacebook();
+		if (!IQF.authenticationModel.Authenticated || IQF.playersModel.GetOwnUser() == null)
+			Assert.True(Authenticate());
+	}
+
+	// Reloads the leaderboards until the own player's score reaches aScore.
+	static void WaitForOwnScore(long aScore)
+	{
+		bool pending = false;
+		ScoreModel.ChangedDelegate handler = t => { if (t == ScoreModel.ScoreType.WORLD) pending = false; };
+		IQF.scoreModel.ChangedEvent += handler;
+		Pump(() => {
+			if (!pending && IQF.scoreModel.GetWorldScores() != null && IQF.scoreModel.GetWorldScores().Contains(IQF.playersModel.GetOwnUser()) && IQF.playersModel.GetOwnUser().Score == aScore)
+				return true;
+			if (!pending)
+			{
+				pending = true;
+				IQF.MakeRequest(new IQSingleMessageHTTPRequest("scores", new IQScoresRequest(false, IQScoresRequest.ScoreType.All, 50, false)));
+			}
+			return false;
+		});
+		IQF.scoreModel.ChangedEvent -= handler;
+	}
+
+	[Fact]
+	public void TimeSyncGivesTheServerTime()
+	{
+		bool synced = false;
+		TimeModel.ChangedDelegate handler = () => synced = true;
+		IQF.timeModel.ChangedEvent += handler;
+		TimeManager.StartSyncing();
+		TimeManager.SyncTime();
+		Pump(() => synced && TimeManager.Loaded);
+		IQF.timeModel.ChangedEvent -= handler;
+
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Assert.InRange(IQF.timeModel.UnixTime, now - 5, now);
+	}
+
+	[Fact]
+	public void AuthWithIncludesFillsTheModels()
+	{
+		LogInToFacebook();
+		Assert.True(Authenticate());
+
+		Assert.True(IQF.authenticationModel.Authenticated);
+		Assert.False(string.IsNullOrEmpty(IQF.authenticationModel.Salt));
+		Assert.True(IQF.authenticationModel.RoundID > 0);
+		Assert.InRange(IQF.authenticationModel.WeeklyResetIn, 1, 604800);
+		Assert.NotNull(IQF.playersModel.GetOwnUser());
+		Assert.NotNull(((BriraVelIQConfigModel)IQF.configModel).ConfigResponse);
+	}
+
+	[Fact]
+	public void RefusedAccessTokenSignsOutAndAsksForANewOne()
+	{
+		LogInToFacebook();
+		IQF.facebookManager.Logout();
+		Pump(() => !IQF.facebookManager.IsLoggedIn);
+		int asked = 0;
+		AuthenticationManager.InvalidAccessTokenDelegate handler = () => asked++;
+		IQF.authenticationManager.InvalidAccessTokenEvent += handler;
+
+		Assert.False(Authenticate());
+		IQF.authenticationManager.InvalidAccessTokenEvent -= handler;
+
+		Assert.Equal(1, asked);
+		Assert.False(IQF.authenticationModel.Authenticated);
+	}
+
+	[Fact]
+	public void SavedDataComesBackOnLoad()
+	{
+		SignIn();
+		string inventory = "{\"stamp\":\"" + Guid.NewGuid() + "\"}";
+		string common = "{\"stamp\":\"" + Guid.NewGuid() + "\"}";
+		// As Profile saves: one call, the other keys riding along as includes.
+		IQF.MakeRequest(new IQSingleMessageHTTPRequest("data", new IQDataSaveRequest("BRIRAVEL::INVENTORY", inventory)),
+			new List<IQSingleMessage> { new IQSingleMessage("data", new IQDataSaveRequest("BRIRAVEL::COMMONDATA", common)) });
+
+		Dictionary<string, string> loaded = null;
+		bool pending = false;
+		DataModel.ChangedDelegate handler = v => { loaded = v; pending = false; };
+		IQF.dataModel.ChangedEvent += handler;
+		Pump(() => {
+			string value;
+			if (!pending && loaded != null && loaded.TryGetValue("BRIRAVEL::INVENTORY", out value) && value == inventory)
+				return true;
+			if (!pending)
+			{
+				pending = true;
+				IQF.dataController.LoadData(new[] { "BRIRAVEL::INVENTORY", "BRIRAVEL::COMMONDATA", "BRIRAVEL::OPTIONS" });
+			}
+			return false;
+		});
+		IQF.dataModel.ChangedEvent -= handler;
+
+		Assert.Equal(common, loaded["BRIRAVEL::COMMONDATA"]);
+	}
+
+	[Fact]
+	public void SubmittedScoreAppearsInTheLeaderboard()
+	{
+		SignIn();
+		int score = (int)IQF.playersModel.GetOwnUser().Score + 100;
+
+		IQF.scoreController.SubmitScore(score, 3, "Test", null, 42);
+		WaitForOwnScore(score);
+
+		Assert.Equal(IQF.playersModel.GetOwnUser(), IQF.scoreModel.GetFriendScores()[0]);
+	}
+
+	[Fact]
+	public void ScoreQueuedOfflineIsSentWhenTheConnectionReturns()
+	{
+		SignIn();
+		Pump(() => ConnectionChecker.Instance.IsConnected);
+		int score = (int)IQF.playersModel.GetOwnUser().Score + 50;
+		bool flushed = false;
+		IQQueueController.HandleQueueSuccess handler = r => flushed = true;
+		IQF.queueController.QueueSuccessEvent += handler;
+
+		Server.Stop();
+		Pump(() => !IQF.server.IsOnline);
+		IQF.scoreController.SubmitScore(score, 2, "Offline", null, 10);
+		Server.Start(Port);
+		Pump(() => IQF.server.IsOnline && flushed);
+		IQF.queueController.QueueSuccessEvent -= handler;
+
+		WaitForOwnScore(score);
+	}
+
+	[Fact]
+	public void ProductsAndBundlesFillTheModels()
+	{
+		SignIn();
+		IQF.MakeRequest(new IQSingleMessageHTTPRequest("products", new IQProductsRequest()));
+		IQF.MakeRequest(new IQSingleMessageHTTPRequest("bundles", new IQBundlesRequest()));
+		Pump(() => IQF.productsModel.products != null && IQF.bundleModel.GetBundle("crystals_m") != null);
+
+		Assert.Equal(8, IQF.bundleModel.bundles.Count);
+		Assert.Equal(180, IQF.bundleModel.GetBundle("crystals_m").products[0].amount);
+		Assert.Equal("crystals", IQF.productsModel.products[0].name);
+	}
+
+	[Fact]
+	public void StorePaidPurchaseIsRefusedUnlessTheServerAcceptsIt()
+	{
+		SignIn();
+		IQF.MakeRequest(new IQSingleMessageHTTPRequest("products", new IQProductsRequest()));
+		IQF.MakeRequest(new IQSingleMessageHTTPRequest("bundles", new IQBundlesRequest()));
+		Pump(() => IQF.productsModel.products != null && IQF.bundleModel.GetBundle("crystals_m") != null);
+		var manager = (ProductManager)IQF.productManager;
+		int failed = 0, succeeded = 0;
+		ProductManager.PurchaseFailedHandler onFailed = (e, s) => failed++;
+		ProductManager.PurchaseSuccessHandler onSuccess = (b, s) => succeeded++;
+		manager.PurchaseFailedEvent += onFailed;
+		manager.PurchaseSuccessEvent += onSuccess;
+		int before = IQF.productsModel.GetAmountBought("crystals");
+
+		UnityPurchasing.NextPurchaseSucceeds = true;
+		IQF.productManager.PurchaseProduct(IQF.bundleModel.GetBundle("crystals_m"), "test");
+		Pump(() => failed == 1);
+		Assert.Equal(0, succeeded);
+
+		Server.AllowPurchases = true;
+		UnityPurchasing.NextPurchaseSucceeds = true;
+		IQF.productManager.PurchaseProduct(IQF.bundleModel.GetBundle("crystals_m"), "test");
+		Pump(() => succeeded == 1 && IQF.productsModel.GetAmountBought("crystals") == before + 180);
+		manager.PurchaseFailedEvent -= onFailed;
+		manager.PurchaseSuccessEvent -= onSuccess;
+		Assert.Equal(1, failed);
+	}
+
+	[Fact]
+	public void AppRequestIsSentAndLogged()
+	{
+		SignIn();
+		IAppRequestResult result = null;
+		IQF.facebookManager.ApprequestByContext("CHALLENGE", r => result = r, new List<string> { "7" });
+		Pump(() => result != null && Server.ReceivedLogs().Any(l => (string)l["type"] == "Facebook_Apprequest" && l["data"]["request_id"].ToString() == result.RequestID));
+
+		Assert.Equal(new[] { "7" }, result.To);
+	}
+
+	[Fact]
+	public void ExpiredSessionIsReauthedAndTheCallResent()
+	{
+		SignIn();
+		string salt = IQF.authenticationModel.Salt;
+		bool products = false;
+		ProductsModel.ChangedDelegate handler = () => products = true;
+		IQF.productsModel.ChangedEvent += handler;
+
+		Server.ExpireSessions();
+		IQF.MakeRequest("products", new IQProductsRequest());
+		Pump(() => products);
+		IQF.productsModel.ChangedEvent -= handler;
+
+		Assert.NotEqual(salt, IQF.authenticationModel.Salt);
+		Assert.True(IQF.authenticationModel.Authenticated);
+	}
+
+	[Fact]
+	public void DisconnectResetsTheModels()
+	{
+		SignIn();
+		Assert.NotNull(IQF.playersModel.GetOwnUser());
+
+		IQLogic.GetInstance().Disconnect();
+		Pump(() => !IQF.facebookManager.IsLoggedIn);
+
+		Assert.False(IQF.authenticationModel.Authenticated);
+		Assert.Null(IQF.playersModel.GetOwnUser());
+	}
+}
