@@ -94,7 +94,7 @@ public class Commands
 			Out.WriteLine("input is off");
 			return false;
 		}
-		item.SimulateClick();
+		FrameClick.Queue(item);
 		Frame();
 		return true;
 	}

@@ -119,12 +119,13 @@ public static class Prefabs
 		});
 	}
 
-	static void Usable<T>(string path) where T : UsableItemBase
+	static void Usable<T>(string path, Action<GameObject> parts) where T : UsableItemBase
 	{
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
 			Build.Add<T>(go);
+			parts(go);
 			Circle<Collider2D>(go, 1f, true);
 			Build.Add<PoolAnchor>(go);
 		});
@@ -406,9 +407,25 @@ public static class Prefabs
 		Item<ItemWeapon>("Items/ItemWeapon");
 		Item<ItemAmmoCrate>("Items/ItemAmmoCrate");
 		Item<ItemBomb>("Items/ItemBomb");
-		Usable<UsableItemScythe>("Items/UsableItemScythe");
-		Usable<UsableItemExplosiveBarrel>("Items/UsableItemExplosiveBarrel");
-		Usable<UsableItemWreckingBall>("Items/UsableItemWreckingBall");
+		Usable<UsableItemScythe>("Items/UsableItemScythe", go =>
+			go.GetComponent<UsableItemScythe>().HitMask = Layers.Mask(Layers.Fly, Layers.Projectile));
+		Usable<UsableItemExplosiveBarrel>("Items/UsableItemExplosiveBarrel", go =>
+		{
+			Build.Add<NoiseMovement>(go);
+			Build.Add<Health>(go);
+			Build.Add<AIExploder>(go, e => e.TargetMask = Layers.Mask(Layers.Fly, Layers.Projectile));
+			Build.Child<tk2dSprite>(go, "HealthBar");
+			Build.Add<HealthBar>(go.transform.Find("HealthBar").gameObject);
+		});
+		Usable<UsableItemWreckingBall>("Items/UsableItemWreckingBall", go =>
+		{
+			var ball = go.GetComponent<UsableItemWreckingBall>();
+			ball.HitMask = Layers.Mask(Layers.Fly, Layers.Projectile);
+			ball.HitRadius = 1.5f;
+			ball.SwingVelocity = 360;
+			ball.BallCenterTransform.SetParent(ball.PivotTransform, false);
+			ball.BallCenterTransform.localPosition = new Vector3(0, -4, 0);
+		});
 
 		// scenery
 		P("Backgrounds/meadows", go => { });

@@ -27,6 +27,8 @@ public class AServTests : IDisposable
 		EngineHost.Reset();
 		Config.PROTOCOL = "http";
 		Config.APIDOMAIN = "127.0.0.1:" + Port;
+		// The one Facebook manager belongs to the first front made, as in the game IQLogic's.
+		BriraVel.IQLogic.GetInstance();
 		// The game's log and the Facebook stand-in's console lines, read by the tests.
 		_log = TextWriter.Synchronized(_text);
 		EngineHost.LogOut = _log;
@@ -42,10 +44,9 @@ public class AServTests : IDisposable
 		EngineHost.Reset();
 	}
 
-	static string DebugLog = "";
 	string Log
 	{
-		get { lock (_log) return DebugLog = _text.ToString(); }
+		get { lock (_log) return _text.ToString(); }
 	}
 
 	static void Pump(Func<bool> done)
@@ -53,7 +54,7 @@ public class AServTests : IDisposable
 		Stopwatch watch = Stopwatch.StartNew();
 		while (!done())
 		{
-			if (watch.Elapsed.TotalSeconds >= 30) File.WriteAllText("/tmp/aserv-log.txt", DebugLog); Assert.True(watch.Elapsed.TotalSeconds < 30, "timed out waiting for the server");
+			Assert.True(watch.Elapsed.TotalSeconds < 30, "timed out waiting for the server");
 			EngineHost.Frame();
 			Thread.Sleep(2);
 		}
@@ -142,7 +143,8 @@ public class AServTests : IDisposable
 		Press(KeyCode.F);
 		Pump(() => Log.Contains("Random player: Player"));
 
-		// G: the server's feed for the achievement is shared.
+		// G: the server's feed for the achievement is shared (the Facebook manager asks through the
+		// first front made, over HTTP, which signs in again for it).
 		Press(KeyCode.G);
 		Pump(() => Log.Contains("FB.ShareLink: http://127.0.0.1:" + Port + "/feed/ACHIEVEMENT_ALLIN_1"));
 

@@ -74,7 +74,8 @@ public static class Battle
 		var itemSlots = new ItemSlotController[3];
 		for (int i = 0; i < 3; i++)
 		{
-			int index = i;
+			// the first slot is the melee weapon's (-1); the others show the two equipped weapons
+			int index = i - 1;
 			var slot = weaponSlots[i] = Build.Child<WeaponSlotController>(hud.gameObject, "WeaponSlot" + i, s => s.WeaponIndex = index);
 			slot.transform.localPosition = new Vector3(-7 + 2 * i, -5, 0);
 			Build.Clickable(slot.gameObject, slot.gameObject, "ActivateThis");

@@ -40,7 +40,6 @@ namespace IQServer
 				Console.Error.WriteLine("IQServer: " + e.Message);
 				return;
 			}
-			string site = aContext.Request.Url.GetLeftPart(UriPartial.Authority);
 			User user = null;
 			await SendAServ(socket, "user", new JObject { { "cmd", "welcome" }, { "scversion", 1 },
 				{ "serverdate", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") }, { "cryptkey", 0 } });
@@ -62,7 +61,7 @@ namespace IQServer
 						continue;
 					JObject message = JObject.Parse(Encoding.UTF8.GetString(text.ToArray()));
 					text.SetLength(0);
-					foreach (JObject reply in Command(message, site, ref user))
+					foreach (JObject reply in Command(message, ref user))
 						await SendAServ(socket, (string)reply["type"], (JObject)reply["data"]);
 				}
 			}
@@ -78,7 +77,7 @@ namespace IQServer
 			return aSocket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(json)), WebSocketMessageType.Text, true, CancellationToken.None);
 		}
 
-		static JObject[] Command(JObject aMessage, string aSite, ref User aUser)
+		static JObject[] Command(JObject aMessage, ref User aUser)
 		{
 			string type = (string)aMessage["type"] ?? "user";
 			var data = aMessage["data"] as JObject ?? new JObject();
@@ -86,7 +85,7 @@ namespace IQServer
 			lock (_lock)
 			{
 				if (cmd.StartsWith("iq"))
-					return new[] { IQCommand(type, cmd.StartsWith("iq_") ? cmd.Substring(3) : cmd.Substring(2), data, aSite, aUser) };
+					return new[] { IQCommand(type, cmd.StartsWith("iq_") ? cmd.Substring(3) : cmd.Substring(2), data, aUser) };
 				if (cmd == "login")
 					return Login(type, (string)data["accesstoken"], ref aUser);
 				if (aUser == null || aUser.salt == null)
@@ -132,26 +131,16 @@ namespace IQServer
 			return new[] { AServReply(aType, login), AServReply(aType, new JObject { { "cmd", "iq_user" }, { "json", UserJson(user, round) } }) };
 		}
 
-		/// <summary>"feed" is only called over the socket; it answers with pages of this server.</summary>
-		static JObject IQCommand(string aType, string aMethod, JObject aData, string aSite, User aUser)
+		static JObject IQCommand(string aType, string aMethod, JObject aData, User aUser)
 		{
 			aData.Remove("cmd");
 			try
 			{
-				if (!Methods.Contains(aMethod) && aMethod != "feed")
+				if (!Methods.Contains(aMethod))
 					throw new Refusal(UNKNOWN_METHOD, "Unknown method " + aMethod);
 				if (aMethod != "time" && aMethod != "log" && (aUser == null || aUser.salt == null))
 					throw new Refusal(SESSION_EXPIRED, "Session expired");
-				JToken json;
-				if (aMethod == "feed")
-				{
-					string context = (string)aData["context"];
-					json = new JObject { { "link", aSite + "/feed/" + Uri.EscapeDataString(context) }, { "caption", context },
-						{ "description", context }, { "picture", aSite + "/feed/" + Uri.EscapeDataString(context) + ".png" } };
-				}
-				else
-					json = Handle(aMethod, aData, aUser);
-				return AServReply(aType, new JObject { { "cmd", "iq_" + aMethod }, { "json", json } });
+				return AServReply(aType, new JObject { { "cmd", "iq_" + aMethod }, { "json", Handle(aMethod, aData, aUser) } });
 			}
 			catch (Refusal r)
 			{
@@ -161,6 +150,13 @@ namespace IQServer
 			{
 				return AServReply(aType, new JObject { { "cmd", "iq_error" }, { "json", Error(aMethod, 1002, "Malformed call: " + e.Message)["data"] } });
 			}
+		}
+
+		/// <summary>"feed" (the post the sample shares for an achievement): pages of this server named after the context.</summary>
+		static JObject Feed(JToken aData)
+		{
+			string page = _listener.Prefixes.First() + "feed/" + Uri.EscapeDataString((string)aData["context"]);
+			return new JObject { { "link", page }, { "caption", aData["context"] }, { "description", aData["context"] }, { "picture", page + ".png" } };
 		}
 
 		static JObject AServReply(string aType, JObject aData)

@@ -61,7 +61,7 @@ namespace IQServer
 
 		static readonly HashSet<string> Methods = new HashSet<string> {
 			"time", "auth", "user", "stats", "config", "countries", "cities", "scores", "score", "queue",
-			"multidata", "data", "products", "bundles", "purchase", "apprequest", "log" };
+			"multidata", "data", "products", "bundles", "purchase", "apprequest", "log", "feed" };
 
 		static readonly object _lock = new object();
 		static readonly List<User> _users = new List<User>();
@@ -356,6 +356,8 @@ namespace IQServer
 					return new JObject { { "message", context }, { "title", context }, { "data", context },
 						{ "to", to }, { "filters", to.Count == 0 ? new JArray("app_non_users") : new JArray() } };
 				}
+				case "feed":
+					return Feed(aData);
 				case "log":
 					Logs.Add(new JObject { { "user", aUser?.id }, { "message", aData?["message"] }, { "type", aData?["type"] }, { "data", aData?["data"] } });
 					return new JObject();

@@ -1,0 +1,82 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using BriraVel;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The game started as the host starts it (its scene builders and prefab table, the server
+/// stand-in in this process, a fresh save folder), run to the lobby, then driven by the host's
+/// commands. Keeping the save folder lets a second game load what the first one saved.
+/// </summary>
+public sealed class MetaGame : IDisposable
+{
+	public readonly Commands Host = new Commands(false) { Out = new StringWriter() };
+	public readonly string Save;
+	readonly IDisposable _server;
+	readonly bool _keepSave;
+
+	public MetaGame(string save = null)
+	{
+		_keepSave = save != null;
+		Save = save ?? Path.Combine(Path.GetTempPath(), "MetaGame-" + Guid.NewGuid().ToString("N"));
+		EngineHost.Reset();
+		var settings = new HostSettings { Save = Save };
+		_server = HostSettings.StartServer(out settings.Api);
+		settings.Apply();
+		Scenes.RegisterAll();
+		Prefabs.RegisterAll();
+		SceneManager.LoadScene(Scenes.First);
+		Assert.True(Until(() => InScene("Meta")), "the lobby did not load");
+		// The lobby's Start waits a frame, and the popup panel takes its Instance in Start.
+		Host.Wait(0.5f);
+	}
+
+	public static bool InScene(string name)
+	{
+		return SceneManager.GetActiveScene().name == name && PopUpGUIController.Instance != null;
+	}
+
+	/// <summary>Runs the command lines; returns what the last "screen" showed.</summary>
+	public string Run(params string[] lines)
+	{
+		string screen = null;
+		foreach (string line in lines)
+		{
+			if (line == "screen")
+				screen = Commands.Screen();
+			else
+				Host.Run(line);
+		}
+		return screen;
+	}
+
+	public string OpenPopup
+	{
+		get { return Commands.Screen().Split('\n')[1].Substring("popup: ".Length).Trim(); }
+	}
+
+	/// <summary>Frames paced to the wall clock, for answers that come from other threads.</summary>
+	public bool Until(Func<bool> done, float seconds = 30f)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < seconds && !EngineHost.QuitRequested)
+		{
+			Host.Frame();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	public void Dispose()
+	{
+		_server.Dispose();
+		Profile.ReloadGame();
+		EngineHost.Reset();
+		if (!_keepSave && Directory.Exists(Save))
+			Directory.Delete(Save, true);
+	}
+}
