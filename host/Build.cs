@@ -2,12 +2,13 @@
 // fields hold what a scene file would give them (empty arrays/lists/strings, serializable classes,
 // and blank child objects for the art and UI references).
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
+
+// [Serializable] and [NonSerialized] are what Unity's serializer reads.
+#pragma warning disable SYSLIB0050
 
 public static class Build
 {
@@ -69,10 +70,14 @@ public static class Build
 		Component c = go.GetComponent(type);
 		if (c == null || c.GetType() != type)
 			c = go.AddComponent(type);
-		Defaults(c, 0);
+		// the engine's and plug-ins' own components keep their defaults
+		bool game = c.GetType().Assembly != typeof(GameObject).Assembly;
+		if (game)
+			Defaults(c, 0);
 		if (set != null)
 			set(c);
-		Leaves(c);
+		if (game)
+			Leaves(c);
 		if ((c is tk2dBaseSprite || c is tk2dTextMesh) && go.GetComponent<Renderer>() == null)
 			go.AddComponent<Renderer>();
 		// a toggle's knob is a sprite dragged through its UI item
@@ -113,11 +118,6 @@ public static class Build
 		return item;
 	}
 
-	public static tk2dTextMesh Text(GameObject parent, string name, string text = "")
-	{
-		return Child<tk2dTextMesh>(parent, name, t => t.text = text);
-	}
-
 	// ---- serialized field defaults ----
 
 	static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
@@ -130,7 +130,7 @@ public static class Build
 		var list = new List<FieldInfo>();
 		for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType) &&
+				if (!f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !typeof(Delegate).IsAssignableFrom(f.FieldType) &&
 					(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
 					list.Add(f);
 		_fields[type] = fields = list.ToArray();
@@ -168,7 +168,7 @@ public static class Build
 
 	static bool IsSerializableClass(Type t)
 	{
-		return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) &&
+		return t.IsClass && !t.IsAbstract && (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Object).IsAssignableFrom(t) &&
 			!(t.Namespace ?? "").StartsWith("System") && !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null;
 	}
 

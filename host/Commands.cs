@@ -140,12 +140,15 @@ public class Commands
 			open = string.Join(", ", popups.ContentRoot.GetChildren().Where(g => g.activeSelf).Select(g => g.name));
 		s.AppendLine("popup: " + open);
 
+		// the popup panel's own title and close button count only while a popup is open
+		Transform closed = popups != null && !popups.IsOpen ? popups.transform : null;
+
 		s.AppendLine("texts:");
 		foreach (var t in Object.FindObjectsOfType<tk2dTextMesh>())
-			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text) && !Under(t, closed))
 				s.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
 
-		var items = Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.isActiveAndEnabled).ToArray();
+		var items = Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.isActiveAndEnabled && !Under(i, closed)).ToArray();
 		// a name several items share is given with its parent's
 		var buttons = items.Select(i => items.Count(o => o.name == i.name) > 1 ? Path(i) : i.name);
 		s.AppendLine("buttons: " + string.Join(", ", buttons));
@@ -154,6 +157,14 @@ public class Commands
 		Positions(s, "bees", Object.FindObjectsOfType<BeeController>());
 		Positions(s, "items", Object.FindObjectsOfType<ItemBase>());
 		return s.ToString();
+	}
+
+	static bool Under(Component c, Transform root)
+	{
+		for (Transform t = c.transform; root != null && t != null; t = t.parent)
+			if (t == root)
+				return true;
+		return false;
 	}
 
 	static string Path(Component c)

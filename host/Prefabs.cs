@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public static class Layers
 {
@@ -57,23 +56,23 @@ public static class Prefabs
 		Build.Add<tk2dSprite>(go);
 	}
 
-	static T Circle<T>(GameObject go, float radius, bool trigger) where T : Component
+	static void Circle(GameObject go, float radius, bool trigger)
 	{
 		var c = go.GetComponent<CircleCollider2D>() ?? go.AddComponent<CircleCollider2D>();
 		c.radius = radius;
 		c.isTrigger = trigger;
-		return go.GetComponent<T>();
 	}
 
-	static void Fly<T>(string path, string flyType) where T : FlyBase
+	static void Fly(string path, string flyType, Type type)
 	{
 		P(path, go =>
 		{
 			Sprite(go, Layers.Fly);
-			Circle<Collider2D>(go, 0.5f, true);
+			Circle(go, 0.5f, true);
 			Build.Add<AIWanderer>(go);
-			Build.Add<T>(go, f =>
+			Build.Add(go, type, c =>
 			{
+				var f = (FlyBase)c;
 				f.FlyType = flyType;
 				f.CorpseHitMask = Layers.Mask(Layers.Fly);
 				f.CorpseHitSphereRadius = 1f;
@@ -114,7 +113,7 @@ public static class Prefabs
 		{
 			Sprite(go, Layers.Item);
 			Build.Add<T>(go);
-			Circle<Collider2D>(go, 0.6f, true);
+			Circle(go, 0.6f, true);
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
 		});
 	}
@@ -126,7 +125,7 @@ public static class Prefabs
 			Sprite(go, Layers.Item);
 			Build.Add<T>(go);
 			parts(go);
-			Circle<Collider2D>(go, 1f, true);
+			Circle(go, 1f, true);
 			Build.Add<PoolAnchor>(go);
 		});
 	}
@@ -136,7 +135,7 @@ public static class Prefabs
 		P("Battle/Bee_" + level, go =>
 		{
 			Sprite(go, Layers.Bee);
-			Circle<Collider2D>(go, 0.6f, true);
+			Circle(go, 0.6f, false); // solid: bees and their own shots meet no trigger of each other, as the layer matrix keeps them apart
 			Build.Add<BeeController>(go, b =>
 			{
 				b.Level = level;
@@ -170,7 +169,7 @@ public static class Prefabs
 		{
 			Sprite(go, Layers.BeeProjectile);
 			Build.Add<BeeWeaponBullet>(go, b => b.IsAbility = ability);
-			Circle<Collider2D>(go, 0.2f, true);
+			Circle(go, 0.2f, false); // solid, see Bee
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
 		});
 	}
@@ -179,30 +178,36 @@ public static class Prefabs
 	{
 		P(path, go =>
 		{
-			Sprite(go, Layers.Projectile);
+			Sprite(go, ShotLayer(targetLayer));
 			Build.Add<ProjectileMissile>(go);
 			Build.Add<AIExploder>(go, e =>
 			{
 				e.Range = 1.5f;
 				e.TargetMask = Layers.Mask(targetLayer);
 			});
-			Circle<Collider2D>(go, 0.3f, true);
+			Circle(go, 0.3f, true);
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
 		});
+	}
+
+	/// <summary>The bees' shots fly on their own layer; the flies' are the projectiles bees dodge and shoot.</summary>
+	static int ShotLayer(int targetLayer)
+	{
+		return targetLayer == Layers.Fly ? Layers.BeeProjectile : Layers.Projectile;
 	}
 
 	static void Grenade(string path, int targetLayer)
 	{
 		P(path, go =>
 		{
-			Sprite(go, Layers.Projectile);
+			Sprite(go, ShotLayer(targetLayer));
 			Build.Add<ProjectileGrenade>(go, g => g.CollisionMask = Layers.Mask(targetLayer));
 			Build.Add<AIExploder>(go, e =>
 			{
 				e.Range = 2f;
 				e.TargetMask = Layers.Mask(targetLayer);
 			});
-			Circle<Collider2D>(go, 0.3f, true);
+			Circle(go, 0.3f, true);
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
 		});
 	}
@@ -252,6 +257,8 @@ public static class Prefabs
 				t.PlayOnEnable = true;
 				t.TweenTime = 1f;
 			});
+			Build.Add<TransformFollower>(go).TargetTransform = null;
+			Build.Child(go, "HighlightRoot");
 			Build.Add<PoolAnchor>(go);
 		});
 		P("FX/GasFlyCloud", go =>
@@ -309,7 +316,7 @@ public static class Prefabs
 			Sprite(go, Layers.BeeProjectile);
 			Build.Add<RainbowBlastProjectile>(go);
 			Build.Add<SpriteScaler>(go);
-			Circle<Collider2D>(go, 0.4f, true);
+			Circle(go, 0.4f, false); // solid, see Bee
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
 		});
 		Missile("Battle/BeeWeapons/Missile", Layers.Fly);
@@ -341,11 +348,12 @@ public static class Prefabs
 			}));
 		P("Battle/Modes/WeeklyChallenge/WeeklyChallengeWaveAnnouncement", go =>
 		{
-			Build.Add<WeeklyChallengeWaveAnnouncement>(go, a =>
+			var announcement = Build.Add<WeeklyChallengeWaveAnnouncement>(go, a =>
 			{
 				a.Duration = 2f;
 				a.DurationNextWave = 2f;
 			});
+			Build.Button(announcement.CheckpointReachedRoot, "CheckpointButton", go, "OnClick_Checkpoint");
 			Build.Add<PoolAnchor>(go);
 		});
 		P("Battle/Modes/WeeklyChallenge/IQPlayerAnnouncement", go =>
@@ -356,12 +364,7 @@ public static class Prefabs
 
 		// enemies
 		foreach (var fly in _flies)
-		{
-			string path = BriraVel.DataManager.GetBattleFlyPrefab(fly.Key);
-			var make = typeof(Prefabs).GetMethod("Fly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-				.MakeGenericMethod(fly.Value);
-			make.Invoke(null, new object[] { path, fly.Key });
-		}
+			Fly(BriraVel.DataManager.GetBattleFlyPrefab(fly.Key), fly.Key, fly.Value);
 		P("Enemies/FlyPiece", go =>
 		{
 			Build.Add<Particle>(go, p => p.Sprite = Build.Add<tk2dSprite>(go));
@@ -382,7 +385,7 @@ public static class Prefabs
 		P("Enemies/Projectiles/Bomb", go =>
 		{
 			Sprite(go, Layers.Projectile);
-			Circle<Collider2D>(go, 0.4f, true);
+			Circle(go, 0.4f, true);
 			Build.Add<ProjectileBomb>(go, b => b.ExplodeTimer = 3f);
 			Build.Add<Health>(go);
 			Build.Add<AIExploder>(go, e => { e.Range = 2f; e.TargetMask = Layers.Mask(Layers.Bee); });
@@ -393,7 +396,7 @@ public static class Prefabs
 		{
 			Sprite(go, Layers.Projectile);
 			Build.Add<ProjectileFlyDiver>(go, p => p.Damage = 1);
-			Circle<Collider2D>(go, 0.3f, true);
+			Circle(go, 0.3f, true);
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
 		});
 
@@ -453,5 +456,6 @@ public static class Prefabs
 		});
 		for (int i = 1; i <= 5; i++)
 			EngineHost.RegisterResource("ImaginaryFriends/fly_general_" + i, () => new Texture2D(64, 64));
+		BattlePrefabsB.RegisterAll();
 	}
 }

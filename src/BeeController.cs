@@ -516,7 +516,7 @@ public class BeeController : BeeBase {
         }
 
 
-        return true;
+        return didWhip;
     }
 
 

@@ -248,7 +248,7 @@ public class Health : MonoBehaviour
         hit += Maximum * OverkillTreshold * 2.0f;
       }
 
-      Hurt(hit, null, null, DamageType.GOD);
+      Hurt(hit, null, null, DamageType.GOD, 0f);
     }
   }
 }

@@ -31,13 +31,22 @@ public class LoadingScreen : MonoBehaviour
 		IQ.ConnectionChecker.OnLoad();
 		DataManager.LoadData();
 		Profile.LoadProfile();
-		IQLogic.GetInstance().Init(PlayerPrefsPlus.GetBool("BRIRAVEL::YESPLEASECONNECTOFB", false));
 		TimeManager.StartSyncing();
 		FreeBoosterManager.GetInstance().Init();
 		Advertisement.Init();
 		SocialPlatform.Authenticate();
 
-		while (!Profile.Loaded || __DO_NOT_TOUCH_BLOCK)
+		while (!Profile.Loaded)
+		{
+			yield return 0;
+		}
+
+		// Signing in reads the profile (the first-connect reward, the saved wave), so it starts
+		// only now; a sign-in started here holds the lobby back until it is done.
+		IQLogic.GetInstance().Init(PlayerPrefsPlus.GetBool("BRIRAVEL::YESPLEASECONNECTOFB", false));
+		yield return 0;
+
+		while (__DO_NOT_TOUCH_BLOCK)
 		{
 			yield return 0;
 		}

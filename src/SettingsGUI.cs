@@ -69,12 +69,16 @@ public class SettingsGUI : MonoBehaviour
     {
         Profile.GetOptions().MusicEnabled = isEnabled;
         Profile.ApplyOptions();
+        // Mend: the switch was not saved, so a restart turned it back on.
+        Profile.GetInstance().SaveProfile(false, true, false, false);
     }
 
     public void OnSoundsToggle(bool isEnabled)
     {
         Profile.GetOptions().AudioFXEnabled = isEnabled;
         Profile.ApplyOptions();
+        // Mend: the switch was not saved, so a restart turned it back on.
+        Profile.GetInstance().SaveProfile(false, true, false, false);
     }
 
     public void OnClick_LanguageSelect()

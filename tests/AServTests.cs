@@ -98,6 +98,7 @@ public class AServTests : IDisposable
 	[Fact]
 	public void LoginWithoutTokenIsRefused()
 	{
+		Facebook.Unity.FB.LogOut();
 		var front = new IQFrontAServ();
 		bool? result = null;
 		front.authenticationModel.AuthenticatedEvent += a => result = a;

@@ -53,17 +53,57 @@ public class BattleBGame : IDisposable
 	public static GameController Game { get { return GameController.Instance; } }
 
 	/// <summary>Loads the Battle scene; with tutorial false the first-battle lesson counts as shown.</summary>
-	public void Battle(bool tutorial = false, bool start = true)
+	public void Battle(bool tutorial = false, bool start = true, bool flyIntro = false, bool weaponDock = false)
 	{
+		var introduced = Profile.GetCommonData().IntroducedFlies;
+		introduced.Clear();
+		if (!flyIntro)
+			introduced.AddRange(DataManager.GetFlyData().Keys);
 		PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::BATTLE", tutorial);
-		PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::WEAPONDOCK", false);
+		PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::WEAPONDOCK", weaponDock);
+		EngineHost.Exceptions.Clear();
+		BriraVelSystem.BBProgress = 0;
+		GameController old = Game;
 		SceneManager.LoadScene("Battle");
-		Until(() => Game != null && Game.IsInitialized);
+		Until(() => Game != null && Game != old && Game.IsInitialized);
 		if (start && !tutorial)
 		{
 			Assert.True(new Commands(false) { Out = TextWriter.Null }.Tap("PlayButton"));
 			Until(() => Game.GameState == GameController.State.RUNNING && Game.WCController.WaveIndex >= 0 && !Game.FlySpawner.Paused && Game.Player.RealBeeCount > 0);
 		}
+	}
+
+	/// <summary>Clears the wave's queue and the flies on screen, then spawns one fly of that type at (x, y).</summary>
+	public static FlyBase Fly(string id, float x, float y)
+	{
+		FlySpawner spawner = Game.FlySpawner;
+		spawner.ClearQueue();
+		FlyBase fly = spawner.Spawn(new LevelData.FlyData { ID = id });
+		fly.transform.position = new Vector3(x, y, 0);
+		return fly;
+	}
+
+	public static void Frames(float seconds)
+	{
+		EngineHost.Run(seconds);
+	}
+
+	public static void Key(KeyCode key)
+	{
+		Input.HostKey(key);
+		EngineHost.Frame();
+		EngineHost.Frame();
+	}
+
+	public static bool PopupOpen(string id)
+	{
+		return Commands.Screen().Contains("popup: " + id);
+	}
+
+	/// <summary>The host's touch: press at world point (x, y) and release.</summary>
+	public static void Touch(float x, float y)
+	{
+		new Commands(false) { Out = TextWriter.Null }.Touch(new[] { x, y });
 	}
 
 	public static bool Tap(string name)
@@ -83,8 +123,8 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		_game = game;
 	}
 
-	// Job 11: Escape pauses (time stops, the pause popup opens), Resume runs again; the sound
-	// toggle writes the option; Exit goes to the lobby.
+	// Job 11: Escape pauses (time stops, the pause popup opens); the sound toggle writes the
+	// option; Resume runs again; Restart reloads the battle; Exit goes to the lobby.
 	[Fact]
 	public void PauseResumeAndExit()
 	{
@@ -95,5 +135,215 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Assert.Equal(GameController.State.PAUSED, Game.GameState);
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains("popup: pause", Commands.Screen());
+		bool sound = Profile.GetOptions().AudioFXEnabled;
+		Assert.True(BattleBGame.Tap("SoundToggle/ToggleItem"));
+		Assert.Equal(!sound, Profile.GetOptions().AudioFXEnabled);
+
+		Assert.True(BattleBGame.Tap("ResumeButton"));
+		EngineHost.Frame();
+		Assert.Equal(GameController.State.RUNNING, Game.GameState);
+		Assert.Equal(1, Time.timeScale);
+
+		Assert.True(BattleBGame.Tap("PauseButton"));
+		Assert.Equal(GameController.State.PAUSED, Game.GameState);
+		GameController old = Game;
+		Assert.True(BattleBGame.Tap("RestartButton"));
+		BattleBGame.Until(() => Game != null && Game != old && Game.IsInitialized);
+		Assert.Equal(GameController.State.SETUP, Game.GameState);
+
+		Assert.True(BattleBGame.Tap("PlayButton"));
+		BattleBGame.Until(() => Game.GameState == GameController.State.RUNNING);
+		Assert.True(BattleBGame.Tap("PauseButton"));
+		Assert.True(BattleBGame.Tap("ExitButton"));
+		BattleBGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
+	}
+
+	// Job 8: a fly touching a bee hurts it; a killed fly scores through the combo, leaves a splat,
+	// and its falling corpse kills the fly below it (a drop kill).
+	[Fact]
+	public void FlyHurtsABeeAndItsCorpseKillsTheFlyBelow()
+	{
+		_game.Battle();
+		BeeBase bee = Game.Player.Bees[0];
+		int beeHealth = bee.Health.Value;
+		BattleBGame.Fly("fly_soldier", bee.transform.position.x, bee.transform.position.y);
+		EngineHost.Frame();
+		Assert.InRange(bee.Health.Value, beeHealth - 6, beeHealth - 4);
+
+		FlyBase top = BattleBGame.Fly("fly_sergeant", 8, 3);
+		FlyBase below = BattleBGame.Fly("fly_parasite", 8, 2);
+		below.BurstVelocity = Vector2.zero;
+		int score = Game.Player.Score;
+		int kills = Game.FlySpawner.KillCount;
+		top.Health.Kill();
+		Assert.Equal(score + 20, Game.Player.Score);
+		BattleBGame.Frames(1);
+		Assert.False(below.Health.IsAlive);
+		Assert.Equal(1, Game.Stats.FlyDropKills);
+		Assert.True(Game.FlySpawner.KillCount >= kills + 2);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Job 9: thirty quick kills make a multi-kill; when the combo times out its reward is added
+	// and the kill announcement shows it; announcements queue. The HUD follows: bee ammo bar, bee
+	// pool count, wave bar.
+	[Fact]
+	public void ComboExpiresIntoAKillAnnouncement()
+	{
+		_game.Battle();
+		int score = Game.Player.Score;
+		for (int i = 0; i < 30; i++)
+			BattleBGame.Fly("fly_soldier", 8, 0).Health.Kill();
+		BattleBGame.Fly("fly_weed", 10, 4);
+		Assert.Equal(score + 300, Game.Player.Score);
+		BattleBGame.Frames(2);
+		var announcement = UnityEngine.Object.FindObjectsOfType<KillAnnouncementController>().Single(a => a.gameObject.activeInHierarchy);
+		Assert.Equal("50", announcement.Value.text);
+		Assert.True(Game.Player.Score >= score + 350);
+
+		var bee = (BeeController)Game.Player.Bees[0];
+		Assert.Equal(bee.GetComponentInChildren<BeeWeaponBase>().AmmoFactor, bee.AmmoBar.Foreground.ClipRect.height, 1);
+		Assert.Equal(Game.Player.BeePoolSize.ToString(), UnityEngine.Object.FindObjectOfType<BeePoolIndicatorController>().CountText.text);
+		Assert.True(Game.WCController.BottomBar.BarFillerSprite.ClipRect.width > 0);
+
+		Game.Announcer.Announce("first");
+		Game.Announcer.Announce("second");
+		EngineHost.Frame();
+		Assert.Equal("first", Game.Announcer.TextAnnouncement.text);
+		Assert.True(Game.Announcer.Root.activeSelf);
+		BattleBGame.Frames(0.6f);
+		Assert.Equal("second", Game.Announcer.TextAnnouncement.text);
+	}
+
+	// Job 10: the meter fills over time, the launch button shows with an announcement; launched,
+	// Beemania gives bee weapons full ammo and doubles the scroll speed, then stops.
+	[Fact]
+	public void BeemaniaFillsActivatesAndStops()
+	{
+		_game.Battle();
+		BriraVelSystem.BBProgress = 0.99f;
+		BattleBGame.Until(() => BriraVelSystem.BBState == BriraVelSystem.State.AVAILABLE, seconds: 2);
+		BattleBGame.Frames(0.1f);
+		Assert.Equal(Localizator.GetValueByKey("battle_announce_briravel_available"), Game.Announcer.TextAnnouncement.text);
+		float speed = Game.ForegroundVelocity;
+
+		Assert.True(BattleBGame.Tap("LaunchBBButton"));
+		Assert.True(BriraVelSystem.BBActive);
+		Assert.Equal(1, Game.Stats.BriraVelesUsed);
+		Assert.Equal(2 * speed, Game.ForegroundVelocity, 3);
+		BattleBGame.Frames(1);
+		Assert.All(Game.Player.Bees, b => Assert.Equal(1f, ((BeeController)b).GetComponentInChildren<BeeWeaponBase>().AmmoFactor));
+
+		BattleBGame.Until(() => !BriraVelSystem.BBActive, seconds: 15);
+		Assert.Equal(BriraVelSystem.State.UNAVAILABLE, BriraVelSystem.BBState);
+		Assert.Equal(speed, Game.ForegroundVelocity, 3);
+	}
+
+	// Job 12: out of bees the rescue popup stops the game; a continue for crystals brings three
+	// bees back, a video continue too; quitting ends the battle.
+	[Fact]
+	public void RescueForCrystalsThenVideoThenQuit()
+	{
+		_game.Battle();
+		Profile.GetInventory().AddCurrency(10, true);
+		int crystals = Profile.GetInventory().Crystal;
+
+		BattleBGame.Key(KeyCode.O);
+		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 3);
+		Assert.Equal(GameController.State.STOPPED, Game.GameState);
+		BattleBGame.Frames(0.1f);
+		Assert.True(BattleBGame.Tap("VideoRescueButton"));
+		Assert.Equal(GameController.State.RUNNING, Game.GameState);
+		BattleBGame.Until(() => Game.Player.RealBeeCount == 3, seconds: 10);
+
+		BattleBGame.Key(KeyCode.O);
+		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 3);
+		BattleBGame.Frames(0.1f);
+		Assert.True(BattleBGame.Tap("RescueButton"));
+		Assert.Equal(crystals - 10, Profile.GetInventory().Crystal);
+		Assert.Equal(GameController.State.RUNNING, Game.GameState);
+
+		BattleBGame.Key(KeyCode.O);
+		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 3);
+		BattleBGame.Frames(0.1f);
+		Assert.False(BattleBGame.Tap("VideoRescueButton"));
+		Assert.True(BattleBGame.Tap("RescueQuitButton"));
+		EngineHost.Frame();
+		Assert.True(Game.HasFinished);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Job 13: the end screen shows the score and honey; the profile records the battle and the
+	// record; the honey video doubles the honey; Continue goes to the lobby.
+	[Fact]
+	public void EndShowsTheResultAndDoublesHoney()
+	{
+		_game.Battle();
+		Game.Player.AddHoney(30);
+		int honey = Profile.GetInventory().Honey;
+		int battles = Profile.GetAchievements().GetAchievement("BattleNoCasualties").Progress;
+		Game.Player.AddScore(WeeklyChallengeHelper.GetCurrentScore() + 100);
+		Game.WCController.Quit();
+		EngineHost.Frame();
+		Assert.True(Game.HasFinished);
+		Assert.True(Game.IsNewRecord);
+		BattleBGame.Frames(2);
+		string screen = Commands.Screen();
+		Assert.Contains("Score: " + Game.Stats.Score, screen);
+		Assert.Contains("HoneyReward: 30", screen);
+		Assert.Equal(Game.Stats.Score, WeeklyChallengeHelper.GetSavedScoreForWave(Game.Stats.CurrentWave));
+		Assert.Equal(battles + 1, Profile.GetAchievements().GetAchievement("BattleNoCasualties").Progress);
+
+		Assert.True(BattleBGame.Tap("AdButtonDoubleHoney"));
+		Assert.Equal(honey + 30, Profile.GetInventory().Honey);
+		Assert.True(BattleBGame.Tap("ContinueButton"));
+		BattleBGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
+	}
+
+	// Job 14: a fly type met for the first time stops the battle under its introduction until a
+	// tap. The first battle is the lesson: time stops until the player taps the first fly, then
+	// the automatic weapon's slot is shown and eight flies come. (The lesson is left unfinished,
+	// so it comes last.)
+	[Fact]
+	public void FlyIntroductionAndTutorial()
+	{
+		_game.Battle(flyIntro: true);
+		BattleBGame.Until(() => Game.GameState == GameController.State.FLYINTRO, seconds: 20);
+		Assert.Contains("FlyName: ", Commands.Screen());
+		BattleBGame.Frames(1);
+		BattleBGame.Touch(0, 0);
+		BattleBGame.Frames(0.2f);
+		Assert.Equal(GameController.State.RUNNING, Game.GameState);
+
+		_game.Battle(tutorial: true);
+		Assert.Equal(GameController.State.RUNNING, Game.GameState);
+		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount == 1 && Time.timeScale < 0.05f, seconds: 10);
+		Assert.True(BattleTutorialIntro.Running);
+		Vector3 fly = UnityEngine.Object.FindObjectOfType<FlyBase>().transform.position;
+		BattleBGame.Touch(fly.x, fly.y);
+		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount == 0, seconds: 3);
+		BattleBGame.Frames(1.5f);
+		Assert.True(BattleBGame.Tap("WeaponSlot1"));
+		Assert.Equal(WeaponType.AUTOMATIC, Game.Player.WeaponController.CurrentWeapon.Stats.GetWeaponType());
+		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount == 8, seconds: 3);
+	}
+
+	// Job 14: the setup screen's weapon-dock lesson takes taps on each pointed slot in turn and
+	// equips three boosters and two weapons.
+	[Fact]
+	public void WeaponDockTutorialEquipsEachSlot()
+	{
+		_game.Battle(start: false, weaponDock: true);
+		BattleBGame.Frames(1.2f);
+		Assert.False(tk2dUIManager.Instance.InputEnabled);
+		foreach (var p in new[] { new Vector2(-6.5f, -4), new Vector2(-4.5f, -4), new Vector2(-2, -4), new Vector2(-4.5f, 0), new Vector2(-2, 0) })
+			BattleBGame.Touch(p.x, p.y);
+		BattleBGame.Frames(0.2f);
+		var inv = Profile.GetInventory();
+		Assert.Equal(new[] { UsableItemType.EXPLOSIVE_BARREL, UsableItemType.SCYTHE_WHEEL, UsableItemType.WRECKING_BALL }, inv.EquippedItems);
+		Assert.Equal(WeaponType.AUTOMATIC, inv.EquippedWeapons[0]);
+		Assert.Equal(WeaponType.PENETRATING, inv.EquippedWeapons[1]);
+		Assert.True(tk2dUIManager.Instance.InputEnabled);
+		Assert.False(WeeklyChallengeHelper.ShouldShowWeaponDockTutorial());
 	}
 }

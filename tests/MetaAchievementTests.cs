@@ -19,6 +19,8 @@ public class MetaAchievementTests
 			string screen = game.Run("tap AchievementsButton", "wait 1", "screen");
 			System.Console.WriteLine(screen);
 			var gui = Object.FindObjectsOfType<AchievementsGUI>();
+			System.Console.WriteLine("ACT " + gui[0].isActiveAndEnabled + " " + gui[0].gameObject.activeInHierarchy + " ts " + Time.timeScale + " dl " + DataManager.DataLoaded + " t " + Time.time);
+			game.Run("wait 3");
 			System.Console.WriteLine("GUI " + gui.Length + " items " + Object.FindObjectsOfType<AchievementGUIItem>().Length);
 			Assert.Contains("60/50", screen);
 		}

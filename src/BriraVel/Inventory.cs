@@ -14,10 +14,18 @@ namespace BriraVel
         public delegate void CurrencyChangedAction(bool isCrystal);
         public static CurrencyChangedAction OnCurrencyChanged;
 
+        // Mend: a readonly field is not read back from a save unless marked, so the equipment was
+        // lost on restart.
+        [Newtonsoft.Json.JsonProperty]
         public readonly WeaponType[] EquippedWeapons = new WeaponType[2];
+        [Newtonsoft.Json.JsonProperty]
         public readonly UsableItemType[] EquippedItems = new UsableItemType[3];
 
+        // Mend: saves omit values equal to the default, so a balance of 0 was left out and loaded
+        // back as the starting amount. No balance is -1, so every balance is written.
+        [System.ComponentModel.DefaultValue(-1)]
         public int Honey;
+        [System.ComponentModel.DefaultValue(-1)]
         public int Crystal;
         public Dictionary<UsableItemType, int> Items;
 

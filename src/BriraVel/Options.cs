@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using UnityEngine;
 using DarkTonic.MasterAudio;
 
@@ -6,7 +7,11 @@ namespace BriraVel
     public class Options
     {
         public LanguageData CurrentLanguageData;
+        // Mend: saves omit default values, so without these an off switch was left out and loaded
+        // back as on.
+        [DefaultValue(true)]
         public bool AudioFXEnabled = true;
+        [DefaultValue(true)]
         public bool MusicEnabled = true;
 
         public void UpdateLanguage()

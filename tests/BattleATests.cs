@@ -1,0 +1,312 @@
+using System;
+using System.Linq;
+using BriraVel;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>
+/// A battle reached as a returning player reaches it: the host's game booted to the lobby, the
+/// first-battle lessons already seen, Play tapped; the setup screen is then driven by the host's
+/// commands.
+/// </summary>
+public sealed class BattleGame : IDisposable
+{
+	public readonly MetaGame Game = new MetaGame();
+
+	public BattleGame(bool start = true)
+	{
+		WeeklyChallengeHelper.MarkShownBattleTutorial();
+		WeeklyChallengeHelper.MarkShownWeaponDockTutorial();
+		// every fly already met, so no introduction stops the battle
+		Profile.GetCommonData().IntroducedFlies.AddRange(DataManager.GetFlyData().Keys);
+		Game.Run("tap PlayButton");
+		Assert.True(Game.Until(() => MetaGame.InScene("Battle") && GC != null && GC.IsInitialized), "the battle did not load");
+		if (start)
+		{
+			Game.Run("tap PlayButton", "wait 0.2");
+			Assert.Equal(GameController.State.RUNNING, GC.GameState);
+		}
+	}
+
+	public static GameController GC { get { return GameController.Instance; } }
+
+	public string Run(params string[] lines) { return Game.Run(lines); }
+
+	public void Dispose() { Game.Dispose(); }
+}
+
+[Collection("Engine")]
+public class BattleATests
+{
+	static GameController GC { get { return GameController.Instance; } }
+	static PlayerCore Player { get { return GC.Player; } }
+
+	static string Touch(float x, float y, float? x2 = null, float? y2 = null, float hold = 0)
+	{
+		var c = System.Globalization.CultureInfo.InvariantCulture;
+		string line = string.Format(c, "touch {0} {1}", x, y);
+		if (x2.HasValue)
+			line += string.Format(c, " {0} {1}", x2, y2);
+		return line + string.Format(c, " {0}", hold);
+	}
+
+	static bool RunFor(BattleGame b, float seconds, Func<bool> done)
+	{
+		for (float t = 0; t < seconds && !done(); t += EngineHost.FrameStep)
+			b.Game.Host.Frame();
+		return done();
+	}
+
+	static FlyBase SpawnFly(float x, float y, string type = "fly_soldier")
+	{
+		return GC.FlySpawner.Spawn(DataManager.GetBattleFlyPrefab(type), new Vector3(x, y, 0));
+	}
+
+	// Job 1: the setup screen equips a weapon from the dock, Play fills the empty slots and starts.
+	[Fact]
+	public void SetupEquipsAutoFillsAndStarts()
+	{
+		using (var b = new BattleGame(false))
+		{
+			Assert.Equal(GameController.State.SETUP, GC.GameState);
+			var inv = Profile.GetInventory();
+			int started = Profile.GetAchievements().MetaStats.BattlesStarted;
+			b.Run("tap WeaponDockSlot1", "tap BoosterSlot0", "wait 0.2");
+			Assert.Equal(WeaponType.AUTOMATIC, inv.EquippedWeapons[0]);
+			Assert.Equal(UsableItemType.EXPLOSIVE_BARREL, inv.EquippedItems[0]);
+
+			string screen = b.Run("tap PlayButton", "wait 0.5", "screen");
+			Assert.Equal(GameController.State.RUNNING, GC.GameState);
+			Assert.Equal(started + 1, Profile.GetAchievements().MetaStats.BattlesStarted);
+			Assert.NotEqual(WeaponType.NONE, inv.EquippedWeapons[1]);
+			Assert.DoesNotContain(UsableItemType.NONE, inv.EquippedItems);
+			// the HUD's three item slots took the filled boosters
+			Assert.Equal(3, screen.Split('\n').Count(l => l.Trim().StartsWith("TextCount: ")));
+		}
+	}
+
+	// Job 1: with a checkpoint reached, Play offers the wave choice; the checkpoint starts there
+	// with the score saved before it, and its wave comes from the generator (no level file).
+	[Fact]
+	public void CheckpointChoiceStartsAtTheSavedWave()
+	{
+		using (var b = new BattleGame(false))
+		{
+			WeeklyChallengeHelper.SetWaveScore(4, 300);
+			WeeklyChallengeHelper.SetWaveScore(6, 500);
+			b.Run("tap PlayButton", "wait 0.2");
+			Assert.Contains("weekly_challenge_wave_select", b.Game.OpenPopup);
+			b.Run("tap CurrentCheckpointButton", "wait 0.5");
+			Assert.Equal(GameController.State.RUNNING, GC.GameState);
+			Assert.Equal(5, GC.WCController.WaveIndex);
+			Assert.True(Player.Score >= 300);
+			Assert.True(GC.FlySpawner.TotalFlyCount > 0);
+		}
+	}
+
+	// Job 2: the first wave's flies come from its level file; when all are dead the wave pays its
+	// honey, the score has grown and the next wave is announced.
+	[Fact]
+	public void ClearedWavePaysHoneyAndAnnouncesTheNext()
+	{
+		using (var b = new BattleGame())
+		{
+			Assert.True(RunFor(b, 3, () => GC.FlySpawner.TotalFlyCount > 0));
+			Assert.True(RunFor(b, 60, () => GC.WCController.WaveIndex == 1), "wave 1 not cleared");
+			Assert.Equal(DataManager.GetWeeklyChallengeData().GetWave(0).Reward.Honey, Player.Honey);
+			Assert.True(GC.FlySpawner.KillCount > 0);
+			Assert.True(Player.Score > 0);
+			Assert.Contains("Reward: +" + Player.Honey, b.Run("wait 0.5", "screen"));
+			Assert.Contains("NextWaveName: WAVE 2", b.Run("wait 2", "screen"));
+		}
+	}
+
+	// Job 3: each level's bee fires its weapon at a fly in range and hurts it.
+	[Fact]
+	public void EveryBeeWeaponHurtsAFlyInRange()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			for (int level = 2; level <= 6; level++)
+			{
+				Assert.Equal(3, Player.SwapBees(level));
+				b.Run("wait 0.1");
+				var bee = Player.Bees[0];
+				Assert.Equal(level, ((BeeController)bee).Level);
+				var fly = SpawnFly(0, bee.transform.position.y);
+				fly.Health.IsInvulnerable = false;
+				float full = fly.Health.Value;
+				Assert.True(RunFor(b, 4, () => !fly.Health.IsAlive || fly.Health.Value < full), "level " + level + " did not hurt the fly");
+			}
+		}
+	}
+
+	// Job 3: a bee that dies counts as lost and the next bee of the pool takes its anchor.
+	[Fact]
+	public void DeadBeeIsReplacedFromThePool()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			int pool = Player.BeePoolSize;
+			Assert.True(pool > 0);
+			var bee = Player.Bees[0];
+			bee.Health.Kill();
+			b.Run("wait 0.2");
+			Assert.Equal(1, GC.Stats.BeesLost);
+			Assert.Contains("TimerText", b.Run("screen"));
+			float respawn = DataManager.GetWeeklyChallengeData().BeeRespawnTime;
+			Assert.True(RunFor(b, respawn + 1, () => Player.RealBeeCount == 3));
+			Assert.Equal(pool - 1, Player.BeePoolSize);
+		}
+	}
+
+	// Job 4: a tap on a charged bee uses its ability: grenade, cannon, molotov, barrage,
+	// bombardment, each sending its own shots.
+	[Fact]
+	public void TappingAChargedBeeUsesItsAbility()
+	{
+		string[] shots = { "Grenade", "SniperCharge", "Molotov", "MinigunBarrage", "MissileBombardment" };
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			for (int level = 2; level <= 6; level++)
+			{
+				Player.SwapBees(level);
+				b.Run("wait 0.1", "key A");
+				var bee = Player.Bees[0];
+				int uses = GC.Stats.BeeAbilityUses;
+				Vector3 p = bee.transform.position;
+				b.Run(Touch(p.x, p.y), "wait 0.3");
+				Assert.Equal(uses + 1, GC.Stats.BeeAbilityUses);
+				string shot = shots[level - 2] + "(Clone)";
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == shot && t.gameObject.activeInHierarchy);
+			}
+		}
+	}
+
+	// Job 5: the tap weapons: melee hurts the fly under the tap; keys 2-4 switch; the automatic
+	// fires while held; the penetrating charges (zoom, slowdown) and fires on release; spent rounds
+	// come back.
+	[Fact]
+	public void TapWeaponsFireSwitchAndReload()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var wc = Player.WeaponController;
+			Assert.Equal(WeaponType.MELEE, wc.CurrentWeapon.Stats.GetWeaponType());
+			var fly = SpawnFly(2, 0);
+			float full = fly.Health.Value;
+			int rounds = wc.CurrentWeapon.RoundsInClip;
+			b.Run(Touch(fly.transform.position.x, fly.transform.position.y));
+			Assert.True(fly.Health.Value < full || !fly.Health.IsAlive);
+			Assert.Equal(rounds - 1, wc.CurrentWeapon.RoundsInClip);
+
+			b.Run("key Alpha2");
+			Assert.Equal(WeaponType.AUTOMATIC, wc.CurrentWeapon.Stats.GetWeaponType());
+			rounds = wc.CurrentWeapon.RoundsInClip;
+			b.Run(Touch(4, 2, 4, 2, 0.5f));
+			Assert.True(wc.CurrentWeapon.RoundsInClip < rounds - 1);
+			Assert.True(RunFor(b, 10, () => wc.CurrentWeapon.RoundsInClip == wc.CurrentWeapon.MaxRoundsInClip));
+
+			b.Run("key Alpha3");
+			Assert.Equal(WeaponType.PENETRATING, wc.CurrentWeapon.Stats.GetWeaponType());
+			rounds = wc.CurrentWeapon.RoundsInClip;
+			fly = SpawnFly(3, -1);
+			full = fly.Health.Value;
+			Vector3 f = fly.transform.position;
+			b.Game.Host.Touch(new[] { f.x, f.y, 1.5f });
+			Assert.Equal(rounds - 1, wc.CurrentWeapon.RoundsInClip);
+
+			b.Run("key Alpha4");
+			Assert.Equal(WeaponType.EXPLOSIVE, wc.CurrentWeapon.Stats.GetWeaponType());
+		}
+	}
+
+	static ItemBase Drop(string path, float x)
+	{
+		var item = PoolingSystem.Instance.Get<ItemBase>(path, new Vector3(x, 1, 0));
+		item.Setup(Vector3.zero);
+		return item;
+	}
+
+	static void PickUp(BattleGame b, ItemBase item)
+	{
+		Vector3 p = item.transform.position;
+		b.Run(Touch(p.x, p.y));
+	}
+
+	// Job 6: items the loot table drops fall in and a tap picks them; each kind's effect.
+	[Fact]
+	public void DroppedItemsArePickedByTapping()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			GC.ItemSpawner.AddToQueue(true, 1, 1);
+			ItemBase dropped = null;
+			Assert.True(RunFor(b, 3, () => (dropped = UnityEngine.Object.FindObjectsOfType<ItemBase>().FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null));
+			int gathered = GC.Stats.CollectableItemsGathered;
+			PickUp(b, dropped);
+			Assert.Equal(gathered + 1, GC.Stats.CollectableItemsGathered);
+
+			var bee = Player.Bees[0];
+			bee.Health.Hurt(bee.Health.Maximum / 2, null, null, DamageType.GOD);
+			float hurt = bee.Health.Value;
+			PickUp(b, Drop("Items/ItemHealthPack", 0));
+			Assert.True(bee.Health.Value > hurt);
+
+			var auto = Player.WeaponController.GetWeaponByType(WeaponType.AUTOMATIC);
+			auto.RoundsInClip = 0;
+			PickUp(b, Drop("Items/ItemAmmoCrate", 1));
+			Assert.Equal(auto.MaxRoundsInClip, auto.RoundsInClip);
+
+			var fly = SpawnFly(3, 1);
+			PickUp(b, Drop("Items/ItemBomb", 2));
+			b.Run("wait 0.1");
+			Assert.False(fly.Health.IsAlive);
+
+			PickUp(b, Drop("Items/ItemDamageBoost", 0));
+			Assert.True(Player.HasDamageBonus);
+			PickUp(b, Drop("Items/ItemLootBoost", 1));
+			Assert.True(Player.HasLootBonus);
+			int honey = Player.Honey;
+			PickUp(b, Drop("Items/ItemHoneyLoot", 2));
+			Assert.Equal(honey + 100, Player.Honey); // 50, doubled by the loot bonus
+			PickUp(b, Drop("Items/ItemSlowdown", 0));
+			Assert.True(Player.HasSlowdown);
+			Assert.Equal(gathered + 8, GC.Stats.CollectableItemsGathered);
+		}
+	}
+
+	// Job 7: each booster dragged from its slot onto the field is used there (barrel, scythe,
+	// wrecking ball) and taken from the stock; dropped back on its slot it returns.
+	[Fact]
+	public void BoostersDraggedFromTheirSlots()
+	{
+		using (var b = new BattleGame(false))
+		{
+			b.Run("tap PlayButton", "wait 0.5");
+			GC.FlySpawner.ClearQueue();
+			var inv = Profile.GetInventory();
+			for (int slot = 0; slot < 3; slot++)
+			{
+				var type = inv.EquippedItems[slot];
+				int stock = inv.GetItemCount(type);
+				var fly = SpawnFly(2, 0);
+				b.Run(Touch(3 + 2 * slot, -5, 2, 0, 0.1f));
+				Assert.Equal(stock - 1, inv.GetItemCount(type));
+				Assert.Equal(1, GC.Stats.GetItemUseCount(type));
+				Assert.True(RunFor(b, 6, () => !fly.Health.IsAlive), type + " did not kill the fly");
+			}
+			// picked up and put back: nothing used
+			var back = inv.EquippedItems[0];
+			int left = inv.GetItemCount(back);
+			b.Run(Touch(3, -5, 3, -5, 0.1f));
+			Assert.Equal(left, inv.GetItemCount(back));
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using BriraVel;
+using Xunit;
+
+[Collection("Engine")]
+public class MetaFreeBoosterTests
+{
+	// Using up a booster starts its recharge clock; the shop shows the time left and, when it
+	// runs out, gives the free boosters and saves them.
+	[Fact]
+	public void UsedUpBoosterRechargesInTheShop()
+	{
+		using (var game = new MetaGame())
+		{
+			Inventory inventory = Profile.GetInventory();
+			inventory.Items[UsableItemType.WRECKING_BALL] = 1;
+			inventory.UseItem(UsableItemType.WRECKING_BALL);
+			Assert.Equal(0, inventory.GetItemCount(UsableItemType.WRECKING_BALL));
+
+			game.Run("tap ShopButton");
+			Assert.True(game.Until(() => MetaGame.InScene("Shop")));
+			string screen = game.Run("tap BoosterShopButton", "wait 2", "screen");
+			Assert.Contains("TimerTextContainer: 9:5", screen);
+
+			float step = UnityEngine.EngineHost.FrameStep;
+			UnityEngine.EngineHost.FrameStep = 1f;
+			game.Run("wait 600");
+			UnityEngine.EngineHost.FrameStep = step;
+			int recharge = DataManager.GetItemData(UsableItemType.WRECKING_BALL).RechargeAmount;
+			Assert.Equal(recharge, inventory.GetItemCount(UsableItemType.WRECKING_BALL));
+			Assert.Contains("\"WRECKING_BALL\":" + recharge, UnityEngine.PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+		}
+	}
+}
