@@ -107,12 +107,14 @@ public static class Prefabs
 		}
 	}
 
-	static void Item<T>(string path) where T : ItemBase
+	static void Item<T>(string path, Action<GameObject> more = null) where T : ItemBase
 	{
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
 			Build.Add<T>(go);
+			if (more != null)
+				more(go);
 			Circle(go, 0.6f, true);
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
 		});
@@ -409,7 +411,11 @@ public static class Prefabs
 		Item<ItemSlowDown>("Items/ItemSlowdown");
 		Item<ItemWeapon>("Items/ItemWeapon");
 		Item<ItemAmmoCrate>("Items/ItemAmmoCrate");
-		Item<ItemBomb>("Items/ItemBomb");
+		Item<ItemBomb>("Items/ItemBomb", go => Build.Add<AIExploder>(go, e =>
+		{
+			e.Range = 2.5f;
+			e.TargetMask = Layers.Mask(Layers.Fly);
+		}));
 		Usable<UsableItemScythe>("Items/UsableItemScythe", go =>
 			go.GetComponent<UsableItemScythe>().HitMask = Layers.Mask(Layers.Fly, Layers.Projectile));
 		Usable<UsableItemExplosiveBarrel>("Items/UsableItemExplosiveBarrel", go =>
@@ -451,7 +457,8 @@ public static class Prefabs
 		});
 		P("WorldMap/GUIAchievementItem", go =>
 		{
-			Build.Add<AchievementGUIItem>(go);
+			var item = Build.Add<AchievementGUIItem>(go);
+			Build.Clickable(item.ClaimButton, go, "ClaimAchievement");
 			Build.Add<PoolAnchor>(go);
 		});
 		for (int i = 1; i <= 5; i++)

@@ -8,17 +8,18 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Usage = "usage: Host [--api HOST:PORT] [--data ZIP|URL] [--save DIR]\n" +
+	const string Usage = "usage: Host [--api HOST:PORT] [--data ZIP|URL] [--save DIR] [--sample]\n" +
 		"  --api   the game server (default: the server stand-in, started in this process)\n" +
 		"  --data  the data zip (default: 1-2-4.zip beside the host, made from data/)\n" +
-		"  --save  the folder for the profile (default: ./save)";
+		"  --save  the folder for the profile (default: ./save)\n" +
+		"  --sample  start the server client's sample scene (MyGame/IQExample) instead of the game";
 
 	public static int Main(string[] args)
 	{
 		HostSettings settings;
 		try
 		{
-			settings = HostSettings.Parse(args);
+			settings = HostSettings.Parse(Sample.Take(args));
 		}
 		catch (ArgumentException e)
 		{
@@ -37,7 +38,8 @@ public static class Program
 		settings.Apply();
 		Scenes.RegisterAll();
 		Prefabs.RegisterAll();
-		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.First);
+		MetaJoins.RegisterAll();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Sample.Chosen ? Sample.Name : Scenes.First);
 
 		var lines = new BlockingCollection<string>();
 		var reader = new Thread(() =>

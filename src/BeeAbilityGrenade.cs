@@ -13,6 +13,6 @@ public class BeeAbilityGrenade : BeeAbilityBase
         var proj = PoolingSystem.Instance.Get<ProjectileGrenade>("Battle/BeeWeapons/Grenade", bee.Transform.position);
             var x = data.VelocityX * BriraVel.Profile.AspectRatioFactor;
 
-            proj.Setup(new UnityEngine.Vector2(x, data.VelocityY), data.Damage);
+            proj.Setup(new UnityEngine.Vector2(x, data.VelocityY), data.Damage, null, false);
     }
 }

@@ -30,6 +30,6 @@ public class BeeAbilityMolotov : BeeAbilityBase
                     var rotation = Quaternion.Euler(0f, 0f, i * 22.5f) * Vector3.right;
                     rainbow.Setup(dmg * 0.1f, 1f, 1.5f, rotation );
                 }
-            });
+            }, false);
     }
 }

@@ -33,8 +33,9 @@ public class DailyRewardController : MonoBehaviour
 
 		BarTip.SetActive(consecutiveDays == 30);
 
-		// The reward index is consecutiveDays itself, not consecutiveDays - 1.
-		GiveBoosterReward(_reward[consecutiveDays]);
+		// Mend: the index was consecutiveDays itself, which gave the next day's reward (the one
+		// shown on the next tile) and ran past the end of the list on day 30.
+		GiveBoosterReward(_reward[consecutiveDays - 1]);
 
 	}
 

@@ -16,7 +16,7 @@ public class FlyRed : FlyBase
   
   protected override void OnSetup()
   {
-    _advancer.Setup(Velocity);
+    _advancer.Setup(-Velocity);
     _timerVariance = Random.value * 1000f;
   }
   

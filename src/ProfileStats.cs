@@ -37,9 +37,9 @@ public class ProfileStats : MonoBehaviour
         // Progress is shown as clipped sprite height.
         tk2dExtensions.SetHeight(MeleeProgress, weaponProgress.GetWeaponStatsByType(WeaponType.MELEE).GetLevelProgress(), 0.01f);
 
-        // Automatic is filled from the MELEE stats, the same values as the melee row.
-        AutomaticLevel.text = (weaponProgress.GetWeaponStatsByType(WeaponType.MELEE).GetFixedLevel() + 1).ToString();
-        tk2dExtensions.SetHeight(AutomaticProgress, weaponProgress.GetWeaponStatsByType(WeaponType.MELEE).GetLevelProgress(), 0.01f);
+        // Mend: the Automatic row was filled from the MELEE stats.
+        AutomaticLevel.text = (weaponProgress.GetWeaponStatsByType(WeaponType.AUTOMATIC).GetFixedLevel() + 1).ToString();
+        tk2dExtensions.SetHeight(AutomaticProgress, weaponProgress.GetWeaponStatsByType(WeaponType.AUTOMATIC).GetLevelProgress(), 0.01f);
 
         PenetratingLevel.text = (weaponProgress.GetWeaponStatsByType(WeaponType.PENETRATING).GetFixedLevel() + 1).ToString();
         tk2dExtensions.SetHeight(PenetratingProgress, weaponProgress.GetWeaponStatsByType(WeaponType.PENETRATING).GetLevelProgress(), 0.01f);

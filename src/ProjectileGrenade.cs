@@ -28,7 +28,11 @@ public class ProjectileGrenade : EntityBase
         _exploder = GetComponent<AIExploder>();
     }
 
-    public void Setup(Vector2 velocity, float damage, Action<Transform, AIExploder, float> customOnDeath = null)
+    /// <summary>
+    /// As with ProjectileMissile, only a hostile (the flies') grenade joins the spawner's list, so
+    /// the bees' own grenades are no flies and no kills.
+    /// </summary>
+    public void Setup(Vector2 velocity, float damage, Action<Transform, AIExploder, float> customOnDeath = null, bool isHostile = true)
     {
         Reset();
 
@@ -40,7 +44,7 @@ public class ProjectileGrenade : EntityBase
         _lifeTime = 0;
         _customOnDeath = customOnDeath;
 
-        GameController.Instance.FlySpawner.AddEntityToList(this);
+        if (isHostile) GameController.Instance.FlySpawner.AddEntityToList(this);
     }
 
     protected override void Update()

@@ -39,6 +39,28 @@ public sealed class BattleGame : IDisposable
 [Collection("Engine")]
 public class BattleATests
 {
+	readonly ITestOutputHelper _out;
+	public BattleATests(ITestOutputHelper o) { _out = o; }
+
+	[Fact]
+	public void Scratch()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			b.Run("key Alpha4");
+			var fly = SpawnFly(-9, 4);
+			var hits = Physics2D.OverlapCircleAll(new Vector2(-9, 4), 2.5f, WeaponController.TargetMask);
+			_out.WriteLine("hits " + string.Join(",", hits.Select(h => h.name + h.transform.position)));
+			Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(-9, 4, 0)), true);
+			b.Game.Host.Frame();
+			_out.WriteLine("fly " + fly.transform.position + " hp " + fly.Health.Value + " mouse " + Input.mousePosition + " world " + Camera.main.ScreenToWorldPoint(Input.mousePosition) + " holding " + Player.Holding + " pressed " + tk2dUIManager.Instance.PressedUIItem + " state " + GC.GameState + " w " + Player.WeaponController.CurrentWeapon.Stats.GetWeaponType() + " " + Player.WeaponController.CurrentWeapon.RoundsInClip);
+			Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(-9, 4, 0)), false);
+			b.Game.Host.Frame();
+			_out.WriteLine("fly " + fly.transform.position + " hp " + fly.Health.Value);
+		}
+	}
+
 	static GameController GC { get { return GameController.Instance; } }
 	static PlayerCore Player { get { return GC.Player; } }
 
@@ -179,10 +201,10 @@ public class BattleATests
 				var bee = Player.Bees[0];
 				int uses = GC.Stats.BeeAbilityUses;
 				Vector3 p = bee.transform.position;
-				b.Run(Touch(p.x, p.y), "wait 0.3");
+				b.Run(Touch(p.x, p.y));
 				Assert.Equal(uses + 1, GC.Stats.BeeAbilityUses);
 				string shot = shots[level - 2] + "(Clone)";
-				Assert.Contains(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == shot && t.gameObject.activeInHierarchy);
+				Assert.True(RunFor(b, 1, () => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == shot && t.gameObject.activeInHierarchy)), shot);
 			}
 		}
 	}
@@ -198,7 +220,7 @@ public class BattleATests
 			GC.FlySpawner.ClearQueue();
 			var wc = Player.WeaponController;
 			Assert.Equal(WeaponType.MELEE, wc.CurrentWeapon.Stats.GetWeaponType());
-			var fly = SpawnFly(2, 0);
+			var fly = SpawnFly(-9, -1.5f);
 			float full = fly.Health.Value;
 			int rounds = wc.CurrentWeapon.RoundsInClip;
 			b.Run(Touch(fly.transform.position.x, fly.transform.position.y));
@@ -218,11 +240,23 @@ public class BattleATests
 			fly = SpawnFly(3, -1);
 			full = fly.Health.Value;
 			Vector3 f = fly.transform.position;
-			b.Game.Host.Touch(new[] { f.x, f.y, 1.5f });
+			Input.HostMouse(Camera.main.WorldToScreenPoint(f), true);
+			b.Run("wait 1.5");
+			Assert.True(Time.timeScale < 0.5f, "no slowdown while charging");
+			Assert.True(Camera.main.GetComponent<tk2dCamera>().ZoomFactor > 1.5f, "no zoom while charging");
+			Input.HostMouse(Camera.main.WorldToScreenPoint(f), false);
+			b.Run("wait 0.1");
 			Assert.Equal(rounds - 1, wc.CurrentWeapon.RoundsInClip);
+			Assert.True(fly.Health.Value < full || !fly.Health.IsAlive, "the charged shot missed");
 
-			b.Run("key Alpha4");
+			// the camera zooms back out first: a fly out of view takes no damage
+			b.Run("key Alpha4", "wait 0.5");
 			Assert.Equal(WeaponType.EXPLOSIVE, wc.CurrentWeapon.Stats.GetWeaponType());
+			// behind the bees, out of their fire, and away from the first fly
+			fly = SpawnFly(-9, 4);
+			full = fly.Health.Value;
+			b.Run(Touch(-9, 4), "wait 0.3");
+			Assert.True(fly.Health.Value < full || !fly.Health.IsAlive, "the explosive missed");
 		}
 	}
 
@@ -236,7 +270,7 @@ public class BattleATests
 	static void PickUp(BattleGame b, ItemBase item)
 	{
 		Vector3 p = item.transform.position;
-		b.Run(Touch(p.x, p.y));
+		b.Run(Touch(p.x, p.y), "wait 0.3");
 	}
 
 	// Job 6: items the loot table drops fall in and a tap picks them; each kind's effect.
@@ -307,6 +341,71 @@ public class BattleATests
 			int left = inv.GetItemCount(back);
 			b.Run(Touch(3, -5, 3, -5, 0.1f));
 			Assert.Equal(left, inv.GetItemCount(back));
+		}
+	}
+
+	// Job 3: a bee that ran dry is whipped by a tap: reloaded at once, counted.
+	[Fact]
+	public void TappingAReloadingBeeWhipsIt()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var bee = (BeeController)Player.Bees[0];
+			var fly = SpawnFly(0, bee.transform.position.y);
+			fly.Health.IsInvulnerable = true;
+			Assert.True(RunFor(b, 8, () => bee.IsReloading && !bee.IsHurt));
+			// firing charged the ability, which a tap uses first; the next tap whips
+			Vector3 p = bee.transform.position;
+			b.Run(Touch(p.x, p.y));
+			if (GC.Stats.BeeWhipped == 0)
+			{
+				Assert.Equal(1, GC.Stats.BeeAbilityUses);
+				p = bee.transform.position;
+				b.Run(Touch(p.x, p.y));
+			}
+			Assert.Equal(1, GC.Stats.BeeWhipped);
+			Assert.False(bee.IsReloading);
+		}
+	}
+
+	// A tap on a bee that can neither be whipped nor use its ability goes on to the player's
+	// weapon (Whip reported true for every tap, so such taps did nothing).
+	[Fact]
+	public void TapOnAnIdleBeeFiresTheWeapon()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var bee = (BeeController)Player.Bees[0];
+			Assert.False(bee.IsReloading || bee.CanUseAbility || bee.HeatLevel > 0);
+			var melee = Player.WeaponController.CurrentWeapon;
+			int rounds = melee.RoundsInClip;
+			Vector3 p = bee.transform.position;
+			b.Run(Touch(p.x, p.y));
+			Assert.Equal(0, GC.Stats.BeeWhipped);
+			Assert.Equal(rounds - 1, melee.RoundsInClip);
+		}
+	}
+
+	// A bee's grenade thrown into an empty field is no fly: the kill count stays.
+	[Fact]
+	public void BeeGrenadeIsNoKill()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			GC.FlySpawner.KillAllFlies();
+			Player.SwapBees(2);
+			b.Run("wait 0.2", "key A");
+			int kills = GC.FlySpawner.KillCount;
+			var bee = (BeeController)Player.Bees[0];
+			Assert.True(bee.CanUseAbility, "level " + bee.Level + " hurt " + bee.IsHurt + " state " + GC.GameState);
+			Vector3 p = bee.transform.position;
+			b.Run(Touch(p.x, p.y));
+			Assert.Equal(1, GC.Stats.BeeAbilityUses);
+			b.Run("wait 3");
+			Assert.Equal(kills, GC.FlySpawner.KillCount);
 		}
 	}
 }

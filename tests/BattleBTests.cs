@@ -186,7 +186,7 @@ public class BattleBTests : IClassFixture<BattleBGame>
 
 	// Job 9: thirty quick kills make a multi-kill; when the combo times out its reward is added
 	// and the kill announcement shows it; announcements queue. The HUD follows: bee ammo bar, bee
-	// pool count, wave bar.
+	// pool count, wave bar, the charge ring while a tap is held.
 	[Fact]
 	public void ComboExpiresIntoAKillAnnouncement()
 	{
@@ -202,9 +202,16 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Assert.True(Game.Player.Score >= score + 350);
 
 		var bee = (BeeController)Game.Player.Bees[0];
-		Assert.Equal(bee.GetComponentInChildren<BeeWeaponBase>().AmmoFactor, bee.AmmoBar.Foreground.ClipRect.height, 1);
+		Assert.InRange(bee.AmmoBar.Foreground.ClipRect.height - bee.GetComponentInChildren<BeeWeaponBase>().AmmoFactor, -0.05f, 0.05f);
 		Assert.Equal(Game.Player.BeePoolSize.ToString(), UnityEngine.Object.FindObjectOfType<BeePoolIndicatorController>().CountText.text);
 		Assert.True(Game.WCController.BottomBar.BarFillerSprite.ClipRect.width > 0);
+
+		var ring = UnityEngine.Object.FindObjectOfType<ChargeIndicatorController>();
+		Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(2, -3, 0)), true);
+		BattleBGame.Frames(0.6f);
+		Assert.True(ring.ProgressIndicator.gameObject.activeSelf);
+		Input.HostMouse(Vector3.zero, false);
+		BattleBGame.Frames(0.1f);
 
 		Game.Announcer.Announce("first");
 		Game.Announcer.Announce("second");
@@ -308,7 +315,10 @@ public class BattleBTests : IClassFixture<BattleBGame>
 	public void FlyIntroductionAndTutorial()
 	{
 		_game.Battle(flyIntro: true);
-		BattleBGame.Until(() => Game.GameState == GameController.State.FLYINTRO, seconds: 20);
+		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount > 0, seconds: 10);
+		foreach (FlyBase f in UnityEngine.Object.FindObjectsOfType<FlyBase>())
+			f.transform.position = new Vector3(3, 0, 0);
+		BattleBGame.Until(() => Game.GameState == GameController.State.FLYINTRO, seconds: 1);
 		Assert.Contains("FlyName: ", Commands.Screen());
 		BattleBGame.Frames(1);
 		BattleBGame.Touch(0, 0);
@@ -345,5 +355,31 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Assert.Equal(WeaponType.PENETRATING, inv.EquippedWeapons[1]);
 		Assert.True(tk2dUIManager.Instance.InputEnabled);
 		Assert.False(WeeklyChallengeHelper.ShouldShowWeaponDockTutorial());
+	}
+
+	// Job 13: signed in from the end screen's Facebook button, the next battle's record goes to
+	// the server (the stand-in in this process) and comes back as the player's score.
+	[Fact]
+	public void RecordIsSubmittedWhenSignedIn()
+	{
+		_game.Battle();
+		Game.WCController.Quit();
+		BattleBGame.Frames(2);
+		var iqf = IQLogic.GetInstance().IQF;
+		if (!WeeklyChallengeHelper.IsAuthenticated)
+		{
+			Assert.True(BattleBGame.Tap("EndFacebookButton"));
+			BattleBGame.Until(() => WeeklyChallengeHelper.IsAuthenticated, true);
+		}
+		GameController old = Game;
+		Assert.True(BattleBGame.Tap("RestartButton"));
+		BattleBGame.Until(() => Game != null && Game != old && Game.IsInitialized);
+		Assert.True(BattleBGame.Tap("PlayButton"));
+		BattleBGame.Until(() => Game.GameState == GameController.State.RUNNING);
+		int score = WeeklyChallengeHelper.GetCurrentScore() + 100;
+		Game.Player.AddScore(score - Game.Player.Score);
+		Game.WCController.Quit();
+		BattleBGame.Until(() => iqf.playersModel.GetOwnUser().IntScore == score, true);
+		Assert.True(Game.IsNewRecord);
 	}
 }

@@ -36,6 +36,7 @@ public class BootTests
 			server.Dispose();
 			Profile.ReloadGame();
 			EngineHost.Reset();
+			PlayerPrefs.FilePath = null;
 			Directory.Delete(save, true);
 		}
 	}

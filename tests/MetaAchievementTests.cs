@@ -1,4 +1,3 @@
-using System.Linq;
 using BriraVel;
 using UnityEngine;
 using Xunit;
@@ -6,8 +5,8 @@ using Xunit;
 [Collection("Engine")]
 public class MetaAchievementTests
 {
-	// A battle's stats count towards the achievements; the list shows them and the claim pays the
-	// honey and is kept.
+	// A battle's stats count towards the achievements (Profile.UpdateAchievements is what the
+	// battle's end calls); the list shows them, and the claim pays the honey and is saved.
 	[Fact]
 	public void BattleProgressIsListedAndClaimedForHoney()
 	{
@@ -17,12 +16,15 @@ public class MetaAchievementTests
 			int honey = Profile.GetInventory().Honey;
 
 			string screen = game.Run("tap AchievementsButton", "wait 1", "screen");
-			System.Console.WriteLine(screen);
-			var gui = Object.FindObjectsOfType<AchievementsGUI>();
-			System.Console.WriteLine("ACT " + gui[0].isActiveAndEnabled + " " + gui[0].gameObject.activeInHierarchy + " ts " + Time.timeScale + " dl " + DataManager.DataLoaded + " t " + Time.time);
-			game.Run("wait 3");
-			System.Console.WriteLine("GUI " + gui.Length + " items " + Object.FindObjectsOfType<AchievementGUIItem>().Length);
-			Assert.Contains("60/50", screen);
+			Assert.Contains("ProgressText: 50/50", screen);
+			Assert.Contains("ClaimValue: 100", screen);
+
+			screen = game.Run("tap ClaimButton", "screen");
+			Assert.Equal(honey + 100, Profile.GetInventory().Honey);
+			Assert.Equal(1, Profile.GetAchievements().GetAchievement("MeleeKills").LatestClaimedLevel);
+			Assert.Contains("ProgressText: 10/500", screen);
+			Assert.Contains("\"Honey\":" + (honey + 100), PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+			Assert.Contains("\"LatestClaimedLevel\":1", PlayerPrefs.GetString("BRIRAVEL::ACHIEVEMENTS"));
 		}
 	}
 }

@@ -17,7 +17,7 @@ public class MetaFreeBoosterTests
 			Assert.Equal(0, inventory.GetItemCount(UsableItemType.WRECKING_BALL));
 
 			game.Run("tap ShopButton");
-			Assert.True(game.Until(() => MetaGame.InScene("Shop")));
+			game.Reach("Shop");
 			string screen = game.Run("tap BoosterShopButton", "wait 2", "screen");
 			Assert.Contains("TimerTextContainer: 9:5", screen);
 

@@ -29,15 +29,21 @@ public sealed class MetaGame : IDisposable
 		settings.Apply();
 		Scenes.RegisterAll();
 		Prefabs.RegisterAll();
+		MetaJoins.RegisterAll();
 		SceneManager.LoadScene(Scenes.First);
-		Assert.True(Until(() => InScene("Meta")), "the lobby did not load");
-		// The lobby's Start waits a frame, and the popup panel takes its Instance in Start.
-		Host.Wait(0.5f);
+		Reach("Meta");
 	}
 
 	public static bool InScene(string name)
 	{
 		return SceneManager.GetActiveScene().name == name && PopUpGUIController.Instance != null;
+	}
+
+	/// <summary>Waits for the scene, then as long as a player would look before tapping.</summary>
+	public void Reach(string scene)
+	{
+		Assert.True(Until(() => InScene(scene)), "scene " + scene + " did not load");
+		Host.Wait(0.5f);
 	}
 
 	/// <summary>Runs the command lines; returns what the last "screen" showed.</summary>

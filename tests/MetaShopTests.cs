@@ -19,7 +19,7 @@ public class MetaShopTests
 		using (var game = new MetaGame())
 		{
 			game.Run("tap ShopButton");
-			Assert.True(game.Until(() => MetaGame.InScene("Shop")));
+			game.Reach("Shop");
 			var shop = ShopSceneController.Instance;
 			game.Run("wait 1");
 			Assert.True(At(shop.CurrencyUI));
@@ -35,7 +35,7 @@ public class MetaShopTests
 			Assert.True(At(shop.CurrencyUI));
 
 			game.Run("tap BackButton");
-			Assert.True(game.Until(() => MetaGame.InScene("Meta")));
+			game.Reach("Meta");
 		}
 	}
 
@@ -47,7 +47,7 @@ public class MetaShopTests
 		using (var game = new MetaGame())
 		{
 			game.Run("tap ShopButton");
-			Assert.True(game.Until(() => MetaGame.InScene("Shop")));
+			game.Reach("Shop");
 			Inventory inventory = Profile.GetInventory();
 			int honey = inventory.Honey, crystals = inventory.Crystal, wheels = inventory.GetItemCount(UsableItemType.SCYTHE_WHEEL);
 

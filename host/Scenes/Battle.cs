@@ -6,8 +6,9 @@ using Popup = Common.Popup;
 
 public static class Battle
 {
-	/// <summary>Where the GUI camera looks, away from the battlefield.</summary>
-	public static readonly Vector3 GUIOrigin = new Vector3(1000, 0, 0);
+	/// <summary>Where the GUI camera looks: the battlefield's origin too, as the sniper's zoom
+	/// (GUI point / zoom factor as the main camera's target) takes GUI and world points as one.</summary>
+	public static readonly Vector3 GUIOrigin = Vector3.zero;
 
 	public static void Make()
 	{
@@ -49,7 +50,7 @@ public static class Battle
 		var itemSpawner = Build.Add<ItemSpawner>(items, i =>
 		{
 			i.HorizontalScale = 6;
-			i.VelocityBase = 10;
+			i.VelocityBase = 2.5f; // a launch of (bias + a unit circle) x 5 up from below the screen to about its middle
 			i.OffsetModifier = 1;
 		});
 
@@ -128,7 +129,8 @@ public static class Battle
 		Build.Button(endScreen.gameObject, "ContinueButton", endScreen.gameObject, "Continue", new Vector3(3, -4, 0));
 		Build.Clickable(endScreen.AdButtonDoubleHoney, endScreen.gameObject, "OnClick_VideoDoubleHoney");
 		Build.Button(endScreen.gameObject, "ChallengeInfoButton", endScreen.gameObject, "OnClick_OpenChallengeInfo", new Vector3(0, -4, 0));
-		Build.Child<EndScreenFacebookButton>(endScreen.NotAuthedObjects, "EndFacebookButton");
+		var fb = Build.Child<EndScreenFacebookButton>(endScreen.NotAuthedObjects, "EndFacebookButton");
+		Build.Clickable(fb.gameObject, fb.gameObject, "OnClick_Facebook");
 		var board = Build.Child<WeeklyChallengeScoreDisplayController>(endScreen.ScoreList, "Leaderboard");
 		endScreen.SelectableTabs = Meta.Tabs<SelectableTabController>(endScreen.ScoreList, "ScoreTabs", board);
 
@@ -177,6 +179,7 @@ public static class Battle
 			g.BGController = background;
 			g.CameraShakers = new[] { shaker };
 		});
+		BattlePrefabsB.Scene();
 	}
 
 	/// <summary>A GUI screen GUIManager shows and hides; it starts hidden.</summary>

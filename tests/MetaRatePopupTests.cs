@@ -1,0 +1,43 @@
+using System;
+using BriraVel;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class MetaRatePopupTests
+{
+	// A signed-in player is asked to rate the game once per interval of started battles; "later"
+	// asks again after the next interval, "rate" opens the store page and ends the asking.
+	[Fact]
+	public void RatePopupComesPerIntervalUntilRated()
+	{
+		using (var game = new MetaGame())
+		{
+			// As the data would set them.
+			DataManager.GetSettings().Features.RateGamePopup = true;
+			DataManager.GetSettings().RateGamePopupInterval = 2;
+			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
+			FB.Init("meta-rate-" + Guid.NewGuid().ToString("N"), true, true, true, false, true, null, "en_US", null, null);
+			game.Run("tap FacebookLoginButton");
+			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
+			game.Run("wait 3");
+			Assert.Equal("none", game.OpenPopup);
+
+			MetaStats stats = Profile.GetAchievements().MetaStats;
+			stats.BattlesStarted = 2;
+			Assert.True(game.Until(() => game.OpenPopup == "rate_our_game", 10));
+			game.Run("tap LaterButton", "wait 3");
+			Assert.Equal("none", game.OpenPopup);
+
+			stats.BattlesStarted = 4;
+			Assert.True(game.Until(() => game.OpenPopup == "rate_our_game", 10));
+			game.Run("tap RateButton", "wait 1");
+			Assert.Equal(int.MaxValue, PlayerPrefs.GetInt("BRIRAVEL::RATEMENEXTTIME"));
+
+			stats.BattlesStarted = 100;
+			game.Run("wait 4");
+			Assert.Equal("none", game.OpenPopup);
+		}
+	}
+}

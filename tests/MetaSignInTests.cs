@@ -1,0 +1,68 @@
+using System;
+using BriraVel;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class MetaSignInTests
+{
+	// Each test signs in as a Facebook user of its own, so the server sees a new player.
+	static void NewFacebookUser(MetaGame game, string app)
+	{
+		// The login button asks for the connection check's answer first.
+		Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
+		FB.Init(app, true, true, true, false, true, null, "en_US", null, null);
+	}
+
+	static bool SignedIn()
+	{
+		return IQLogic.GetInstance().IQF.authenticationModel.Authenticated;
+	}
+
+	// Signing in from the lobby authenticates with the server and gives a new player the
+	// first-connect honey; on a second device with progress of its own the player picks which
+	// profile to keep.
+	[Fact]
+	public void SignInRewardsNewPlayersAndOffersTheProfileChoice()
+	{
+		string app = "meta-signin-" + Guid.NewGuid().ToString("N");
+		int honey, crystals;
+		using (var game = new MetaGame())
+		{
+			NewFacebookUser(game, app);
+			honey = Profile.GetInventory().Honey;
+			game.Run("tap FacebookLoginButton");
+			Assert.True(game.Until(SignedIn));
+			Assert.True(game.Until(() => Profile.GetInventory().Honey == honey + DataManager.GetWeeklyChallengeData().FacebookFirstConnectReward));
+			Assert.Contains("\"Honey\":" + Profile.GetInventory().Honey, PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+
+			game.Run("tap ShopButton");
+			game.Reach("Shop");
+			game.Run("tap honey_xs", "wait 1");
+			honey = Profile.GetInventory().Honey;
+			crystals = Profile.GetInventory().Crystal;
+		}
+
+		// Another device: some progress of its own, then the same player signs in.
+		using (var game = new MetaGame())
+		{
+			game.Run("tap ShopButton");
+			game.Reach("Shop");
+			game.Run("tap honey_s", "wait 1", "tap BackButton");
+			game.Reach("Meta");
+			game.Run("wait 1");
+
+			Profile.GetWeaponProgress().Automatic.CurrentLevel = 1;
+			NewFacebookUser(game, app);
+			game.Run("tap FacebookLoginButton");
+			Assert.True(game.Until(() => game.OpenPopup == "profile_selector"));
+			var selector = UnityEngine.Object.FindObjectOfType<ProfileSelectorGUI>();
+			Assert.Equal((Profile.GetWeaponProgress().Automatic.GetFixedLevel() + 1).ToString(), selector.LocalStats.AutomaticLevel.text);
+			Assert.Equal(Profile.GetInventory().Honey.ToString(), selector.LocalStats.Honey.text);
+			game.Run("tap SelectOnlineButton", "wait 1");
+			Assert.Equal(honey, Profile.GetInventory().Honey);
+			Assert.Equal(crystals, Profile.GetInventory().Crystal);
+		}
+	}
+}
