@@ -2,7 +2,6 @@
 // builders and prefabs, loads the first scene, runs frames and reads commands from standard input.
 using System;
 using System.Collections.Concurrent;
-using System.IO;
 using System.Threading;
 using UnityEngine;
 
