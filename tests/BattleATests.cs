@@ -3,7 +3,6 @@ using System.Linq;
 using BriraVel;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// A battle reached as a returning player reaches it: the host's game booted to the lobby, the
@@ -20,6 +19,9 @@ public sealed class BattleGame : IDisposable
 		WeeklyChallengeHelper.MarkShownWeaponDockTutorial();
 		// every fly already met, so no introduction stops the battle
 		Profile.GetCommonData().IntroducedFlies.AddRange(DataManager.GetFlyData().Keys);
+		// statics a new process starts with, whatever an earlier test left
+		BriraVelSystem.BBProgress = 0;
+		BriraVelSystem.Hide = false;
 		Game.Run("tap PlayButton");
 		Assert.True(Game.Until(() => MetaGame.InScene("Battle") && GC != null && GC.IsInitialized), "the battle did not load");
 		if (start)
@@ -39,28 +41,6 @@ public sealed class BattleGame : IDisposable
 [Collection("Engine")]
 public class BattleATests
 {
-	readonly ITestOutputHelper _out;
-	public BattleATests(ITestOutputHelper o) { _out = o; }
-
-	[Fact]
-	public void Scratch()
-	{
-		using (var b = new BattleGame())
-		{
-			GC.FlySpawner.ClearQueue();
-			b.Run("key Alpha4");
-			var fly = SpawnFly(-9, 4);
-			var hits = Physics2D.OverlapCircleAll(new Vector2(-9, 4), 2.5f, WeaponController.TargetMask);
-			_out.WriteLine("hits " + string.Join(",", hits.Select(h => h.name + h.transform.position)));
-			Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(-9, 4, 0)), true);
-			b.Game.Host.Frame();
-			_out.WriteLine("fly " + fly.transform.position + " hp " + fly.Health.Value + " mouse " + Input.mousePosition + " world " + Camera.main.ScreenToWorldPoint(Input.mousePosition) + " holding " + Player.Holding + " pressed " + tk2dUIManager.Instance.PressedUIItem + " state " + GC.GameState + " w " + Player.WeaponController.CurrentWeapon.Stats.GetWeaponType() + " " + Player.WeaponController.CurrentWeapon.RoundsInClip);
-			Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(-9, 4, 0)), false);
-			b.Game.Host.Frame();
-			_out.WriteLine("fly " + fly.transform.position + " hp " + fly.Health.Value);
-		}
-	}
-
 	static GameController GC { get { return GameController.Instance; } }
 	static PlayerCore Player { get { return GC.Player; } }
 
@@ -317,7 +297,7 @@ public class BattleATests
 	}
 
 	// Job 7: each booster dragged from its slot onto the field is used there (barrel, scythe,
-	// wrecking ball) and taken from the stock; dropped back on its slot it returns.
+	// wrecking ball), kills a fly and is taken from the stock; one dropped back on its slot returns.
 	[Fact]
 	public void BoostersDraggedFromTheirSlots()
 	{
@@ -330,11 +310,13 @@ public class BattleATests
 			{
 				var type = inv.EquippedItems[slot];
 				int stock = inv.GetItemCount(type);
-				var fly = SpawnFly(2, 0);
-				b.Run(Touch(3 + 2 * slot, -5, 2, 0, 0.1f));
+				int kills = GC.Stats.ItemKills;
+				// behind the bees, out of their fire; the wrecking ball's pivot hangs 4 above it
+				var fly = SpawnFly(-8.5f, 0);
+				b.Run(Touch(3 + 2 * slot, -5, -8.5f, type == UsableItemType.WRECKING_BALL ? 4 : 0, 0.1f));
 				Assert.Equal(stock - 1, inv.GetItemCount(type));
 				Assert.Equal(1, GC.Stats.GetItemUseCount(type));
-				Assert.True(RunFor(b, 6, () => !fly.Health.IsAlive), type + " did not kill the fly");
+				Assert.True(RunFor(b, 3, () => GC.Stats.ItemKills > kills), type + " killed nothing");
 			}
 			// picked up and put back: nothing used
 			var back = inv.EquippedItems[0];

@@ -35,14 +35,17 @@ public class BattleBGame : IDisposable
 		Directory.Delete(_save, true);
 	}
 
-	/// <summary>Frames until done holds (wall-clock paced while the server or download answers).</summary>
+	/// <summary>
+	/// Frames until done holds: within seconds of game time, or paced (while the server or the
+	/// download answers) within 30 s of wall-clock time.
+	/// </summary>
 	public static void Until(Func<bool> done, bool paced = false, float seconds = 30)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		float game = 0;
 		while (!done())
 		{
-			Assert.True(clock.Elapsed.TotalSeconds < 60 && game < seconds, "timed out");
+			Assert.True(paced ? clock.Elapsed.TotalSeconds < 30 : game < seconds, "timed out");
 			EngineHost.Frame();
 			game += EngineHost.FrameStep;
 			if (paced)
@@ -63,6 +66,9 @@ public class BattleBGame : IDisposable
 		PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::WEAPONDOCK", weaponDock);
 		EngineHost.Exceptions.Clear();
 		BriraVelSystem.BBProgress = 0;
+		// A lesson another test left unfinished leaves its statics set; a new process starts clear.
+		BriraVelSystem.Hide = false;
+		typeof(BattleTutorialIntro).GetProperty("Running").SetValue(null, false);
 		GameController old = Game;
 		SceneManager.LoadScene("Battle");
 		Until(() => Game != null && Game != old && Game.IsInitialized);
@@ -246,13 +252,14 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Assert.Equal(speed, Game.ForegroundVelocity, 3);
 	}
 
-	// Job 12: out of bees the rescue popup stops the game; a continue for crystals brings three
-	// bees back, a video continue too; quitting ends the battle.
+	// Job 12: out of bees the rescue popup stops the game; a video continue (offered only first)
+	// brings three bees back, then continues for crystals; with all three used the next loss ends
+	// the battle.
 	[Fact]
 	public void RescueForCrystalsThenVideoThenQuit()
 	{
 		_game.Battle();
-		Profile.GetInventory().AddCurrency(10, true);
+		Profile.GetInventory().AddCurrency(25, true);
 		int crystals = Profile.GetInventory().Crystal;
 
 		BattleBGame.Key(KeyCode.O);
@@ -274,24 +281,35 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 3);
 		BattleBGame.Frames(0.1f);
 		Assert.False(BattleBGame.Tap("VideoRescueButton"));
-		Assert.True(BattleBGame.Tap("RescueQuitButton"));
-		EngineHost.Frame();
-		Assert.True(Game.HasFinished);
+		Assert.True(BattleBGame.Tap("RescueButton"));
+		Assert.Equal(crystals - 25, Profile.GetInventory().Crystal);
+
+		// all three continues used: the next loss ends the battle with no rescue offered
+		BattleBGame.Until(() => Game.Player.RealBeeCount == 3, seconds: 10);
+		BattleBGame.Key(KeyCode.O);
+		BattleBGame.Until(() => Game.HasFinished, seconds: 2);
+		Assert.False(BattleBGame.PopupOpen("rescue_gui"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 13: the end screen shows the score and honey; the profile records the battle and the
-	// record; the honey video doubles the honey; Continue goes to the lobby.
+	// Job 13: quitting the rescue ends the battle; the end screen shows the score and honey; the
+	// profile records the battle and the record; the honey video doubles the honey; Continue goes
+	// to the lobby.
 	[Fact]
 	public void EndShowsTheResultAndDoublesHoney()
 	{
 		_game.Battle();
 		Game.Player.AddHoney(30);
 		int honey = Profile.GetInventory().Honey;
-		int battles = Profile.GetAchievements().GetAchievement("BattleNoCasualties").Progress;
+		int killed = Profile.GetAchievements().GetAchievement("KillFlies").Progress;
+		BattleBGame.Fly("fly_parasite", 2, 0).BurstVelocity = Vector2.zero;
+		BattleBGame.Fly("fly_weed", 10, 4);
+		BattleBGame.Touch(2, 0);
+		Assert.True(Game.Stats.GetTotalKillCount() > 0);
 		Game.Player.AddScore(WeeklyChallengeHelper.GetCurrentScore() + 100);
-		Game.WCController.Quit();
-		EngineHost.Frame();
+		BattleBGame.Key(KeyCode.O);
+		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 8);
+		Assert.True(BattleBGame.Tap("RescueQuitButton"));
 		Assert.True(Game.HasFinished);
 		Assert.True(Game.IsNewRecord);
 		BattleBGame.Frames(2);
@@ -299,7 +317,7 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Assert.Contains("Score: " + Game.Stats.Score, screen);
 		Assert.Contains("HoneyReward: 30", screen);
 		Assert.Equal(Game.Stats.Score, WeeklyChallengeHelper.GetSavedScoreForWave(Game.Stats.CurrentWave));
-		Assert.Equal(battles + 1, Profile.GetAchievements().GetAchievement("BattleNoCasualties").Progress);
+		Assert.Equal(killed + Game.Stats.GetTotalKillCount(), Profile.GetAchievements().GetAchievement("KillFlies").Progress);
 
 		Assert.True(BattleBGame.Tap("AdButtonDoubleHoney"));
 		Assert.Equal(honey + 30, Profile.GetInventory().Honey);
@@ -381,5 +399,17 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Game.WCController.Quit();
 		BattleBGame.Until(() => iqf.playersModel.GetOwnUser().IntScore == score, true);
 		Assert.True(Game.IsNewRecord);
+	}
+
+	// The red fly advances left from the spawner on its sine (its advancer once took the fly's
+	// negative velocity and pushed it right, so it stayed pinned at the spawner's edge).
+	[Fact]
+	public void RedFlyAdvances()
+	{
+		_game.Battle();
+		FlyBase red = BattleBGame.Fly("fly_red", 11, 0);
+		BattleBGame.Frames(1);
+		Assert.True(red.Health.IsAlive);
+		Assert.True(red.transform.position.x < 9.5f);
 	}
 }

@@ -75,8 +75,10 @@ namespace UnityEngine
 		// Destroys everything and clears registries, scene, time and pending work.
 		public static void Reset()
 		{
-			foreach (var g in GameObject.live.ToArray())
-				if (!g.destroyed && g.transform.parent == null) g.DestroyNow();
+			// Teardown may create new objects (a Loom queue, say): destroy until none is left.
+			for (int pass = 0; pass < 10 && GameObject.live.Exists(g => !g.destroyed); pass++)
+				foreach (var g in GameObject.live.ToArray())
+					if (!g.destroyed && g.transform.parent == null) g.DestroyNow();
 			GameObject.live.Clear();
 			MonoBehaviour.all.Clear();
 			MonoBehaviour.ClearInvokes();
