@@ -420,7 +420,12 @@ public static class Prefabs
 			go.GetComponent<UsableItemScythe>().HitMask = Layers.Mask(Layers.Fly, Layers.Projectile));
 		Usable<UsableItemExplosiveBarrel>("Items/UsableItemExplosiveBarrel", go =>
 		{
-			Build.Add<NoiseMovement>(go);
+			// the barrel bobs around where it was dropped
+			Build.Add<NoiseMovement>(go, n =>
+			{
+				n.ChangeDefaultPositionOnEnable = true;
+				n.NoiseScale = new Vector2(0.2f, 0.2f);
+			});
 			Build.Add<Health>(go);
 			Build.Add<AIExploder>(go, e => e.TargetMask = Layers.Mask(Layers.Fly, Layers.Projectile));
 			Build.Child<tk2dSprite>(go, "HealthBar");

@@ -305,6 +305,8 @@ public class BattleATests
 		{
 			b.Run("tap PlayButton", "wait 0.5");
 			GC.FlySpawner.ClearQueue();
+			// flies slowed as by the slow-down item, so the barrel's fuse burns down beside them
+			Player.SlowdownDuration = 30;
 			var inv = Profile.GetInventory();
 			for (int slot = 0; slot < 3; slot++)
 			{
@@ -313,10 +315,14 @@ public class BattleATests
 				int kills = GC.Stats.ItemKills;
 				// behind the bees, out of their fire; the wrecking ball's pivot hangs 4 above it
 				var fly = SpawnFly(-8.5f, 0);
-				b.Run(Touch(3 + 2 * slot, -5, -8.5f, type == UsableItemType.WRECKING_BALL ? 4 : 0, 0.1f));
+				b.Run(Touch(3 + 2 * slot, -5, -8.8f, type == UsableItemType.WRECKING_BALL ? 4 : 0, 0.1f));
 				Assert.Equal(stock - 1, inv.GetItemCount(type));
 				Assert.Equal(1, GC.Stats.GetItemUseCount(type));
-				Assert.True(RunFor(b, 3, () => GC.Stats.ItemKills > kills), type + " killed nothing");
+				var bar = UnityEngine.Object.FindObjectsOfType<UsableItemBase>().First(x => x.gameObject.activeInHierarchy);
+				string dbg = bar.transform.position + " fly " + fly.transform.position;
+				b.Run("wait 0.5");
+				dbg += " | " + bar.transform.position + bar.gameObject.activeInHierarchy + " fly " + fly.transform.position + fly.Health.Value + fly.Health.IsAlive + " hp " + bar.GetComponent<Health>().Value + " exploder " + bar.GetComponent<AIExploder>().TargetMask.value;
+				Assert.True(RunFor(b, 3, () => GC.Stats.ItemKills > kills), type + " killed nothing " + dbg + " | " + bar.transform.position + bar.gameObject.activeInHierarchy + " fly " + fly.transform.position + fly.Health.Value);
 			}
 			// picked up and put back: nothing used
 			var back = inv.EquippedItems[0];

@@ -28,4 +28,25 @@ public class MetaSettingsTests
 		}
 		System.IO.Directory.Delete(save, true);
 	}
+
+	// Signed in, the settings offer to disconnect; confirming signs out of Facebook and the server.
+	[Fact]
+	public void DisconnectSignsOut()
+	{
+		using (var game = new MetaGame())
+		{
+			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
+			Facebook.Unity.FB.Init("meta-disconnect-" + System.Guid.NewGuid().ToString("N"), true, true, true, false, true, null, "en_US", null, null);
+			game.Run("tap FacebookLoginButton");
+			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
+
+			game.Run("wait 1", "tap SettingsButton", "wait 1", "tap FBDisconnectButton", "wait 1");
+			Assert.Equal("disconnect_confirm", game.OpenPopup);
+			game.Run("tap ConfirmDisconnectButton", "wait 1");
+			Assert.False(IQLogic.GetInstance().IQF.authenticationModel.Authenticated);
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
+			Assert.False(PlayerPrefsPlus.GetBool("BRIRAVEL::YESPLEASECONNECTOFB", true));
+			Assert.Contains("FacebookLoginButton", game.Run("screen"));
+		}
+	}
 }

@@ -2,7 +2,6 @@
 // prefab would give, where the code's default of 0 stops the behaviour), the ammo and ability
 // bars each bee carries, and the tap charge ring the melee weapon takes from the pool.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -42,11 +41,6 @@ public static class BattlePrefabsB
 		// the farthest advance as a negative distance.
 		foreach (string fly in new[] { "fly_red", "fly_messy" })
 			Fly<FlyBase>(fly, f => f.GetComponent<AIAdvancer>().MaxAdvanceDistance = -8);
-		Fly<FlyBasic>("fly_soldier", f =>
-		{
-			f.ProtectionInterval = 4;
-			f.ProtectionDuration = 1;
-		});
 		Fly<FlyColonel>("fly_colonel", f =>
 		{
 			f.WaveTime = 2;

@@ -63,7 +63,12 @@ public static class Meta
 			}),
 			new Popup("daily_reward", go => Build.Add<DailyRewardController>(go)),
 			Popups.Plain("language_select"),
-			Popups.Plain("disconnect_confirm"),
+			new Popup("disconnect_confirm", go =>
+			{
+				Build.Add<DisconnectConfirmPopup>(go);
+				Build.Button(go, "ConfirmDisconnectButton", go, "OnClick_Confirm");
+				Build.Button(go, "CancelDisconnectButton", go, "OnClick_Cancel");
+			}),
 			Popups.Plain("no_internet"));
 
 		Build.Add<MetaMasterGUIController>(lobby, m =>
