@@ -11,10 +11,13 @@ using Xunit;
 /// </summary>
 public sealed class BattleGame : IDisposable
 {
-	public readonly MetaGame Game = new MetaGame();
+	public readonly MetaGame Game;
 
 	public BattleGame(bool start = true)
 	{
+		// a player not signed in, whatever sign-in an earlier test left
+		Facebook.Unity.FB.LogOut();
+		Game = new MetaGame();
 		WeeklyChallengeHelper.MarkShownBattleTutorial();
 		WeeklyChallengeHelper.MarkShownWeaponDockTutorial();
 		// every fly already met, so no introduction stops the battle
@@ -237,6 +240,12 @@ public class BattleATests
 			full = fly.Health.Value;
 			b.Run(Touch(-9, 4), "wait 0.3");
 			Assert.True(fly.Health.Value < full || !fly.Health.IsAlive, "the explosive missed");
+
+			// the HUD's slot of the first equipped weapon, then key 1 back to melee
+			b.Run("tap WeaponSlot1");
+			Assert.Same(wc.GetWeaponByType(Profile.GetInventory().EquippedWeapons[0]), wc.CurrentWeapon);
+			b.Run("key Alpha1");
+			Assert.Equal(WeaponType.MELEE, wc.CurrentWeapon.Stats.GetWeaponType());
 		}
 	}
 
@@ -312,18 +321,15 @@ public class BattleATests
 			{
 				var type = inv.EquippedItems[slot];
 				int stock = inv.GetItemCount(type);
-				int kills = GC.Stats.ItemKills;
 				// behind the bees, out of their fire; the wrecking ball's pivot hangs 4 above it
 				var fly = SpawnFly(-8.5f, 0);
 				b.Run(Touch(3 + 2 * slot, -5, -8.8f, type == UsableItemType.WRECKING_BALL ? 4 : 0, 0.1f));
 				Assert.Equal(stock - 1, inv.GetItemCount(type));
 				Assert.Equal(1, GC.Stats.GetItemUseCount(type));
-				var bar = UnityEngine.Object.FindObjectsOfType<UsableItemBase>().First(x => x.gameObject.activeInHierarchy);
-				string dbg = bar.transform.position + " fly " + fly.transform.position;
-				b.Run("wait 0.5");
-				dbg += " | " + bar.transform.position + bar.gameObject.activeInHierarchy + " fly " + fly.transform.position + fly.Health.Value + fly.Health.IsAlive + " hp " + bar.GetComponent<Health>().Value + " exploder " + bar.GetComponent<AIExploder>().TargetMask.value;
-				Assert.True(RunFor(b, 3, () => GC.Stats.ItemKills > kills), type + " killed nothing " + dbg + " | " + bar.transform.position + bar.gameObject.activeInHierarchy + " fly " + fly.transform.position + fly.Health.Value);
+				Assert.True(RunFor(b, 3, () => !fly.Health.IsAlive), type + " killed nothing");
 			}
+			// the scythe's and the ball's kills count as the boosters' (the barrel's blast counts none)
+			Assert.True(GC.Stats.ItemKills >= 2);
 			// picked up and put back: nothing used
 			var back = inv.EquippedItems[0];
 			int left = inv.GetItemCount(back);

@@ -7,6 +7,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
+// The engine stand-in is one static world, so no two tests may drive it at the same time (a test
+// class outside the "Engine" collection would otherwise run beside them).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The game started as the host starts it (its scene builders and prefab table, the server
 /// stand-in in this process, a fresh save folder), run to the lobby, then driven by the host's

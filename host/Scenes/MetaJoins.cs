@@ -37,6 +37,10 @@ public class MetaShopJoin : MonoBehaviour
 	void Awake()
 	{
 		WeaponUpgradeGUI gui = FindObjectOfType<WeaponUpgradeGUI>();
+		// The melee panel and the property rows are shown and hidden with their roots.
+		gui.CurrentMeleeWeaponInfo.transform.SetParent(gui.MeleeUpgradeUIRoot.transform, false);
+		foreach (WeaponPropertyUpgradeUI property in new[] { gui.Property1, gui.Property2, gui.Property3 })
+			property.transform.SetParent(gui.WeaponUpgradeUIRoot.transform, false);
 		// Each property row's level bar has six slots.
 		foreach (WeaponPropertyUpgradeUI property in new[] { gui.Property1, gui.Property2, gui.Property3 })
 		{
