@@ -62,7 +62,8 @@ public class MetaShopTests
 
 			string screen = game.Run("tap scythe_wheel_s", "wait 1", "screen");
 			Assert.Equal("below_poverty_rate", game.OpenPopup);
-			Assert.Contains("You need " + (9 - (crystals - 7)) + " more crystals", screen);
+			// "You need 2 more crystals." with the game's texts.
+			Assert.Contains("PovertyRateText: " + Localizator.GetValueByKey("crystal_required_poverty_rate", Localizator.FormattingStyle.NONE, 9 - (crystals - 7)), screen);
 			Assert.Equal(crystals - 7, inventory.Crystal);
 
 			// A continue (bought from the battle's rescue popup) is paid the same way.
