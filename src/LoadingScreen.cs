@@ -41,6 +41,18 @@ public class LoadingScreen : MonoBehaviour
 			yield return 0;
 		}
 
+		// The data of this version says a newer one is out: the update popup sends the player to
+		// the store and reloads the game on return (UpdatePopupController); the lobby stays unloaded,
+		// and waiting for the player is no stuck loading screen.
+		if (DataManager.GetSettings().IsNewVersionAvailable)
+		{
+			ReloadGameAfter watchdog = FindObjectOfType<ReloadGameAfter>();
+			if (watchdog != null)
+				watchdog.enabled = false;
+			PopUpGUIController.Instance.Open("update");
+			yield break;
+		}
+
 		// Signing in reads the profile (the first-connect reward, the saved wave), so it starts
 		// only now; a sign-in started here holds the lobby back until it is done.
 		IQLogic.GetInstance().Init(PlayerPrefsPlus.GetBool("BRIRAVEL::YESPLEASECONNECTOFB", false));

@@ -24,11 +24,16 @@ public class MetaHighscoreTests
 			FB.Init("meta-scores-" + Guid.NewGuid().ToString("N"), true, true, true, false, true, null, "en_US", null, null);
 			game.Run("tap FacebookLoginButton");
 			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
-			int generals = ImaginaryPlayerManager.GetImaginaryIQFriends().Count;
-			Assert.True(game.Until(() => Rows() == generals + 1, 10));
+			// The board opens on the settings' default list (the country), with the player's flag.
+			var board = UnityEngine.Object.FindObjectOfType<WeeklyChallengeScoreDisplayController>();
+			Assert.True(game.Until(() => board.Type == HighScoreType.COUNTRY && Rows() == 1, 10));
 			Assert.Contains("Name: Player", game.Run("screen"));
 
-			var board = UnityEngine.Object.FindObjectOfType<WeeklyChallengeScoreDisplayController>();
+			int generals = ImaginaryPlayerManager.GetImaginaryIQFriends().Count;
+			game.Run("tap TabFRIENDS", "wait 1");
+			Assert.Equal(generals + 1, Rows());
+			Assert.Contains("Gen. Buzzkill", game.Run("screen"));
+
 			foreach (string tab in new[] { "TabCITY", "TabCOUNTRY", "TabWORLD" })
 			{
 				game.Run("tap " + tab, "wait 1");

@@ -29,6 +29,32 @@ public class MetaSettingsTests
 		System.IO.Directory.Delete(save, true);
 	}
 
+	// The settings' language popup: a language chosen there is used at once and after a restart.
+	[Fact]
+	public void ChosenLanguageIsUsedAndKept()
+	{
+		string save = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MetaLanguage-" + System.Guid.NewGuid().ToString("N"));
+		try
+		{
+			using (var game = new MetaGame(save))
+			{
+				game.Run("tap SettingsButton", "wait 1", "tap LanguageButton", "wait 1", "tap DE", "wait 1");
+				Assert.Equal("settings", game.OpenPopup);
+				Assert.Equal("DE", Profile.GetOptions().CurrentLanguageData.ID);
+			}
+			using (var game = new MetaGame(save))
+			{
+				Assert.Contains("Text_Title: SPRACHE", game.Run("tap SettingsButton", "wait 1", "tap LanguageButton", "wait 1", "screen"));
+			}
+		}
+		finally
+		{
+			// The texts are one per process; later tests read English.
+			Localizator.ChangeLanguage(new LanguageData { ID = "EN" });
+			System.IO.Directory.Delete(save, true);
+		}
+	}
+
 	// Signed in, the settings offer to disconnect; confirming signs out of Facebook and the server.
 	[Fact]
 	public void DisconnectSignsOut()

@@ -1,6 +1,8 @@
 // The Bootstrap scene: the loading screen with its watchdog, the lifetime object and what the
-// loading screen needs while a sign-in runs (the popup panel's profile selector).
+// loading screen needs while a sign-in runs (the popup panel's profile selector) or when a newer
+// version is out (the update popup).
 using UnityEngine;
+using Popup = Common.Popup;
 
 public static class Boot
 {
@@ -17,6 +19,11 @@ public static class Boot
 		Build.Add<LoadingScreen>(loading);
 		Build.Add<ReloadGameAfter>(loading);
 
-		Common.PopUps(new Vector3(0, 0, -5), Popups.ProfileSelector());
+		Common.PopUps(new Vector3(0, 0, -5), Popups.ProfileSelector(),
+			new Popup("update", go =>
+			{
+				Build.Add<UpdatePopupController>(go);
+				Build.Button(go, "UpdateButton", go, "OnClick_Update");
+			}, d => d.HideMainCloseButton = true));
 	}
 }

@@ -27,6 +27,15 @@ public static class Meta
 		Build.Add<AchievementsButton>(achievements.gameObject);
 		Build.Child<FacebookLoginButton>(lobby, "FacebookLoginButton");
 		Build.Child<WeeklyChallengeResetTimer>(lobby, "ResetTimer");
+		// Friends the player has outscored this week, each challenged with a tap.
+		GameObject challenge = Build.Child(lobby, "ChallengeFriends");
+		var friends = new BriraVel.ChallengeIQFriend[2];
+		for (int i = 0; i < friends.Length; i++)
+		{
+			friends[i] = Build.Child<BriraVel.ChallengeIQFriend>(challenge, "ChallengeFriend" + (i + 1));
+			Build.Clickable(friends[i].gameObject, friends[i].gameObject, "OnClick_ChallengeIQFriend");
+		}
+		Build.Add<BriraVel.ChallengeIQFriendController>(challenge, c => c.Friends = friends);
 
 		PopUpGUIController popups = Common.PopUps(new Vector3(0, 0, -5),
 			Popups.Quit(),
@@ -62,7 +71,17 @@ public static class Meta
 				Build.Button(go, "ClaimButton", go, "Claim");
 			}),
 			new Popup("daily_reward", go => Build.Add<DailyRewardController>(go)),
-			Popups.Plain("language_select"),
+			new Popup("facebook_challenge_reward", go =>
+			{
+				Build.Add<FBChallengePopup>(go);
+				Build.Button(go, "ChallengeRewardButton", go, "OnClick_RewardAndClose");
+			}),
+			new Popup("language_select", go =>
+			{
+				Build.Add<LanguageSelectPopup>(go);
+				Build.Button(go, "EN", go, "OnClick_Language");
+				Build.Button(go, "DE", go, "OnClick_Language");
+			}),
 			new Popup("disconnect_confirm", go =>
 			{
 				Build.Add<DisconnectConfirmPopup>(go);

@@ -31,14 +31,21 @@ namespace IQServer
 		/// <summary>Test-only switch: while false every purchase is refused as unpaid.</summary>
 		public static bool AllowPurchases;
 
+		/// <summary>Test-only: moves the server's clock, e.g. a day on for the next sign-in.</summary>
+		public static TimeSpan ClockShift;
+
+		// The client sends no location, so a user lives where the server places newcomers.
+		const string COUNTRY = "fi", CITY = "Helsinki, Finland";
+
 		static readonly List<JObject> Logs = new List<JObject>();
 
 		class User
 		{
 			public int id;
 			public string token, salt, created, gender, city, country;
-			public int level;
+			public int level, consecutiveDays;
 			public bool justCreated;
+			public long lastAuthDay;
 			public long lastSeen;
 			public readonly Dictionary<long, long> scores = new Dictionary<long, long>();
 			public readonly Dictionary<string, string> data = new Dictionary<string, string>();
@@ -222,18 +229,24 @@ namespace IQServer
 				throw new Refusal(INVALID_ACCESS_TOKEN, "Invalid access token");
 			if (aUser == null)
 			{
-				aUser = new User { id = _users.Count + 1, token = aToken, created = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"), justCreated = true };
+				aUser = new User { id = _users.Count + 1, token = aToken, created = Now.UtcDateTime.ToString("yyyy-MM-dd HH:mm:ss"), justCreated = true,
+					country = COUNTRY, city = CITY };
 				_users.Add(aUser);
 			}
 			else
 				aUser.justCreated = false;
+			// Days in a row with a sign-in: one more after yesterday's, back to 1 after a gap.
+			long day = Now.ToUnixTimeSeconds() / 86400;
+			if (day != aUser.lastAuthDay)
+				aUser.consecutiveDays = day == aUser.lastAuthDay + 1 ? aUser.consecutiveDays + 1 : 1;
+			aUser.lastAuthDay = day;
 			aUser.salt = Guid.NewGuid().ToString("N");
 			return aUser;
 		}
 
 		static JToken Handle(string aMethod, JToken aData, User aUser)
 		{
-			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			long now = Now.ToUnixTimeSeconds();
 			long round = (now - EPOCH) / WEEK;
 			if (aUser != null)
 				aUser.lastSeen = now;
@@ -287,9 +300,9 @@ namespace IQServer
 					{
 						bool hallOfFame = type.EndsWith("_hall_of_fame");
 						Func<User, long> score = u => hallOfFame ? u.Highscore : u.Score(r);
+						// No Facebook friend graph is at hand, so every player of the game counts as a friend.
 						var players = _users.Where(u => hallOfFame ? u.scores.Count > 0 : u.scores.ContainsKey(r)).Where(u =>
-							type == "friends" ? u == aUser
-							: type.StartsWith("city") ? u.city != null && u.city == aUser.city
+							type.StartsWith("city") ? u.city != null && u.city == aUser.city
 							: type.StartsWith("country") ? u.country != null && u.country == aUser.country
 							: true);
 						list.Add(new JObject { { "type", type }, { "previous", previous },
@@ -366,6 +379,11 @@ namespace IQServer
 			}
 		}
 
+		static DateTimeOffset Now
+		{
+			get { return DateTimeOffset.UtcNow + ClockShift; }
+		}
+
 		static bool Flag(JToken aData, string aName)
 		{
 			return aData is JObject && aData[aName] != null && (bool)aData[aName];
@@ -379,7 +397,7 @@ namespace IQServer
 				{ "gender", aUser.gender }, { "city", aUser.city }, { "country", aUser.country },
 				{ "created", aUser.created }, { "last_seen", aUser.lastSeen }, { "level", aUser.level },
 				{ "score", aUser.Score(aRound) }, { "highscore", aUser.Highscore }, { "last_round_score", aUser.Score(aRound - 1) },
-				{ "world_rank", rank(aRound) }, { "last_round_world_rank", rank(aRound - 1) },
+				{ "world_rank", rank(aRound) }, { "last_round_world_rank", rank(aRound - 1) }, { "consecutive_days", aUser.consecutiveDays },
 				{ "achievements", new JArray() } };
 		}
 
