@@ -24,7 +24,7 @@ public class AServTests : IDisposable
 
 	public AServTests()
 	{
-		EngineHost.Reset();
+		TestReset.Run();
 		Config.PROTOCOL = "http";
 		Config.APIDOMAIN = "127.0.0.1:" + Port;
 		// The one Facebook manager belongs to the first front made, as in the game IQLogic's.

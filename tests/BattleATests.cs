@@ -15,16 +15,11 @@ public sealed class BattleGame : IDisposable
 
 	public BattleGame(bool start = true)
 	{
-		// a player not signed in, whatever sign-in an earlier test left
-		Facebook.Unity.FB.LogOut();
 		Game = new MetaGame();
 		WeeklyChallengeHelper.MarkShownBattleTutorial();
 		WeeklyChallengeHelper.MarkShownWeaponDockTutorial();
 		// every fly already met, so no introduction stops the battle
 		Profile.GetCommonData().IntroducedFlies.AddRange(DataManager.GetFlyData().Keys);
-		// statics a new process starts with, whatever an earlier test left
-		BriraVelSystem.BBProgress = 0;
-		BriraVelSystem.Hide = false;
 		Game.Run("tap PlayButton");
 		Assert.True(Game.Until(() => MetaGame.InScene("Battle") && GC != null && GC.IsInitialized), "the battle did not load");
 		if (start)
@@ -44,6 +39,11 @@ public sealed class BattleGame : IDisposable
 [Collection("Engine")]
 public class BattleATests
 {
+	public BattleATests()
+	{
+		TestReset.Run();
+	}
+
 	static GameController GC { get { return GameController.Instance; } }
 	static PlayerCore Player { get { return GC.Player; } }
 

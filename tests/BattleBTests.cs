@@ -17,7 +17,7 @@ public class BattleBGame : IDisposable
 
 	public BattleBGame()
 	{
-		EngineHost.Reset();
+		TestReset.Run();
 		var settings = new HostSettings { Save = _save };
 		_server = HostSettings.StartServer(out settings.Api);
 		settings.Apply();

@@ -10,6 +10,11 @@ using Xunit;
 [Collection("Engine")]
 public class BootTests
 {
+	public BootTests()
+	{
+		TestReset.Run();
+	}
+
 	// The host's first scene leads to Bootstrap, whose LoadingScreen loads the profile, the data
 	// and the server time, then fades to the lobby.
 	[Fact]

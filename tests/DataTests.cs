@@ -9,6 +9,11 @@ using Xunit;
 [Collection("Engine")]
 public class DataTests
 {
+	public DataTests()
+	{
+		TestReset.Run();
+	}
+
 	// The zip the host's build makes of data/, copied beside the tests.
 	static readonly string Zip = new Uri(Path.Combine(AppContext.BaseDirectory, "1-2-4.zip")).AbsoluteUri;
 

@@ -23,7 +23,7 @@ public class IQTests : IDisposable
 
 	public IQTests()
 	{
-		EngineHost.Reset();
+		TestReset.Run();
 		Config.PROTOCOL = "http";
 		Config.APIDOMAIN = "127.0.0.1:" + Port;
 	}
@@ -31,19 +31,21 @@ public class IQTests : IDisposable
 	public void Dispose()
 	{
 		Server.Stop();
-		Server.AllowPurchases = false;
-		UnityPurchasing.NextPurchaseSucceeds = false;
 	}
 
-	// Runs frames until done() holds; the replies arrive on other threads, so frames are paced.
+	// Runs frames until done() holds. The replies arrive on other threads and the client's
+	// timeouts are game time (the connection check gives up after 5 s), so game time may not run
+	// ahead of the wall clock: a slow answer is not taken for a server gone offline.
 	static void Pump(Func<bool> done)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
+		double game = 0;
 		while (!done())
 		{
 			Assert.True(watch.Elapsed.TotalSeconds < 60, "timed out waiting for the server");
 			EngineHost.Frame();
-			Thread.Sleep(2);
+			game += EngineHost.FrameStep;
+			Thread.Sleep(Math.Max(1, (int)(game * 1000 - watch.ElapsedMilliseconds)));
 		}
 	}
 
@@ -210,9 +212,12 @@ public class IQTests : IDisposable
 		IQF.queueController.QueueSuccessEvent += handler;
 
 		Server.Stop();
+		// Each change is checked at once rather than at the next regular check, 20 s on.
+		ConnectionChecker.Instance.CheckConnection();
 		Pump(() => !IQF.server.IsOnline);
 		IQF.scoreController.SubmitScore(score, 2, "Offline", null, 10);
 		Server.Start(Port);
+		ConnectionChecker.Instance.CheckConnection();
 		Pump(() => IQF.server.IsOnline && flushed);
 		IQF.queueController.QueueSuccessEvent -= handler;
 
@@ -235,11 +240,18 @@ public class IQTests : IDisposable
 	[Fact]
 	public void StorePaidPurchaseIsRefusedUnlessTheServerAcceptsIt()
 	{
+		var manager = (ProductManager)IQF.productManager;
+		int ready = 0;
+		ProductManager.ReadyForBillingHandler onReady = () => ready++;
+		manager.ReadyForBillingEvent += onReady;
 		SignIn();
+		// The store starts a moment after the client; then it is told the server's bundles.
+		Pump(() => ready > 0);
+		int started = ready;
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("products", new IQProductsRequest()));
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("bundles", new IQBundlesRequest()));
-		Pump(() => IQF.productsModel.products != null && IQF.bundleModel.GetBundle("crystals_m") != null);
-		var manager = (ProductManager)IQF.productManager;
+		Pump(() => IQF.productsModel.products != null && IQF.bundleModel.GetBundle("crystals_m") != null && ready > started);
+		manager.ReadyForBillingEvent -= onReady;
 		int failed = 0, succeeded = 0;
 		ProductManager.PurchaseFailedHandler onFailed = (e, s) => failed++;
 		ProductManager.PurchaseSuccessHandler onSuccess = (b, s) => succeeded++;

@@ -5,6 +5,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaAchievementTests
 {
+	public MetaAchievementTests()
+	{
+		TestReset.Run();
+	}
+
 	// A battle's stats count towards the achievements (Profile.UpdateAchievements is what the
 	// battle's end calls); the list shows them, and the claim pays the honey and is saved.
 	[Fact]

@@ -6,6 +6,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaCrystalTests
 {
+	public MetaCrystalTests()
+	{
+		TestReset.Run();
+	}
+
 	// Crystal packs go to the store, which takes no payment here: the game shows its purchase
 	// error and gives nothing. The video pack gives its crystal per watched video until the charges
 	// are used up; then the clock shows when the next one is ready.

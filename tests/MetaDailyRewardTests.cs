@@ -7,6 +7,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaDailyRewardTests
 {
+	public MetaDailyRewardTests()
+	{
+		TestReset.Run();
+	}
+
 	// After sign-in the server's count of consecutive days opens the daily reward: the day is
 	// saved and each of the three boosters grows by that day's reward, up to the last day.
 	[Fact]

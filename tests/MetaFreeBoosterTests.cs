@@ -4,6 +4,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaFreeBoosterTests
 {
+	public MetaFreeBoosterTests()
+	{
+		TestReset.Run();
+	}
+
 	// Using up a booster starts its recharge clock; the shop shows the time left and, when it
 	// runs out, gives the free boosters and saves them.
 	[Fact]

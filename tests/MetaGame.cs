@@ -27,14 +27,7 @@ public sealed class MetaGame : IDisposable
 	{
 		_keepSave = save != null;
 		Save = save ?? Path.Combine(Path.GetTempPath(), "MetaGame-" + Guid.NewGuid().ToString("N"));
-		EngineHost.Reset();
-		// What the last game's teardown made anew (OnDestroy handlers reach IQLogic.GetInstance,
-		// whose new client queues work on a new Loom) outlives EngineHost.Reset without running;
-		// a new start of the app has neither.
-		IQLogic.Destroy();
-		UnityEngine.Object.DestroyImmediate(Loom.Current.gameObject);
-		// A new device has no Facebook session of an earlier test's player.
-		Facebook.Unity.FB.LogOut();
+		TestReset.Restart();
 		var settings = new HostSettings { Save = Save };
 		_server = HostSettings.StartServer(out settings.Api);
 		settings.Apply();

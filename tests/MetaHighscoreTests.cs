@@ -8,6 +8,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaHighscoreTests
 {
+	public MetaHighscoreTests()
+	{
+		TestReset.Run();
+	}
+
 	static int Rows()
 	{
 		return UnityEngine.Object.FindObjectsOfType<WeeklyChallengeScoreDisplay>().Count(d => d.gameObject.activeInHierarchy);

@@ -7,6 +7,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaLobbyTests
 {
+	public MetaLobbyTests()
+	{
+		TestReset.Run();
+	}
+
 	// The lobby shows the bees of the reached wave; its popup chain asks a signed-out player to
 	// sign in, then hands out the bonus boosters; its buttons open the settings and the
 	// achievements, and Escape asks to quit the game.

@@ -5,6 +5,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaNavigationTests
 {
+	public MetaNavigationTests()
+	{
+		TestReset.Run();
+	}
+
 	static string Music
 	{
 		get

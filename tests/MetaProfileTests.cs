@@ -7,6 +7,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaProfileTests
 {
+	public MetaProfileTests()
+	{
+		TestReset.Run();
+	}
+
 	// What a player has is saved to PlayerPrefs and is the same after a restart, spent-out
 	// crystals included; a reset gives the starting profile and saves it.
 	[Fact]

@@ -7,6 +7,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaRatePopupTests
 {
+	public MetaRatePopupTests()
+	{
+		TestReset.Run();
+	}
+
 	// A signed-in player is asked to rate the game once per interval of started battles; "later"
 	// asks again after the next interval, "rate" opens the store page and ends the asking.
 	[Fact]
@@ -20,8 +25,9 @@ public class MetaRatePopupTests
 			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
 			FB.Init("meta-rate-" + Guid.NewGuid().ToString("N"), true, true, true, false, true, null, "en_US", null, null);
 			game.Run("tap FacebookLoginButton");
-			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
-			game.Run("wait 3");
+			// A new player's first day of the daily reward comes first.
+			Assert.True(game.Until(() => game.OpenPopup == "daily_reward", 20));
+			game.Run("tap CloseButton", "wait 3");
 			Assert.Equal("none", game.OpenPopup);
 
 			MetaStats stats = Profile.GetAchievements().MetaStats;

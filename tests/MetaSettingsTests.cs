@@ -5,6 +5,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaSettingsTests
 {
+	public MetaSettingsTests()
+	{
+		TestReset.Run();
+	}
+
 	// The lobby's settings: the music and sound switches are applied at once and are still off
 	// after a restart.
 	[Fact]

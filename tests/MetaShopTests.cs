@@ -5,6 +5,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaShopTests
 {
+	public MetaShopTests()
+	{
+		TestReset.Run();
+	}
+
 	static bool At(Transform panel)
 	{
 		Vector3 camera = Camera.main.transform.position;

@@ -7,6 +7,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaSignInTests
 {
+	public MetaSignInTests()
+	{
+		TestReset.Run();
+	}
+
 	// Each test signs in as a Facebook user of its own, so the server sees a new player.
 	static void NewFacebookUser(MetaGame game, string app)
 	{

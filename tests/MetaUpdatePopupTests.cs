@@ -10,6 +10,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaUpdatePopupTests
 {
+	public MetaUpdatePopupTests()
+	{
+		TestReset.Run();
+	}
+
 	// When this version's data says a newer one is out, the next start stops at the update popup
 	// instead of the lobby; its button opens the store page, and coming back reloads the game.
 	[Fact]

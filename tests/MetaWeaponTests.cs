@@ -5,6 +5,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaWeaponTests
 {
+	public MetaWeaponTests()
+	{
+		TestReset.Run();
+	}
+
 	// The shop's weapon tab: the carousel shows one weapon at a time; its properties are raised
 	// with honey; a locked weapon is unlocked with honey and the unlock popup names it.
 	[Fact]

@@ -6,6 +6,11 @@ using Xunit;
 [Collection("Engine")]
 public class MetaWeeklyTests
 {
+	public MetaWeeklyTests()
+	{
+		TestReset.Run();
+	}
+
 	// The lobby counts down to the weekly reset; a reached checkpoint is offered when the next
 	// battle starts; and a new week clears the saved round data and reloads the game.
 	[Fact]
@@ -39,14 +44,16 @@ public class MetaWeeklyTests
 			Assert.Equal(checkpoint, GameController.Instance.WCController.WaveIndex);
 
 			// The save is from last week.
+			Assert.True(game.Until(() => TimeManager.Loaded));
 			round = WeeklyChallengeHelper.GetOfflineRoundID();
 			Profile.GetCommonData().WeeklyStats.OfflineRoundID = round - 1;
 			Profile.GetInstance().SaveProfile();
 		}
 		using (var game = new MetaGame(save))
 		{
+			// The reset reloads the game once the server's time says the week is over.
+			Assert.True(game.Until(() => Profile.Loaded && Profile.GetCommonData().WeeklyStats.OfflineRoundID == round));
 			Assert.Empty(Profile.GetCommonData().WeeklyStats.RoundScores);
-			Assert.Equal(round, Profile.GetCommonData().WeeklyStats.OfflineRoundID);
 			Assert.Contains("\"OfflineRoundID\":" + round, PlayerPrefs.GetString("BRIRAVEL::COMMONDATA"));
 		}
 		Directory.Delete(save, true);

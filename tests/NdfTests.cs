@@ -8,6 +8,11 @@ using Xunit;
 [Collection("Engine")]
 public class NdfTests
 {
+	public NdfTests()
+	{
+		TestReset.Run();
+	}
+
 	// The pop-up controller peeks and pops an empty stack when nothing is open.
 	[Fact]
 	public void EmptyStackGivesDefaultAndSortPutsTheLastItemOnTop()

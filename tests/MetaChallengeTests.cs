@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using BriraVel;
+using Facebook.Unity;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class MetaChallengeTests
+{
+	public MetaChallengeTests()
+	{
+		TestReset.Run();
+	}
+
+	// Another player of the game: signs in and sends this week's score as its own client would.
+	static void OtherPlayer(string token, int score)
+	{
+		using (var http = new HttpClient())
+		{
+			string salt = (string)Call(http, "auth", token, new JObject(), null)["data"]["salt"];
+			Call(http, "score", token, new JObject { { "score", score } }, salt);
+		}
+	}
+
+	static JObject Call(HttpClient http, string method, string token, JObject data, string salt)
+	{
+		string body = new JObject { { "method", method }, { "data", data }, { "access_token", token } }.ToString(Formatting.None);
+		var request = new HttpRequestMessage(System.Net.Http.HttpMethod.Post, "http://" + IQ.Config.APIDOMAIN + "/api/1/" + method) { Content = new StringContent(body) };
+		if (salt != null)
+			request.Headers.Add("X-signature", Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes("1" + body + salt))).ToLower());
+		return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+	}
+
+	// Back in the lobby after a battle that beat two friends, the player challenges one of them
+	// (a Facebook app request through the server) and takes the challenge reward.
+	[Fact]
+	public void OutscoredFriendIsChallengedAndRewarded()
+	{
+		using (var game = new MetaGame())
+		{
+			string id = Guid.NewGuid().ToString("N");
+			OtherPlayer("friend-a-" + id, 1);
+			OtherPlayer("friend-b-" + id, 2);
+			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
+			FB.Init("meta-challenge-" + id, true, true, true, false, true, null, "en_US", null, null);
+			game.Run("tap FacebookLoginButton");
+			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
+
+			PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::BATTLE", false);
+			PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::WEAPONDOCK", false);
+			Profile.GetCommonData().IntroducedFlies.AddRange(DataManager.GetFlyData().Keys);
+			game.Run("tap PlayButton");
+			Assert.True(game.Until(() => GameController.Instance != null && GameController.Instance.IsInitialized));
+			game.Run("wait 1", "tap PlayButton");
+			Assert.True(game.Until(() => GameController.Instance.GameState == GameController.State.RUNNING));
+			GameController.Instance.Player.AddScore(50);
+			GameController.Instance.WCController.Quit();
+			var own = IQLogic.GetInstance().IQF.playersModel.GetOwnUser();
+			Assert.True(game.Until(() => own.IntScore == 50));
+			game.Run("wait 3", "tap ContinueButton");
+			game.Reach("Meta");
+
+			// The data gives no challenge reward; a reward makes the game open its popup.
+			DataManager.GetWeeklyChallengeData().FacebookChallengeReward = 7;
+			int honey = Profile.GetInventory().Honey;
+			var panel = UnityEngine.Object.FindObjectOfType<ChallengeIQFriendController>();
+			Assert.True(panel != null && panel.Friends.All(f => f.Name.text == "Player"));
+			game.Run("tap ChallengeFriend1");
+			Assert.True(game.Until(() => game.OpenPopup == "facebook_challenge_reward", 10));
+			Assert.Contains(IQServer.Server.ReceivedLogs(), l => (string)l["message"] != null && ((string)l["message"]).StartsWith("Successfully sent Facebook AppRequest"));
+			game.Run("tap ChallengeRewardButton", "wait 1");
+			Assert.Equal(honey + 7, Profile.GetInventory().Honey);
+			Assert.Contains("\"Honey\":" + (honey + 7), PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+		}
+	}
+}
