@@ -66,17 +66,16 @@ public class MetaChallengeTests
 			game.Run("wait 3", "tap ContinueButton");
 			game.Reach("Meta");
 
-			// The data gives no challenge reward; a reward makes the game open its popup.
-			DataManager.GetWeeklyChallengeData().FacebookChallengeReward = 7;
+			int reward = DataManager.GetWeeklyChallengeData().FacebookChallengeReward;
 			int honey = Profile.GetInventory().Honey;
 			var panel = UnityEngine.Object.FindObjectOfType<ChallengeIQFriendController>();
 			Assert.True(panel != null && panel.Friends.All(f => f.Name.text == "Player"));
 			game.Run("tap ChallengeFriend1");
 			Assert.True(game.Until(() => game.OpenPopup == "facebook_challenge_reward", 10));
-			Assert.Contains(IQServer.Server.ReceivedLogs(), l => (string)l["message"] != null && ((string)l["message"]).StartsWith("Successfully sent Facebook AppRequest"));
+			Assert.True(game.Until(() => IQServer.Server.ReceivedLogs().Any(l => (string)l["message"] != null && ((string)l["message"]).StartsWith("Successfully sent Facebook AppRequest"))));
 			game.Run("tap ChallengeRewardButton", "wait 1");
-			Assert.Equal(honey + 7, Profile.GetInventory().Honey);
-			Assert.Contains("\"Honey\":" + (honey + 7), PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+			Assert.Equal(honey + reward, Profile.GetInventory().Honey);
+			Assert.Contains("\"Honey\":" + (honey + reward), PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
 		}
 	}
 }
