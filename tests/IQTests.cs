@@ -228,9 +228,11 @@ public class IQTests : IDisposable
 	public void ProductsAndBundlesFillTheModels()
 	{
 		SignIn();
+		// Bundles are built from the known products, so the products come first.
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("products", new IQProductsRequest()));
+		Pump(() => IQF.productsModel.products != null);
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("bundles", new IQBundlesRequest()));
-		Pump(() => IQF.productsModel.products != null && IQF.bundleModel.GetBundle("crystals_m") != null);
+		Pump(() => IQF.bundleModel.GetBundle("crystals_m") != null);
 
 		Assert.Equal(8, IQF.bundleModel.bundles.Count);
 		Assert.Equal(180, IQF.bundleModel.GetBundle("crystals_m").products[0].amount);
@@ -249,8 +251,9 @@ public class IQTests : IDisposable
 		Pump(() => ready > 0);
 		int started = ready;
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("products", new IQProductsRequest()));
+		Pump(() => IQF.productsModel.products != null);
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("bundles", new IQBundlesRequest()));
-		Pump(() => IQF.productsModel.products != null && IQF.bundleModel.GetBundle("crystals_m") != null && ready > started);
+		Pump(() => IQF.bundleModel.GetBundle("crystals_m") != null && ready > started);
 		manager.ReadyForBillingEvent -= onReady;
 		int failed = 0, succeeded = 0;
 		ProductManager.PurchaseFailedHandler onFailed = (e, s) => failed++;
