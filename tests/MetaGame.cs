@@ -72,11 +72,15 @@ public sealed class MetaGame : IDisposable
 	/// <summary>Frames paced to the wall clock, for answers that come from other threads.</summary>
 	public bool Until(Func<bool> done, float seconds = 30f)
 	{
+		// Game time runs at most five times the clock: the client's server timeouts are game time,
+		// so a slow first answer (a cold server) is not taken for a server gone offline.
 		Stopwatch clock = Stopwatch.StartNew();
+		double game = 0;
 		while (!done() && clock.Elapsed.TotalSeconds < seconds && !EngineHost.QuitRequested)
 		{
 			Host.Frame();
-			Thread.Sleep(1);
+			game += EngineHost.FrameStep;
+			Thread.Sleep(Math.Max(1, (int)(game * 1000 / 5 - clock.ElapsedMilliseconds)));
 		}
 		return done();
 	}
