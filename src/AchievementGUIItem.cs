@@ -60,7 +60,7 @@ public class AchievementGUIItem : GUICarouselItem {
 			int claimValue = Utility.ArrayGet(_achievementData.ClaimValues, achievementLevel);
 			Profile.GetInventory().AddCurrency(claimValue, false);
 			AnalyticsWrapper.HoneyGain(claimValue, "achievement_claimed");
-			// Mend: the claim was never saved, so the honey and the claimed level were lost on restart.
+			// Saves the honey and the claimed level.
 			Profile.GetInstance().SaveProfile(true, false, true, false);
 			// Re-run so stars, texts and the button reflect the new level.
 			this.Setup(_achievementData);

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 using BriraVel;
 
 public class AchievementsGUI : GUICarousel {
-	// Mend: the popup panel shows its contents for one frame at load and then hides them, which
-	// stopped this routine (as a Start) before it built the list; so it runs each time it is shown.
+	// Builds the list each time the popup is shown.
 	private void OnEnable() {
 		StartCoroutine(Fill());
 	}

@@ -33,8 +33,7 @@ public class DailyRewardController : MonoBehaviour
 
 		BarTip.SetActive(consecutiveDays == 30);
 
-		// Mend: the index was consecutiveDays itself, which gave the next day's reward (the one
-		// shown on the next tile) and ran past the end of the list on day 30.
+		// Day n gives the n-th reward, the one shown on today's tile.
 		GiveBoosterReward(_reward[consecutiveDays - 1]);
 
 	}

@@ -37,7 +37,6 @@ public class ProfileStats : MonoBehaviour
         // Progress is shown as clipped sprite height.
         tk2dExtensions.SetHeight(MeleeProgress, weaponProgress.GetWeaponStatsByType(WeaponType.MELEE).GetLevelProgress(), 0.01f);
 
-        // Mend: the Automatic row was filled from the MELEE stats.
         AutomaticLevel.text = (weaponProgress.GetWeaponStatsByType(WeaponType.AUTOMATIC).GetFixedLevel() + 1).ToString();
         tk2dExtensions.SetHeight(AutomaticProgress, weaponProgress.GetWeaponStatsByType(WeaponType.AUTOMATIC).GetLevelProgress(), 0.01f);
 

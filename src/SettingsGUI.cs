@@ -69,7 +69,7 @@ public class SettingsGUI : MonoBehaviour
     {
         Profile.GetOptions().MusicEnabled = isEnabled;
         Profile.ApplyOptions();
-        // Mend: the switch was not saved, so a restart turned it back on.
+        // Saves the switch, so a restart keeps it.
         Profile.GetInstance().SaveProfile(false, true, false, false);
     }
 
@@ -77,7 +77,7 @@ public class SettingsGUI : MonoBehaviour
     {
         Profile.GetOptions().AudioFXEnabled = isEnabled;
         Profile.ApplyOptions();
-        // Mend: the switch was not saved, so a restart turned it back on.
+        // Saves the switch, so a restart keeps it.
         Profile.GetInstance().SaveProfile(false, true, false, false);
     }
 

@@ -16,7 +16,7 @@ public class BootTests
 	}
 
 	// The host's first scene leads to Bootstrap, whose LoadingScreen loads the profile, the data
-	// and the server time, then fades to the lobby.
+	// (the zip built from data/, with its texts) and the server time, then fades to the lobby.
 	[Fact]
 	public void BootReachesTheLobby()
 	{
@@ -34,6 +34,8 @@ public class BootTests
 			Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Meta" && PopUpGUIController.Instance != null));
 			Assert.NotNull(LifetimeObject.Instance);
 			Assert.True(Profile.Loaded);
+			Assert.True(DataManager.DataLoaded);
+			Assert.Equal("Defeat", Localizator.GetValueByKey("defeat"));
 			Assert.Contains("PlayButton", Commands.Screen());
 		}
 		finally

@@ -17,29 +17,6 @@ public class DataTests
 	// The zip the host's build makes of data/, copied beside the tests.
 	static readonly string Zip = new Uri(Path.Combine(AppContext.BaseDirectory, "1-2-4.zip")).AbsoluteUri;
 
-	// DataManager downloads the zip through WWW, reads every entry through lzip, and hands the
-	// language text to Localizator.
-	[Fact]
-	public void GameDataLoadsFromTheBuiltZip()
-	{
-		string save = Begin(Zip);
-		try
-		{
-			DataManager.LoadData();
-
-			Assert.True(RunUntil(() => DataManager.DataLoaded));
-			Assert.Equal(1f, DataManager.LoadingProgress);
-			Assert.Equal(3, DataManager.GetLevelData().Count);
-			Assert.Equal("EN", Localizator.ChangeLanguage(new LanguageData { ID = "EN" }).ID);
-			Assert.Equal("Defeat", Localizator.GetValueByKey("defeat"));
-			Assert.Empty(EngineHost.Exceptions);
-		}
-		finally
-		{
-			End(save);
-		}
-	}
-
 	// A failed download reports -1 and is retried after five seconds, so data put in place later
 	// still loads.
 	[Fact]

@@ -227,8 +227,7 @@ namespace BriraVel {
 					
 					Profile.GetInventory().AddCurrency(DataManager.GetWeeklyChallengeData().FacebookFirstConnectReward);
 					Profile.GetInstance().SaveProfile();
-					// Mend: only the data load below released the blocks, so a new account left the
-					// lobby's popups (or the loading screen) blocked.
+					// Releases the blocks that the data load below would release.
 					BlockerManager.Deactivate();
 					LoadingScreen.__DO_NOT_TOUCH_BLOCK = false;
 					return;

@@ -14,15 +14,13 @@ namespace BriraVel
         public delegate void CurrencyChangedAction(bool isCrystal);
         public static CurrencyChangedAction OnCurrencyChanged;
 
-        // Mend: a readonly field is not read back from a save unless marked, so the equipment was
-        // lost on restart.
+        // Marked so that a save's equipment is read back into these readonly fields.
         [Newtonsoft.Json.JsonProperty]
         public readonly WeaponType[] EquippedWeapons = new WeaponType[2];
         [Newtonsoft.Json.JsonProperty]
         public readonly UsableItemType[] EquippedItems = new UsableItemType[3];
 
-        // Mend: saves omit values equal to the default, so a balance of 0 was left out and loaded
-        // back as the starting amount. No balance is -1, so every balance is written.
+        // Saves omit values equal to the default; no balance is -1, so every balance is written.
         [System.ComponentModel.DefaultValue(-1)]
         public int Honey;
         [System.ComponentModel.DefaultValue(-1)]

@@ -7,8 +7,7 @@ namespace BriraVel
     public class Options
     {
         public LanguageData CurrentLanguageData;
-        // Mend: saves omit default values, so without these an off switch was left out and loaded
-        // back as on.
+        // Saves omit default values; these defaults make an off switch load back as off.
         [DefaultValue(true)]
         public bool AudioFXEnabled = true;
         [DefaultValue(true)]
