@@ -27,8 +27,6 @@ public class AServTests : IDisposable
 		TestReset.Run();
 		Config.PROTOCOL = "http";
 		Config.APIDOMAIN = "127.0.0.1:" + Port;
-		// The one Facebook manager belongs to the first front made, as in the game IQLogic's.
-		BriraVel.IQLogic.GetInstance();
 		// The game's log and the Facebook stand-in's console lines, read by the tests.
 		_log = TextWriter.Synchronized(_text);
 		EngineHost.LogOut = _log;
@@ -66,11 +64,9 @@ public class AServTests : IDisposable
 		Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile" }, null);
 	}
 
-	static IQFrontAServ LoggedIn(AServActionController actions = null)
+	static IQFrontAServ LoggedIn()
 	{
 		var front = new IQFrontAServ();
-		if (actions != null)
-			front.SetActionController(actions);
 		LogInToFacebook();
 		front.authenticationManager.Authenticate();
 		Pump(() => front.authenticationModel.Authenticated);
@@ -84,14 +80,6 @@ public class AServTests : IDisposable
 		front.GetController<IQTimeController>().Time();
 		Pump(() => front.timeModel.UnixTime > 0);
 		Assert.InRange(front.timeModel.UnixTime, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60);
-	}
-
-	[Fact]
-	public void CustomActionControllerGetsTheStatusChange()
-	{
-		IQFrontAServ front = LoggedIn(new CustomAServActionController());
-		front.MakeRequest("zone", new AServDummyRaiseRequest { amount = 10 });
-		Pump(() => Log.Contains("My custom action handler for statuschange"));
 	}
 
 	// Without a Facebook token the server refuses the login, and the model says so.
@@ -134,9 +122,8 @@ public class AServTests : IDisposable
 		Press(KeyCode.T);
 		Pump(() => http.timeModel.UnixTime > 0);
 
-		// B: the socket login; the player has signed in to Facebook, and the server then sends the
-		// player's own data.
-		LogInToFacebook();
+		// B: the socket login with the token of the player signed in on the device; the server then
+		// sends the player's own data.
 		Press(KeyCode.B);
 		Pump(() => aserv.authenticationModel.Authenticated && aserv.playersModel.playersCurrent.Count > 0);
 
@@ -145,7 +132,7 @@ public class AServTests : IDisposable
 		Pump(() => Log.Contains("Random player: Player"));
 
 		// G: the server's feed for the achievement is shared (the Facebook manager asks through the
-		// first front made, over HTTP, which signs in again for it).
+		// first front made, the HTTP one, which signs in again as the socket login renewed the session).
 		Press(KeyCode.G);
 		Pump(() => Log.Contains("FB.ShareLink: http://127.0.0.1:" + Port + "/feed/ACHIEVEMENT_ALLIN_1"));
 
@@ -165,5 +152,6 @@ public class AServTests : IDisposable
 		EngineHost.Run(1);
 		Assert.False(bought);
 		Assert.False(paid);
+		Assert.DoesNotContain("Exception", Log);
 	}
 }

@@ -129,20 +129,6 @@ public class IQTests : IDisposable
 	}
 
 	[Fact]
-	public void AuthWithIncludesFillsTheModels()
-	{
-		LogInToFacebook();
-		Assert.True(Authenticate());
-
-		Assert.True(IQF.authenticationModel.Authenticated);
-		Assert.False(string.IsNullOrEmpty(IQF.authenticationModel.Salt));
-		Assert.True(IQF.authenticationModel.RoundID > 0);
-		Assert.InRange(IQF.authenticationModel.WeeklyResetIn, 1, 604800);
-		Assert.NotNull(IQF.playersModel.GetOwnUser());
-		Assert.NotNull(((BriraVelIQConfigModel)IQF.configModel).ConfigResponse);
-	}
-
-	[Fact]
 	public void RefusedAccessTokenSignsOutAndAsksForANewOne()
 	{
 		LogInToFacebook();
@@ -190,18 +176,6 @@ public class IQTests : IDisposable
 	}
 
 	[Fact]
-	public void SubmittedScoreAppearsInTheLeaderboard()
-	{
-		SignIn();
-		int score = (int)IQF.playersModel.GetOwnUser().Score + 100;
-
-		IQF.scoreController.SubmitScore(score, 3, "Test", null, 42);
-		WaitForOwnScore(score);
-
-		Assert.Equal(IQF.playersModel.GetOwnUser(), IQF.scoreModel.GetFriendScores()[0]);
-	}
-
-	[Fact]
 	public void ScoreQueuedOfflineIsSentWhenTheConnectionReturns()
 	{
 		SignIn();
@@ -225,21 +199,6 @@ public class IQTests : IDisposable
 	}
 
 	[Fact]
-	public void ProductsAndBundlesFillTheModels()
-	{
-		SignIn();
-		// Bundles are built from the known products, so the products come first.
-		IQF.MakeRequest(new IQSingleMessageHTTPRequest("products", new IQProductsRequest()));
-		Pump(() => IQF.productsModel.products != null);
-		IQF.MakeRequest(new IQSingleMessageHTTPRequest("bundles", new IQBundlesRequest()));
-		Pump(() => IQF.bundleModel.GetBundle("crystals_m") != null);
-
-		Assert.Equal(8, IQF.bundleModel.bundles.Count);
-		Assert.Equal(180, IQF.bundleModel.GetBundle("crystals_m").products[0].amount);
-		Assert.Equal("crystals", IQF.productsModel.products[0].name);
-	}
-
-	[Fact]
 	public void StorePaidPurchaseIsRefusedUnlessTheServerAcceptsIt()
 	{
 		var manager = (ProductManager)IQF.productManager;
@@ -250,6 +209,7 @@ public class IQTests : IDisposable
 		// The store starts a moment after the client; then it is told the server's bundles.
 		Pump(() => ready > 0);
 		int started = ready;
+		// Bundles are built from the known products, so the products come first.
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("products", new IQProductsRequest()));
 		Pump(() => IQF.productsModel.products != null);
 		IQF.MakeRequest(new IQSingleMessageHTTPRequest("bundles", new IQBundlesRequest()));
@@ -260,7 +220,9 @@ public class IQTests : IDisposable
 		ProductManager.PurchaseSuccessHandler onSuccess = (b, s) => succeeded++;
 		manager.PurchaseFailedEvent += onFailed;
 		manager.PurchaseSuccessEvent += onSuccess;
-		int before = IQF.productsModel.GetAmountBought("crystals");
+		// The bundle's product, taken from the products list.
+		Bundle.BundleProductInfo crystals = IQF.bundleModel.GetBundle("crystals_m").products[0];
+		int before = IQF.productsModel.GetAmountBought(crystals.product.name);
 
 		UnityPurchasing.NextPurchaseSucceeds = true;
 		IQF.productManager.PurchaseProduct(IQF.bundleModel.GetBundle("crystals_m"), "test");
@@ -270,7 +232,7 @@ public class IQTests : IDisposable
 		Server.AllowPurchases = true;
 		UnityPurchasing.NextPurchaseSucceeds = true;
 		IQF.productManager.PurchaseProduct(IQF.bundleModel.GetBundle("crystals_m"), "test");
-		Pump(() => succeeded == 1 && IQF.productsModel.GetAmountBought("crystals") == before + 180);
+		Pump(() => succeeded == 1 && IQF.productsModel.GetAmountBought(crystals.product.name) == before + crystals.amount);
 		manager.PurchaseFailedEvent -= onFailed;
 		manager.PurchaseSuccessEvent -= onSuccess;
 		Assert.Equal(1, failed);

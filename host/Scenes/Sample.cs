@@ -31,6 +31,8 @@ public static class Sample
 
 	static void Make()
 	{
+		// The player signed in to Facebook on this device before; the SDK keeps that login.
+		Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile" }, null);
 		Common.MainCamera(Vector3.zero);
 		GameObject root = Build.Root("IQExample");
 		GameObject face = Build.Child(root, "Face");

@@ -87,12 +87,12 @@ namespace IQ
 
         public override void PurchaseProduct(Bundle aBundle, string aSource = null)
 		{
-            UnityEngine.Debug.Log("PMUB: PurchaseProduct: " + aBundle.id + ", source: " + aSource);
-
             if (aBundle == null || _storeController == null || _storeController.products == null)
             {
                 return;
             }
+
+            UnityEngine.Debug.Log("PMUB: PurchaseProduct: " + aBundle.id + ", source: " + aSource);
 
             UnityEngine.Purchasing.Product product = _storeController.products.WithID(AddPrefix(aBundle.id));
             if (product == null || !product.availableToPurchase)

@@ -25,6 +25,7 @@ namespace MyGame
 			// Must be set in Awake so the ID is in place before Start passes it to the Facebook
 			// init call.
 			Config.APP_ID = "YOURAPPIDHERE";
+			Config.BUNDLE_PREFIX = "com.cyvator.briravel.";
 
 			// Initialized early so handlers that queue work on the main thread have a dispatcher
 			// ready.
