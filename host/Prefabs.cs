@@ -453,11 +453,13 @@ public static class Prefabs
 		P("Meta/BonusBoosterItem", go =>
 		{
 			Build.Add<BonusBoosterItem>(go);
+			Build.Add<GUICarouselItem>(go);
 			Build.Add<PoolAnchor>(go);
 		});
 		P("Meta/DailyReward", go =>
 		{
 			Build.Add<DailyRewardDisplay>(go);
+			Build.Add<GUICarouselItem>(go);
 			Build.Add<PoolAnchor>(go);
 		});
 		P("WorldMap/GUIAchievementItem", go =>

@@ -37,7 +37,6 @@ public static class Program
 		settings.Apply();
 		Scenes.RegisterAll();
 		Prefabs.RegisterAll();
-		MetaJoins.RegisterAll();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Sample.Chosen ? Sample.Name : Scenes.First);
 
 		var lines = new BlockingCollection<string>();

@@ -33,7 +33,6 @@ public sealed class MetaGame : IDisposable
 		settings.Apply();
 		Scenes.RegisterAll();
 		Prefabs.RegisterAll();
-		MetaJoins.RegisterAll();
 		SceneManager.LoadScene(Scenes.First);
 		Reach("Meta");
 	}

@@ -1,4 +1,6 @@
 // The popups the scenes hold, each a child of the popup panel's ContentRoot named by its id.
+using System;
+using System.Linq;
 using UnityEngine;
 using Popup = Common.Popup;
 
@@ -23,15 +25,24 @@ public static class Popups
 		});
 	}
 
-	/// <summary>The shop popup: currency and booster carousels with their tabs.</summary>
+	/// <summary>The shop popup: currency and booster carousels, each holding its items on sale, with their tabs.</summary>
 	public static Popup Shop()
 	{
 		return new Popup("shop", go =>
 		{
-			Build.Add<GUIShopController>(go);
+			var shop = Build.Add<GUIShopController>(go);
+			Carousel<CurrencyShopItem>(shop.CurrencyShopCarousel, global::Shop.Currency);
+			Carousel<BriraVel.InGameShopItemUI>(shop.BoosterShopCarousel, global::Shop.Boosters.SelectMany(global::Shop.Packs).ToArray());
 			Build.Button(go, "CurrencyShopTabButton", go, "OnClick_OpenCurrencyShop");
 			Build.Button(go, "BoosterShopTabButton", go, "OnClick_OpenBoosterShop");
 		});
+	}
+
+	static void Carousel<T>(GUICarousel carousel, InGameShopItems[] types) where T : BriraVel.InGameShopItemUI
+	{
+		var items = Array.ConvertAll(types, type =>
+			Build.Add<GUICarouselItem>(global::Shop.Item<T>(carousel.CarouselItemRoot.gameObject, type).gameObject));
+		carousel.InitCarousel(items);
 	}
 
 	public static Popup Poverty()
