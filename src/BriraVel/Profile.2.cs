@@ -156,13 +156,14 @@ namespace BriraVel
         }
 
         /// <summary>
-        /// Waits for DataManager, then reads each section from PlayerPrefs. Options must be loaded
-        /// before ApplyOptions, which reads it.
+        /// Waits for DataManager and the server time, then reads each section from PlayerPrefs; a
+        /// new profile gets this week's round. Options must be loaded before ApplyOptions, which
+        /// reads it.
         /// </summary>
         private System.Collections.IEnumerator LoadProfileRoutine()
         {
             NDF.Debug.Log("Started to load Profile", NDF.Debug.cat.INFRASTRUCTURE);
-            while (!DataManager.DataLoaded)
+            while (!DataManager.DataLoaded || !TimeManager.Loaded)
             {
                 yield return 0;
             }
@@ -184,6 +185,8 @@ namespace BriraVel
                 CommonData.WeeklyStats.RoundScores = DataManager.LoadJsonPrefsToObject<Dictionary<int, int>>(PP_RoundScores);
                 PlayerPrefs.DeleteKey(PP_RoundScores);
             }
+            if (CommonData.WeeklyStats.OfflineRoundID < 0)
+                CommonData.WeeklyStats.OfflineRoundID = WeeklyChallengeHelper.GetOfflineRoundID();
 
             ApplyOptions();
         }
