@@ -190,7 +190,7 @@ public class PunchAFriend : MonoBehaviour
         {
             if (IQLogic.GetInstance().IQF.scoreModel != null)
             {
-                _friendList = (List<Player>)IQLogic.GetInstance().IQF.scoreModel.GetFriendScores();
+                _friendList = new List<Player>(IQLogic.GetInstance().IQF.scoreModel.GetFriendScores());
             }
             if (_friendList == null)
             {
