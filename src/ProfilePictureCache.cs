@@ -67,14 +67,17 @@ public class ProfilePictureCache : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The image is shown once the picture is there.
+	/// The image is shown with the picture once the picture is there.
 	/// </summary>
 	public void LoadProfilePictureToImage(IQ.Player player, Image image)
 	{
 		LoadProfilePictureToTexture(player, texture =>
 		{
-			if (image != null)
-				image.enabled = texture != null;
+			if (image == null)
+				return;
+			image.enabled = texture != null;
+			if (texture != null)
+				image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 		});
 	}
 
@@ -87,6 +90,7 @@ public class ProfilePictureCache : MonoBehaviour
 		if (string.IsNullOrEmpty(request.error) && request.size > 0)
 		{
 			texture = new Texture2D((int)size.x, (int)size.y);
+			texture.LoadImage(request.bytes);
 			_textures[key] = texture;
 		}
 		request.Dispose();

@@ -13,8 +13,8 @@ using Newtonsoft.Json.Linq;
 namespace IQServer
 {
 	/// <summary>
-	/// Answers POST /api/1/METHOD with {method, data, includes[]} and GET .../crossdomain.xml with
-	/// 200. A player is known by the access token sent in each call; "auth" opens a session whose
+	/// Answers POST /api/1/METHOD with {method, data, includes[]}, GET .../crossdomain.xml with
+	/// 200 and GET /pictures/ID.png with the player's picture. A player is known by the access token sent in each call; "auth" opens a session whose
 	/// salt signs the later calls (X-signature = sha1hex("1" + body + salt)).
 	/// </summary>
 	public static partial class Server
@@ -34,7 +34,8 @@ namespace IQServer
 		/// <summary>Test-only: moves the server's clock, e.g. a day on for the next sign-in.</summary>
 		public static TimeSpan ClockShift;
 
-		// The client sends no location, so a user lives where the server places newcomers.
+		// The client sends no location, so a user lives where the server places newcomers; nor a
+		// profile, so newcomers are men and women in turn.
 		const string COUNTRY = "fi", CITY = "Helsinki, Finland";
 
 		static readonly List<JObject> Logs = new List<JObject>();
@@ -73,6 +74,10 @@ namespace IQServer
 		static readonly object _lock = new object();
 		static readonly List<User> _users = new List<User>();
 		static HttpListener _listener;
+		static int _port;
+
+		// Every player's picture: a PNG of one pixel.
+		static readonly byte[] Picture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
 
 		/// <summary>
 		/// Starts listening on 127.0.0.1:aPort (0 picks a free port), in place of any earlier
@@ -92,6 +97,7 @@ namespace IQServer
 			listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", aPort));
 			listener.Start();
 			_listener = listener;
+			_port = aPort;
 			new Thread(() => Serve(listener)) { IsBackground = true, Name = "IQServer" }.Start();
 			return aPort;
 		}
@@ -144,6 +150,13 @@ namespace IQServer
 			if (request.IsWebSocketRequest && path == "/aserv")
 			{
 				AcceptAServ(aContext);
+				return;
+			}
+			if (request.HttpMethod == "GET" && path.StartsWith("/pictures/"))
+			{
+				aContext.Response.ContentType = "image/png";
+				aContext.Response.OutputStream.Write(Picture, 0, Picture.Length);
+				aContext.Response.Close();
 				return;
 			}
 			if (request.HttpMethod == "GET" && path.EndsWith("/crossdomain.xml"))
@@ -230,7 +243,7 @@ namespace IQServer
 			if (aUser == null)
 			{
 				aUser = new User { id = _users.Count + 1, token = aToken, created = Now.UtcDateTime.ToString("yyyy-MM-dd HH:mm:ss"), justCreated = true,
-					country = COUNTRY, city = CITY };
+					country = COUNTRY, city = CITY, gender = _users.Count % 2 == 0 ? "male" : "female" };
 				_users.Add(aUser);
 			}
 			else
@@ -394,6 +407,7 @@ namespace IQServer
 			Func<long, int> rank = r => _users.Count(u => u.Score(r) > aUser.Score(r)) + 1;
 			return new JObject {
 				{ "id", aUser.id }, { "first_name", "Player" }, { "last_name", aUser.id.ToString() }, { "foreign_id", aUser.id.ToString() },
+				{ "picture", string.Format("http://127.0.0.1:{0}/pictures/{1}.png", _port, aUser.id) },
 				{ "gender", aUser.gender }, { "city", aUser.city }, { "country", aUser.country },
 				{ "created", aUser.created }, { "last_seen", aUser.lastSeen }, { "level", aUser.level },
 				{ "score", aUser.Score(aRound) }, { "highscore", aUser.Highscore }, { "last_round_score", aUser.Score(aRound - 1) },

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's asset types (Material, Shader, Texture, Texture2D, RenderTexture, TextAsset, AudioClip): inert state.
+// Stand-in for UnityEngine's asset types (Material, Shader, Texture, Texture2D, Sprite, RenderTexture, TextAsset, AudioClip): inert state.
 namespace UnityEngine
 {
 	public class Material : Object
@@ -17,9 +17,29 @@ namespace UnityEngine
 		public int width, height;
 	}
 
+	// LoadImage keeps the image file's bytes (EncodeToPNG gives them back); nothing is decoded or drawn.
 	public class Texture2D : Texture
 	{
+		byte[] image = new byte[0];
+
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+		public bool LoadImage(byte[] data)
+		{
+			image = data ?? new byte[0];
+			return image.Length > 0;
+		}
+
+		public byte[] EncodeToPNG() => image;
+	}
+
+	// A picture cut from a texture, as UI images show it.
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
 	}
 
 	public class RenderTexture : Texture { }

@@ -4,7 +4,10 @@ namespace UnityEngine.Serialization { internal static class NamespaceMarker { } 
 namespace UnityEngine.Assertions { internal static class NamespaceMarker { } }
 namespace UnityEngine.UI
 {
-	public class Image : Behaviour { }
+	public class Image : Behaviour
+	{
+		public Sprite sprite;
+	}
 }
 namespace LitJson { internal static class NamespaceMarker { } }
 namespace SimpleJSON { internal static class NamespaceMarker { } }
