@@ -1,5 +1,5 @@
 // The host's commands, one a line: screen, tap NAME, touch X Y [X2 Y2] [HOLD], key KEY,
-// wait SECONDS, quit. Each is echoed; frames run at the engine's fixed step.
+// focus off|on, wait SECONDS, quit. Each is echoed; frames run at the engine's fixed step.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -63,6 +63,7 @@ public class Commands
 				case "tap": Tap(line.Substring(3).Trim()); break;
 				case "touch": Touch(a.Skip(1).Select(Num).ToArray()); break;
 				case "key": Key(a[1]); break;
+				case "focus": Focus(a[1]); break;
 				case "wait": Wait(Num(a[1])); break;
 				case "quit": return false;
 				default: Out.WriteLine("unknown command: " + a[0]); break;
@@ -126,6 +127,15 @@ public class Commands
 	{
 		Input.HostKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
 		Frames(2);
+	}
+
+	/// <summary>The player switches away from the app (off) or back to it (on).</summary>
+	public void Focus(string state)
+	{
+		if (state != "on" && state != "off")
+			throw new FormatException();
+		EngineHost.Focus(state == "on");
+		Frame();
 	}
 
 	/// <summary>The active scene, the open popup, texts, tappable items and the battle's objects.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop (host API, not Unity API): runs frames, holds the scene and Resources registries, resets state for tests.
+// Stand-in for the Unity player loop (host API, not Unity API): runs frames, sends focus changes, holds the scene and Resources registries, resets state for tests.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +44,20 @@ namespace UnityEngine
 		{
 			double end = Time.unscaledExact + seconds - 1e-6;
 			while (Time.unscaledExact < end && !QuitRequested) Frame();
+		}
+
+		// The player leaves the app (focused false: focus lost, then paused) or comes back (resumed, then focused).
+		public static void Focus(bool focused)
+		{
+			if (focused) SendToAll("OnApplicationPause", false);
+			SendToAll("OnApplicationFocus", focused);
+			if (!focused) SendToAll("OnApplicationPause", true);
+		}
+
+		static void SendToAll(string message, bool arg)
+		{
+			foreach (var mb in MonoBehaviour.all.ToArray())
+				if (mb.awoken && !mb.destroyed && mb.isActiveAndEnabled) mb.Call(message, arg);
 		}
 
 		public static void RegisterScene(string name, Action build)
