@@ -1,5 +1,5 @@
-// The Bootstrap scene: the loading screen with its watchdog, the lifetime object and what the
-// loading screen needs while a sign-in runs (the popup panel's profile selector) or when a newer
+// The Bootstrap scene: the loading screen with its watchdog, the lifetime object, the analytics
+// listener of the server client's events and what the loading screen needs while a sign-in runs (the popup panel's profile selector) or when a newer
 // version is out (the update popup).
 using UnityEngine;
 using Popup = Common.Popup;
@@ -14,6 +14,7 @@ public static class Boot
 		GameObject lifetime = Build.Root("LifetimeObject");
 		Build.Add<LifetimeObject>(lifetime);
 		Build.Child(lifetime, "PlaylistMusic").AddComponent<DarkTonic.MasterAudio.PlaylistController>();
+		Build.Add<BriraVel.BriraVelIQMixpanelListener>(Build.Root("BriraVelIQMixpanelListener"));
 
 		GameObject loading = Build.Root("LoadingScreen");
 		Build.Add<LoadingScreen>(loading);
