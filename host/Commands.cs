@@ -22,7 +22,7 @@ public class Commands
 
 	public System.IO.TextWriter Out = Console.Out;
 
-	/// <summary>One frame, paced to the wall clock when asked.</summary>
+	/// <summary>One frame, paced to the wall clock when asked; none runs while the player is away from the app.</summary>
 	public void Frame()
 	{
 		if (_realTime)
@@ -32,8 +32,11 @@ public class Commands
 				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
 			_nextFrame = Math.Max(_nextFrame, _clock.Elapsed.TotalSeconds - EngineHost.FrameStep) + EngineHost.FrameStep;
 		}
-		EngineHost.Frame();
+		if (!_away)
+			EngineHost.Frame();
 	}
+
+	bool _away;
 
 	public void Frames(int count)
 	{
@@ -129,12 +132,13 @@ public class Commands
 		Frames(2);
 	}
 
-	/// <summary>The player switches away from the app (off) or back to it (on).</summary>
+	/// <summary>The player switches away from the app (off), which then stands still, or back to it (on).</summary>
 	public void Focus(string state)
 	{
 		if (state != "on" && state != "off")
 			throw new FormatException();
-		EngineHost.Focus(state == "on");
+		_away = state == "off";
+		EngineHost.Focus(!_away);
 		Frame();
 	}
 

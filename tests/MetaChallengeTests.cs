@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using BriraVel;
 using Facebook.Unity;
 using Newtonsoft.Json;
@@ -37,8 +38,10 @@ public class MetaChallengeTests
 		return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
 	}
 
-	// Back in the lobby after a battle that beat two friends, the player challenges one of them
-	// (a Facebook app request through the server) and takes the challenge reward.
+	// Signed in, the player is shown the city's royal status. The end screen's board ranks the
+	// battle's score among the friends and the fly generals; back in the lobby the player
+	// challenges one of the two friends the battle beat (a Facebook app request through the
+	// server) and takes the challenge reward.
 	[Fact]
 	public void OutscoredFriendIsChallengedAndRewarded()
 	{
@@ -51,6 +54,12 @@ public class MetaChallengeTests
 			FB.Init("meta-challenge-" + id, true, true, true, false, true, null, "en_US", null, null);
 			game.Run("tap FacebookLoginButton");
 			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
+			// The two friends are the city's king and queen; the daily reward follows.
+			Assert.True(game.Until(() => game.OpenPopup == "royal_status", 10));
+			Assert.Contains("Location: HELSINKI", game.Run("screen"));
+			game.Run("tap RoyalCloseButton");
+			Assert.True(game.Until(() => game.OpenPopup == "daily_reward", 10));
+			game.Run("tap CloseButton", "wait 1");
 
 			PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::BATTLE", false);
 			PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::WEAPONDOCK", false);
@@ -61,8 +70,11 @@ public class MetaChallengeTests
 			Assert.True(game.Until(() => GameController.Instance.GameState == GameController.State.RUNNING));
 			GameController.Instance.Player.AddScore(50);
 			GameController.Instance.WCController.Quit();
-			var own = IQLogic.GetInstance().IQF.playersModel.GetOwnUser();
-			Assert.True(game.Until(() => own.IntScore == 50));
+			Assert.True(game.Until(() => Commands.Screen().Contains("RecordValue: 50")));
+			string screen = game.Run("screen");
+			// The generals, the two friends and the player.
+			Assert.Equal(ImaginaryPlayerManager.GetImaginaryFriends().Count + 3, Regex.Matches(screen, "RecordValue: ").Count);
+			Assert.All(ImaginaryPlayerManager.GetImaginaryFriends(), g => Assert.Single(Regex.Matches(screen, "Name: " + g.Name + "\n")));
 			game.Run("wait 3", "tap ContinueButton");
 			game.Reach("Meta");
 

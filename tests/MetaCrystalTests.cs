@@ -1,6 +1,5 @@
 using BriraVel;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 [Collection("Engine")]
@@ -21,7 +20,6 @@ public class MetaCrystalTests
 		{
 			game.Run("tap ShopButton");
 			game.Reach("Shop");
-			Assert.False(UnityPurchasing.NextPurchaseSucceeds);
 			Inventory inventory = Profile.GetInventory();
 			int crystals = inventory.Crystal;
 

@@ -10,7 +10,7 @@ public class MetaFreeBoosterTests
 	}
 
 	// Using up a booster starts its recharge clock; the shop shows the time left and, when it
-	// runs out, gives the free boosters and saves them.
+	// runs out, gives the free boosters, saves them and hides the clock.
 	[Fact]
 	public void UsedUpBoosterRechargesInTheShop()
 	{
@@ -32,6 +32,7 @@ public class MetaFreeBoosterTests
 			UnityEngine.EngineHost.FrameStep = step;
 			int recharge = DataManager.GetItemData(UsableItemType.WRECKING_BALL).RechargeAmount;
 			Assert.Equal(recharge, inventory.GetItemCount(UsableItemType.WRECKING_BALL));
+			Assert.DoesNotContain("TimerTextContainer", game.Run("screen"));
 			Assert.Contains("\"WRECKING_BALL\":" + recharge, UnityEngine.PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
 		}
 	}

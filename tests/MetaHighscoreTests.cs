@@ -18,8 +18,8 @@ public class MetaHighscoreTests
 		return UnityEngine.Object.FindObjectsOfType<WeeklyChallengeScoreDisplay>().Count(d => d.gameObject.activeInHierarchy);
 	}
 
-	// Signed in, the lobby's board ranks the player among friends (with the imaginary fly
-	// generals), city, country and world, for this week and the last.
+	// Signed in, the lobby's board ranks the player, with the player's picture, among friends
+	// (with the imaginary fly generals), city, country and world, for this week and the last.
 	[Fact]
 	public void BoardShowsEachScopeAndWeek()
 	{
@@ -33,6 +33,8 @@ public class MetaHighscoreTests
 			var board = UnityEngine.Object.FindObjectOfType<WeeklyChallengeScoreDisplayController>();
 			Assert.True(game.Until(() => board.Type == HighScoreType.COUNTRY && Rows() == 1, 10));
 			Assert.Contains("Name: Player", game.Run("screen"));
+			var own = UnityEngine.Object.FindObjectsOfType<WeeklyChallengeScoreDisplay>().Single(d => d.gameObject.activeInHierarchy);
+			Assert.True(game.Until(() => own.Picture.texture is Texture2D picture && picture.EncodeToPNG().Length > 0, 10));
 
 			int generals = ImaginaryPlayerManager.GetImaginaryIQFriends().Count;
 			game.Run("tap TabFRIENDS", "wait 1");

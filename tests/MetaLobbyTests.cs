@@ -20,11 +20,6 @@ public class MetaLobbyTests
 	{
 		using (var game = new MetaGame())
 		{
-			// As the data would switch them on; a new run of the app has shown no motivation yet.
-			LoadableSettings settings = DataManager.GetSettings();
-			settings.Features.FBMotivationalPopup = true;
-			settings.Features.BonusBoosters = true;
-			WeeklyChallengeHelper.FirstFBMotivationalShown = false;
 			BonusBoosterPopupController.ClaimableBoosters[UsableItemType.SCYTHE_WHEEL] = 2;
 			int wheels = Profile.GetInventory().GetItemCount(UsableItemType.SCYTHE_WHEEL);
 

@@ -41,6 +41,19 @@ public class MetaProfileTests
 		Directory.Delete(save, true);
 	}
 
+	// Leaving the app sets the return reminders; coming back clears them.
+	[Fact]
+	public void LeavingSetsRemindersAndReturningClearsThem()
+	{
+		using (var game = new MetaGame())
+		{
+			game.Run("focus off");
+			Assert.True(PlayerPrefs.GetInt("AndroidNotificationSent", 0) > 0);
+			game.Run("focus on", "wait 1");
+			Assert.False(PlayerPrefs.HasKey("AndroidNotificationSent"));
+		}
+	}
+
 	static string Sections()
 	{
 		return JsonConvert.SerializeObject(new object[] { Profile.GetInventory(), Profile.GetWeaponProgress(), Profile.GetAchievements(), Profile.GetOptions(), Profile.GetCommonData().WeeklyStats });

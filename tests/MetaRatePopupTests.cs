@@ -19,9 +19,7 @@ public class MetaRatePopupTests
 	{
 		using (var game = new MetaGame())
 		{
-			// As the data would set them.
-			DataManager.GetSettings().Features.RateGamePopup = true;
-			DataManager.GetSettings().RateGamePopupInterval = 2;
+			int interval = DataManager.GetSettings().RateGamePopupInterval;
 			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
 			FB.Init("meta-rate-" + Guid.NewGuid().ToString("N"), true, true, true, false, true, null, "en_US", null, null);
 			game.Run("tap FacebookLoginButton");
@@ -31,12 +29,12 @@ public class MetaRatePopupTests
 			Assert.Equal("none", game.OpenPopup);
 
 			MetaStats stats = Profile.GetAchievements().MetaStats;
-			stats.BattlesStarted = 2;
+			stats.BattlesStarted = interval;
 			Assert.True(game.Until(() => game.OpenPopup == "rate_our_game", 10));
 			game.Run("tap LaterButton", "wait 3");
 			Assert.Equal("none", game.OpenPopup);
 
-			stats.BattlesStarted = 4;
+			stats.BattlesStarted = 2 * interval;
 			Assert.True(game.Until(() => game.OpenPopup == "rate_our_game", 10));
 			game.Run("tap RateButton", "wait 1");
 			Assert.Equal(int.MaxValue, PlayerPrefs.GetInt("BRIRAVEL::RATEMENEXTTIME"));

@@ -44,6 +44,29 @@ public class MetaShopTests
 		}
 	}
 
+	// The battle setup screen's shop button opens the shop popup: honey on its first tab,
+	// boosters on the other, each bought with crystals.
+	[Fact]
+	public void ShopPopupSellsHoneyAndBoosters()
+	{
+		using (var game = new MetaGame())
+		{
+			WeeklyChallengeHelper.MarkShownBattleTutorial();
+			WeeklyChallengeHelper.MarkShownWeaponDockTutorial();
+			game.Run("tap PlayButton");
+			Assert.True(game.Until(() => GameController.Instance != null && GameController.Instance.IsInitialized));
+			Inventory inventory = Profile.GetInventory();
+			int honey = inventory.Honey, crystals = inventory.Crystal, wheels = inventory.GetItemCount(UsableItemType.SCYTHE_WHEEL);
+
+			game.Run("wait 1", "tap CurrencyShopButton", "wait 1", "tap honey_xs");
+			Assert.Equal("shop", game.OpenPopup);
+			Assert.Equal(honey + 500, inventory.Honey);
+			game.Run("tap BoosterShopTabButton", "wait 1", "tap scythe_wheel_xs");
+			Assert.Equal(wheels + 1, inventory.GetItemCount(UsableItemType.SCYTHE_WHEEL));
+			Assert.Equal(crystals - 7, inventory.Crystal);
+		}
+	}
+
 	// Honey, boosters and continues cost crystals; when they run short the poverty popup shows
 	// the shortfall and leads to the crystal shop.
 	[Fact]

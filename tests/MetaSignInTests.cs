@@ -25,8 +25,8 @@ public class MetaSignInTests
 		return IQLogic.GetInstance().IQF.authenticationModel.Authenticated;
 	}
 
-	// Signing in from the lobby authenticates with the server and gives a new player the
-	// first-connect honey; on a second device with progress of its own the player picks which
+	// Signing in from the lobby authenticates with the server, names the player to the analytics
+	// and gives a new player the first-connect honey; on a second device with progress of its own the player picks which
 	// profile to keep.
 	[Fact]
 	public void SignInRewardsNewPlayersAndOffersTheProfileChoice()
@@ -41,6 +41,8 @@ public class MetaSignInTests
 			Assert.True(game.Until(SignedIn));
 			Assert.True(game.Until(() => Profile.GetInventory().Honey == honey + DataManager.GetWeeklyChallengeData().FacebookFirstConnectReward));
 			Assert.Contains("\"Honey\":" + Profile.GetInventory().Honey, PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+			Assert.True(game.Until(() => mixpanel.Mixpanel.DistinctId != null));
+			Assert.Equal(PlayerPrefs.GetString("BRIRAVEL::MIXPANEL::DISTINCTID"), mixpanel.Mixpanel.DistinctId);
 
 			game.Run("tap ShopButton");
 			game.Reach("Shop");

@@ -51,7 +51,7 @@ public class MetaUpdatePopupTests
 				Assert.Contains("OpenURL: market://details?id=com.RenveRa.BriraVel", output.ToString());
 
 				GameObject popup = UnityEngine.Object.FindObjectOfType<UpdatePopupController>().gameObject;
-				popup.SendMessage("OnApplicationFocus", true);
+				game.Run("focus off", "focus on");
 				Assert.True(game.Until(() => popup == null && MetaGame.InScene("Bootstrap") && game.OpenPopup == "update"));
 			}
 		}

@@ -11,7 +11,8 @@ public class MetaWeaponTests
 	}
 
 	// The shop's weapon tab: the carousel shows one weapon at a time; its properties are raised
-	// with honey; a locked weapon is unlocked with honey and the unlock popup names it.
+	// with honey, and the next level is offered only once they are all at their top; a locked
+	// weapon shows no property prices, is unlocked with honey and the unlock popup names it.
 	[Fact]
 	public void WeaponsAreUpgradedAndUnlockedWithHoney()
 	{
@@ -38,10 +39,12 @@ public class MetaWeaponTests
 			Assert.Equal(1, weapons.Automatic.DamageLevel);
 			Assert.Equal(honey - price, inventory.Honey);
 			Assert.Contains("\"DamageLevel\":1", PlayerPrefs.GetString("BRIRAVEL::WEAPONPROGRESS"));
+			Assert.DoesNotContain("InstantUpgrade", game.Run("screen"));
 
 			// Two more on: the explosive weapon, locked at first.
 			game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1} {2} {1} 0.5", root.x + 6, root.y, root.x));
 			Assert.False(weapons.Explosive.Unlocked);
+			Assert.DoesNotContain(new[] { gui.Property1, gui.Property2, gui.Property3 }, p => p.Price.gameObject.activeInHierarchy);
 			honey = inventory.Honey;
 			price = weapons.Explosive.GetUpgradePrice();
 			string screen = game.Run("tap InstantUpgrade", "wait 1", "screen");

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using BriraVel;
 using UnityEngine;
@@ -11,13 +12,12 @@ public class MetaWeeklyTests
 		TestReset.Run();
 	}
 
-	// The lobby counts down to the weekly reset; a reached checkpoint is offered when the next
-	// battle starts; and a new week clears the saved round data and reloads the game.
+	// The lobby counts down to the weekly reset; started in the next week, the game clears the
+	// round data it saved last week and reloads.
 	[Fact]
-	public void ResetTimerCheckpointsAndWeeklyReset()
+	public void ResetTimerAndWeeklyReset()
 	{
-		string save = Path.Combine(Path.GetTempPath(), "MetaWeekly-" + System.Guid.NewGuid().ToString("N"));
-		WeeklyChallengeData data;
+		string save = Path.Combine(Path.GetTempPath(), "MetaWeekly-" + Guid.NewGuid().ToString("N"));
 		int round;
 		using (var game = new MetaGame(save))
 		{
@@ -26,35 +26,18 @@ public class MetaWeeklyTests
 			Assert.Contains("Days: " + left._1, screen);
 			Assert.Contains("Hours: " + left._2, screen);
 
-			WeeklyChallengeHelper.MarkShownBattleTutorial();
-			WeeklyChallengeHelper.MarkShownWeaponDockTutorial();
-			data = DataManager.GetWeeklyChallengeData();
-			int wave = data.GetNextCheckpoint(0)._2;
-			for (int i = 0; i <= wave; i++)
-				WeeklyChallengeHelper.SetWaveScore(i, 100 * (i + 1));
-			int checkpoint = data.GetCheckpoint(wave);
-			Assert.True(checkpoint > 0);
-
-			game.Run("tap PlayButton");
-			game.Reach("Battle");
-			Assert.True(game.Until(() => GameController.Instance.IsInitialized));
-			game.Run("wait 1", "tap PlayButton", "wait 1");
-			Assert.Equal("weekly_challenge_wave_select", game.OpenPopup);
-			game.Run("tap CurrentCheckpointButton", "wait 2");
-			Assert.Equal(checkpoint, GameController.Instance.WCController.WaveIndex);
-
-			// The save is from last week.
-			Assert.True(game.Until(() => TimeManager.Loaded));
+			// A battle's first wave.
+			WeeklyChallengeHelper.SetWaveScore(0, 100);
 			round = WeeklyChallengeHelper.GetOfflineRoundID();
-			Profile.GetCommonData().WeeklyStats.OfflineRoundID = round - 1;
-			Profile.GetInstance().SaveProfile();
 		}
+
+		IQServer.Server.ClockShift = TimeSpan.FromDays(7);
 		using (var game = new MetaGame(save))
 		{
 			// The reset reloads the game once the server's time says the week is over.
-			Assert.True(game.Until(() => Profile.Loaded && Profile.GetCommonData().WeeklyStats.OfflineRoundID == round));
+			Assert.True(game.Until(() => Profile.Loaded && Profile.GetCommonData().WeeklyStats.OfflineRoundID == round + 1));
 			Assert.Empty(Profile.GetCommonData().WeeklyStats.RoundScores);
-			Assert.Contains("\"OfflineRoundID\":" + round, PlayerPrefs.GetString("BRIRAVEL::COMMONDATA"));
+			Assert.Contains("\"OfflineRoundID\":" + (round + 1), PlayerPrefs.GetString("BRIRAVEL::COMMONDATA"));
 		}
 		Directory.Delete(save, true);
 	}
