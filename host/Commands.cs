@@ -1,5 +1,5 @@
 // The host's commands, one a line: screen, tap NAME, touch X Y [X2 Y2] [HOLD], key KEY,
-// wait SECONDS, quit. Each is echoed; frames run at the engine's fixed step.
+// focus off|on, wait SECONDS, quit. Each is echoed; frames run at the engine's fixed step.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -22,7 +22,7 @@ public class Commands
 
 	public System.IO.TextWriter Out = Console.Out;
 
-	/// <summary>One frame, paced to the wall clock when asked.</summary>
+	/// <summary>One frame, paced to the wall clock when asked; none runs while the player is away from the app.</summary>
 	public void Frame()
 	{
 		if (_realTime)
@@ -32,8 +32,11 @@ public class Commands
 				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
 			_nextFrame = Math.Max(_nextFrame, _clock.Elapsed.TotalSeconds - EngineHost.FrameStep) + EngineHost.FrameStep;
 		}
-		EngineHost.Frame();
+		if (!_away)
+			EngineHost.Frame();
 	}
+
+	bool _away;
 
 	public void Frames(int count)
 	{
@@ -63,6 +66,7 @@ public class Commands
 				case "tap": Tap(line.Substring(3).Trim()); break;
 				case "touch": Touch(a.Skip(1).Select(Num).ToArray()); break;
 				case "key": Key(a[1]); break;
+				case "focus": Focus(a[1]); break;
 				case "wait": Wait(Num(a[1])); break;
 				case "quit": return false;
 				default: Out.WriteLine("unknown command: " + a[0]); break;
@@ -126,6 +130,16 @@ public class Commands
 	{
 		Input.HostKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
 		Frames(2);
+	}
+
+	/// <summary>The player switches away from the app (off), which then stands still, or back to it (on).</summary>
+	public void Focus(string state)
+	{
+		if (state != "on" && state != "off")
+			throw new FormatException();
+		_away = state == "off";
+		EngineHost.Focus(!_away);
+		Frame();
 	}
 
 	/// <summary>The active scene, the open popup, texts, tappable items and the battle's objects.</summary>
