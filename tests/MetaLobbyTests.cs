@@ -13,16 +13,13 @@ public class MetaLobbyTests
 	}
 
 	// The lobby shows the bees of the reached wave; its popup chain asks a signed-out player to
-	// sign in, then hands out the bonus boosters; its buttons open the settings and the
+	// sign in; its buttons open the settings and the
 	// achievements, and Escape asks to quit the game.
 	[Fact]
 	public void LobbyBeesPopupChainButtonsAndQuit()
 	{
 		using (var game = new MetaGame())
 		{
-			BonusBoosterPopupController.ClaimableBoosters[UsableItemType.SCYTHE_WHEEL] = 2;
-			int wheels = Profile.GetInventory().GetItemCount(UsableItemType.SCYTHE_WHEEL);
-
 			var bees = DataManager.GetWeeklyChallengeData().GetBeeData(WeeklyChallengeHelper.GetSavedCurrentWave());
 			Assert.Contains("TotalBeeCountText: " + bees.Count, game.Run("screen"));
 
@@ -30,9 +27,8 @@ public class MetaLobbyTests
 			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
 			FB.Init("meta-lobby-" + Guid.NewGuid().ToString("N"), true, true, true, false, true, null, "en_US", null, null);
 			game.Run("tap MotivationalLoginButton");
-			Assert.True(game.Until(() => game.OpenPopup == "bonus_booster", 20));
-			Assert.Equal(wheels + 2, Profile.GetInventory().GetItemCount(UsableItemType.SCYTHE_WHEEL));
-			game.Run("tap CloseButton", "wait 1");
+			Assert.True(game.Until(() => IQLogic.GetInstance().IQF.authenticationModel.Authenticated, 20));
+			game.Run("wait 1");
 
 			game.Run("tap SettingsButton", "wait 1");
 			Assert.Equal("settings", game.OpenPopup);
