@@ -1,6 +1,6 @@
 // The Bootstrap scene: the loading screen with its watchdog, the lifetime object, the analytics
-// listener of the server client's events and what the loading screen needs while a sign-in runs (the popup panel's profile selector) or when a newer
-// version is out (the update popup).
+// listener of the server client's events and what the loading screen needs while a sign-in runs
+// (the popup panel's profile selector) or when a newer version is out (the update popup).
 using UnityEngine;
 using Popup = Common.Popup;
 
