@@ -86,25 +86,115 @@ public static class Prefabs
 		});
 	}
 
-	/// <summary>What some kinds of fly add: the AI parts they look up and the prefabs they spawn.</summary>
+	/// <summary>
+	/// What some kinds of fly add: the AI parts they look up, the prefabs they spawn and their
+	/// tuning fields (a value a prefab would give, where the code's default of 0 stops the behaviour).
+	/// </summary>
 	static void FlyParts(GameObject go, string flyType)
 	{
 		switch (flyType)
 		{
-			case "fly_bomber": go.GetComponent<FlyBomber>().BombPrefab = "Enemies/Projectiles/Bomb"; break;
+			case "fly_bomber":
+				var bomber = go.GetComponent<FlyBomber>();
+				bomber.BombPrefab = "Enemies/Projectiles/Bomb";
+				bomber.BombAttachOffset = new Vector3(0, -0.6f, 0);
+				bomber.DestinationOffsetX = 4;
+				bomber.BombingMask = Layers.Mask(Layers.Bee);
+				break;
 			case "fly_boom":
 			case "fly_speeder": Build.Add<AIExploder>(go, e => { e.Range = 2f; e.TargetMask = Layers.Mask(Layers.Bee); }); break;
-			case "fly_colonel": go.GetComponent<FlyColonel>().ClonePrefab = "Enemies/FlySoldier"; break;
+			case "fly_colonel":
+				var colonel = go.GetComponent<FlyColonel>();
+				colonel.ClonePrefab = "Enemies/FlySoldier";
+				colonel.WaveTime = 2;
+				colonel.WaveLength = 2;
+				colonel.WaveAmplitude = 2;
+				colonel.SpawnWait = 1;
+				colonel.MaxChargeDistance = 3;
+				colonel.CanSpawnClones = true;
+				colonel.CloneBurstVelocity = 6;
+				break;
+			case "fly_diver":
+				var diver = go.GetComponent<FlyDiver>();
+				diver.MinJumpVelocity = 12;
+				diver.MaxJumpVelocity = 15;
+				diver.HorizontalJumpVelocityModifier = 3;
+				diver.DamageThreshold = 50;
+				diver.DivingTimeInSeconds = 1.5f;
+				diver.MinShotDelayInSeconds = 0.1f;
+				diver.MaxShotDelayInSeconds = 0.3f;
+				diver.ShotsToShoot = 3;
+				break;
+			case "fly_gas":
+				var gas = go.GetComponent<FlyGas>();
+				gas.GasInterval = 2;
+				gas.GasIntervalVariance = 0.5f;
+				break;
+			case "fly_marine":
+				var marine = go.GetComponent<FlyMarine>();
+				for (int i = 0; i < 2; i++)
+				{
+					marine.MarineFlyanchors.Add(Build.Child(go, "MarinerAnchor" + i, new Vector3(-0.5f + i, 0.5f, 0)).transform);
+					marine.Hatches.Add(Build.Child<FlyMarineHatch>(go, "Hatch" + i, h => h.OpeningSpeed = 2));
+				}
+				marine.HatchOpenMinInterval = 1;
+				marine.HatchOpenMaxInterval = 2;
+				marine.HatchClosedMinInterval = 1;
+				marine.HatchClosedMaxInterval = 2;
+				marine.TorpedoInterval = 3;
+				break;
 			case "fly_messy":
-				Build.Add<AIAdvancer>(go);
+				Advancer(go);
 				go.GetComponent<FlyMessy>().SpawnPrefab = "Enemies/FlyParasite";
 				break;
 			case "fly_missile":
 				Build.Add<AIBeeTargeter>(go);
-				go.GetComponent<FlyMissile>().ProjectilePrefab = "Enemies/Projectiles/Missile";
+				var missile = go.GetComponent<FlyMissile>();
+				missile.ProjectilePrefab = "Enemies/Projectiles/Missile";
+				missile.MovementBounds = new Bounds(new Vector3(5, 0, 0), new Vector3(6, 8, 0));
+				missile.MovementSmoothTime = 1;
+				missile.RelocateInterval = 3;
+				missile.TargetToFireTime = 0.5f;
 				break;
-			case "fly_red": Build.Add<AIAdvancer>(go); break;
+			case "fly_monster":
+				var monster = go.GetComponent<FlyMonster>();
+				monster.JumpVelocity = 8;
+				monster.JumpInterval = 2;
+				break;
+			case "fly_red": Advancer(go); break;
+			case "fly_ricochet":
+				var ricochet = go.GetComponent<FlyRicochet>();
+				ricochet.RicochetRotDegreesPerSecond = 360;
+				ricochet.FloatingModifier = 1;
+				ricochet.GroundBoundOffset = 1;
+				ricochet.SideBoundOffset = 1;
+				ricochet.UpperBoundOffset = 1;
+				ricochet.GroundedTimeInSeconds = 1;
+				ricochet.JumpingPower = 10;
+				ricochet.DamageThreshold = 30;
+				ricochet.MaxRicochetSpeedX = 10;
+				ricochet.MaxRicochetSpeedY = 10;
+				break;
+			case "fly_shark":
+				var shark = go.GetComponent<FlyShark>();
+				shark.DashspeedFalloff = new AnimationCurve(new Keyframe(0, 3), new Keyframe(1, 1));
+				shark.FalloffSeconds = 1;
+				break;
+			case "fly_siren":
+				var siren = go.GetComponent<FlySiren>();
+				siren.IdleAreaBounds = new Bounds(new Vector3(4, 0, 0), new Vector3(4, 6, 0));
+				siren.ArrivalTime = 2;
+				break;
 		}
+	}
+
+	/// <summary>
+	/// The advancing flies move left (AIAdvancer's offset goes negative), so their prefabs give the
+	/// farthest advance as a negative distance.
+	/// </summary>
+	static void Advancer(GameObject go)
+	{
+		Build.Add<AIAdvancer>(go, a => a.MaxAdvanceDistance = -8);
 	}
 
 	static void Item<T>(string path, Action<GameObject> more = null) where T : ItemBase
@@ -148,6 +238,12 @@ public static class Prefabs
 			Build.Add<Health>(go);
 			Build.Add<AIWanderer>(go);
 			Build.Add<PoolAnchor>(go);
+			// the ammo and ability bars each bee carries
+			var bee = go.GetComponent<BeeController>();
+			bee.AmmoBar = Build.Child<BeeAmmoBarController>(go, "AmmoBar", a => a.ReloadColor = Color.red);
+			bee.AmmoBar.transform.localPosition = new Vector3(-0.6f, 0, 0);
+			bee.AbilityBar = Build.Child<BeeAbilityBarController>(go, "AbilityBar");
+			bee.AbilityBar.transform.localPosition = new Vector3(0.6f, 0, 0);
 		});
 	}
 
@@ -388,7 +484,11 @@ public static class Prefabs
 		{
 			Sprite(go, Layers.Projectile);
 			Circle(go, 0.4f, true);
-			Build.Add<ProjectileBomb>(go, b => b.ExplodeTimer = 3f);
+			Build.Add<ProjectileBomb>(go, b =>
+			{
+				b.ExplodeTimer = 3f;
+				b.FallAcceleration = 10;
+			});
 			Build.Add<Health>(go);
 			Build.Add<AIExploder>(go, e => { e.Range = 2f; e.TargetMask = Layers.Mask(Layers.Bee); });
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
@@ -468,6 +568,5 @@ public static class Prefabs
 		});
 		for (int i = 1; i <= 5; i++)
 			EngineHost.RegisterResource("ImaginaryFriends/fly_general_" + i, () => new Texture2D(64, 64));
-		BattlePrefabsB.RegisterAll();
 	}
 }

@@ -179,7 +179,7 @@ public static class Battle
 			g.BGController = background;
 			g.CameraShakers = new[] { shaker };
 		});
-		BattlePrefabsB.Scene();
+		Build.Add<BattleScenePool>(Build.Root("ScenePool"));
 	}
 
 	/// <summary>A GUI screen GUIManager shows and hides; it starts hidden.</summary>
@@ -205,5 +205,17 @@ public static class Battle
 		Build.Clickable(slot.gameObject, slot.gameObject, "Equip");
 		Build.Button(slot.gameObject, "UpgradeButton" + index, slot.gameObject, "OnClick_UpgradeWeapon", new Vector3(0, 1, 0));
 		return slot;
+	}
+}
+
+/// <summary>
+/// Fills the pools the code only takes from (PoolType.DEFAULT), as the battle scene did: the melee
+/// weapon's charge ring.
+/// </summary>
+public class BattleScenePool : MonoBehaviour
+{
+	void Awake()
+	{
+		PoolingSystem.Instance.Prepare("Battle/TapChargeIndicator", 1);
 	}
 }

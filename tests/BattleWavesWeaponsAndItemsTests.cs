@@ -37,9 +37,9 @@ public sealed class BattleGame : IDisposable
 }
 
 [Collection("Engine")]
-public class BattleATests
+public class BattleWavesWeaponsAndItemsTests
 {
-	public BattleATests()
+	public BattleWavesWeaponsAndItemsTests()
 	{
 		TestReset.Run();
 	}
@@ -364,7 +364,7 @@ public class BattleATests
 	}
 
 	// A tap on a bee that can neither be whipped nor use its ability goes on to the player's
-	// weapon (Whip reported true for every tap, so such taps did nothing).
+	// weapon.
 	[Fact]
 	public void TapOnAnIdleBeeFiresTheWeapon()
 	{

@@ -10,12 +10,12 @@ using Xunit;
 
 // Boots the game once (host settings, server stand-in, scene builders, prefab table) to the lobby;
 // each test then loads the Battle scene as the lobby's Play does.
-public class BattleBGame : IDisposable
+public class BattleSceneGame : IDisposable
 {
-	readonly string _save = Path.Combine(Path.GetTempPath(), "BattleBTests-" + Guid.NewGuid().ToString("N"));
+	readonly string _save = Path.Combine(Path.GetTempPath(), "BattleFliesPauseRescueAndEndTests-" + Guid.NewGuid().ToString("N"));
 	readonly IDisposable _server;
 
-	public BattleBGame()
+	public BattleSceneGame()
 	{
 		TestReset.Run();
 		var settings = new HostSettings { Save = _save };
@@ -119,12 +119,12 @@ public class BattleBGame : IDisposable
 }
 
 [Collection("Engine")]
-public class BattleBTests : IClassFixture<BattleBGame>
+public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 {
-	readonly BattleBGame _game;
+	readonly BattleSceneGame _game;
 	static GameController Game { get { return GameController.Instance; } }
 
-	public BattleBTests(BattleBGame game)
+	public BattleFliesPauseRescueAndEndTests(BattleSceneGame game)
 	{
 		_game = game;
 	}
@@ -142,26 +142,26 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains("popup: pause", Commands.Screen());
 		bool sound = Profile.GetOptions().AudioFXEnabled;
-		Assert.True(BattleBGame.Tap("SoundToggle/ToggleItem"));
+		Assert.True(BattleSceneGame.Tap("SoundToggle/ToggleItem"));
 		Assert.Equal(!sound, Profile.GetOptions().AudioFXEnabled);
 
-		Assert.True(BattleBGame.Tap("ResumeButton"));
+		Assert.True(BattleSceneGame.Tap("ResumeButton"));
 		EngineHost.Frame();
 		Assert.Equal(GameController.State.RUNNING, Game.GameState);
 		Assert.Equal(1, Time.timeScale);
 
-		Assert.True(BattleBGame.Tap("PauseButton"));
+		Assert.True(BattleSceneGame.Tap("PauseButton"));
 		Assert.Equal(GameController.State.PAUSED, Game.GameState);
 		GameController old = Game;
-		Assert.True(BattleBGame.Tap("RestartButton"));
-		BattleBGame.Until(() => Game != null && Game != old && Game.IsInitialized);
+		Assert.True(BattleSceneGame.Tap("RestartButton"));
+		BattleSceneGame.Until(() => Game != null && Game != old && Game.IsInitialized);
 		Assert.Equal(GameController.State.SETUP, Game.GameState);
 
-		Assert.True(BattleBGame.Tap("PlayButton"));
-		BattleBGame.Until(() => Game.GameState == GameController.State.RUNNING);
-		Assert.True(BattleBGame.Tap("PauseButton"));
-		Assert.True(BattleBGame.Tap("ExitButton"));
-		BattleBGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
+		Assert.True(BattleSceneGame.Tap("PlayButton"));
+		BattleSceneGame.Until(() => Game.GameState == GameController.State.RUNNING);
+		Assert.True(BattleSceneGame.Tap("PauseButton"));
+		Assert.True(BattleSceneGame.Tap("ExitButton"));
+		BattleSceneGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
 	}
 
 	// Job 8: a fly touching a bee hurts it; a killed fly scores through the combo, leaves a splat,
@@ -172,18 +172,18 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		_game.Battle();
 		BeeBase bee = Game.Player.Bees[0];
 		int beeHealth = bee.Health.Value;
-		BattleBGame.Fly("fly_soldier", bee.transform.position.x, bee.transform.position.y);
+		BattleSceneGame.Fly("fly_soldier", bee.transform.position.x, bee.transform.position.y);
 		EngineHost.Frame();
 		Assert.InRange(bee.Health.Value, beeHealth - 6, beeHealth - 4);
 
-		FlyBase top = BattleBGame.Fly("fly_sergeant", 8, 3);
-		FlyBase below = BattleBGame.Fly("fly_parasite", 8, 2);
+		FlyBase top = BattleSceneGame.Fly("fly_sergeant", 8, 3);
+		FlyBase below = BattleSceneGame.Fly("fly_parasite", 8, 2);
 		below.BurstVelocity = Vector2.zero;
 		int score = Game.Player.Score;
 		int kills = Game.FlySpawner.KillCount;
 		top.Health.Kill();
 		Assert.Equal(score + 20, Game.Player.Score);
-		BattleBGame.Frames(1);
+		BattleSceneGame.Frames(1);
 		Assert.False(below.Health.IsAlive);
 		Assert.Equal(1, Game.Stats.FlyDropKills);
 		Assert.True(Game.FlySpawner.KillCount >= kills + 2);
@@ -199,10 +199,10 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		_game.Battle();
 		int score = Game.Player.Score;
 		for (int i = 0; i < 30; i++)
-			BattleBGame.Fly("fly_soldier", 8, 0).Health.Kill();
-		BattleBGame.Fly("fly_weed", 10, 4);
+			BattleSceneGame.Fly("fly_soldier", 8, 0).Health.Kill();
+		BattleSceneGame.Fly("fly_weed", 10, 4);
 		Assert.Equal(score + 300, Game.Player.Score);
-		BattleBGame.Frames(2);
+		BattleSceneGame.Frames(2);
 		var announcement = UnityEngine.Object.FindObjectsOfType<KillAnnouncementController>().Single(a => a.gameObject.activeInHierarchy);
 		Assert.Equal("50", announcement.Value.text);
 		Assert.True(Game.Player.Score >= score + 350);
@@ -214,17 +214,17 @@ public class BattleBTests : IClassFixture<BattleBGame>
 
 		var ring = UnityEngine.Object.FindObjectOfType<ChargeIndicatorController>();
 		Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(2, -3, 0)), true);
-		BattleBGame.Frames(0.6f);
+		BattleSceneGame.Frames(0.6f);
 		Assert.True(ring.ProgressIndicator.gameObject.activeSelf);
 		Input.HostMouse(Vector3.zero, false);
-		BattleBGame.Frames(0.1f);
+		BattleSceneGame.Frames(0.1f);
 
 		Game.Announcer.Announce("first");
 		Game.Announcer.Announce("second");
 		EngineHost.Frame();
 		Assert.Equal("first", Game.Announcer.TextAnnouncement.text);
 		Assert.True(Game.Announcer.Root.activeSelf);
-		BattleBGame.Frames(0.6f);
+		BattleSceneGame.Frames(0.6f);
 		Assert.Equal("second", Game.Announcer.TextAnnouncement.text);
 	}
 
@@ -235,19 +235,19 @@ public class BattleBTests : IClassFixture<BattleBGame>
 	{
 		_game.Battle();
 		BriraVelSystem.BBProgress = 0.99f;
-		BattleBGame.Until(() => BriraVelSystem.BBState == BriraVelSystem.State.AVAILABLE, seconds: 2);
-		BattleBGame.Frames(0.1f);
+		BattleSceneGame.Until(() => BriraVelSystem.BBState == BriraVelSystem.State.AVAILABLE, seconds: 2);
+		BattleSceneGame.Frames(0.1f);
 		Assert.Equal(Localizator.GetValueByKey("battle_announce_briravel_available"), Game.Announcer.TextAnnouncement.text);
 		float speed = Game.ForegroundVelocity;
 
-		Assert.True(BattleBGame.Tap("LaunchBBButton"));
+		Assert.True(BattleSceneGame.Tap("LaunchBBButton"));
 		Assert.True(BriraVelSystem.BBActive);
 		Assert.Equal(1, Game.Stats.BriraVelesUsed);
 		Assert.Equal(2 * speed, Game.ForegroundVelocity, 3);
-		BattleBGame.Frames(1);
+		BattleSceneGame.Frames(1);
 		Assert.All(Game.Player.Bees, b => Assert.Equal(1f, ((BeeController)b).GetComponentInChildren<BeeWeaponBase>().AmmoFactor));
 
-		BattleBGame.Until(() => !BriraVelSystem.BBActive, seconds: 15);
+		BattleSceneGame.Until(() => !BriraVelSystem.BBActive, seconds: 15);
 		Assert.Equal(BriraVelSystem.State.UNAVAILABLE, BriraVelSystem.BBState);
 		Assert.Equal(speed, Game.ForegroundVelocity, 3);
 	}
@@ -262,33 +262,33 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Profile.GetInventory().AddCurrency(25, true);
 		int crystals = Profile.GetInventory().Crystal;
 
-		BattleBGame.Key(KeyCode.O);
-		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 3);
+		BattleSceneGame.Key(KeyCode.O);
+		BattleSceneGame.Until(() => BattleSceneGame.PopupOpen("rescue_gui"), seconds: 3);
 		Assert.Equal(GameController.State.STOPPED, Game.GameState);
-		BattleBGame.Frames(0.1f);
-		Assert.True(BattleBGame.Tap("VideoRescueButton"));
+		BattleSceneGame.Frames(0.1f);
+		Assert.True(BattleSceneGame.Tap("VideoRescueButton"));
 		Assert.Equal(GameController.State.RUNNING, Game.GameState);
-		BattleBGame.Until(() => Game.Player.RealBeeCount == 3, seconds: 10);
+		BattleSceneGame.Until(() => Game.Player.RealBeeCount == 3, seconds: 10);
 
-		BattleBGame.Key(KeyCode.O);
-		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 3);
-		BattleBGame.Frames(0.1f);
-		Assert.True(BattleBGame.Tap("RescueButton"));
+		BattleSceneGame.Key(KeyCode.O);
+		BattleSceneGame.Until(() => BattleSceneGame.PopupOpen("rescue_gui"), seconds: 3);
+		BattleSceneGame.Frames(0.1f);
+		Assert.True(BattleSceneGame.Tap("RescueButton"));
 		Assert.Equal(crystals - 10, Profile.GetInventory().Crystal);
 		Assert.Equal(GameController.State.RUNNING, Game.GameState);
 
-		BattleBGame.Key(KeyCode.O);
-		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 3);
-		BattleBGame.Frames(0.1f);
-		Assert.False(BattleBGame.Tap("VideoRescueButton"));
-		Assert.True(BattleBGame.Tap("RescueButton"));
+		BattleSceneGame.Key(KeyCode.O);
+		BattleSceneGame.Until(() => BattleSceneGame.PopupOpen("rescue_gui"), seconds: 3);
+		BattleSceneGame.Frames(0.1f);
+		Assert.False(BattleSceneGame.Tap("VideoRescueButton"));
+		Assert.True(BattleSceneGame.Tap("RescueButton"));
 		Assert.Equal(crystals - 25, Profile.GetInventory().Crystal);
 
 		// all three continues used: the next loss ends the battle with no rescue offered
-		BattleBGame.Until(() => Game.Player.RealBeeCount == 3, seconds: 10);
-		BattleBGame.Key(KeyCode.O);
-		BattleBGame.Until(() => Game.HasFinished, seconds: 2);
-		Assert.False(BattleBGame.PopupOpen("rescue_gui"));
+		BattleSceneGame.Until(() => Game.Player.RealBeeCount == 3, seconds: 10);
+		BattleSceneGame.Key(KeyCode.O);
+		BattleSceneGame.Until(() => Game.HasFinished, seconds: 2);
+		Assert.False(BattleSceneGame.PopupOpen("rescue_gui"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -302,27 +302,27 @@ public class BattleBTests : IClassFixture<BattleBGame>
 		Game.Player.AddHoney(30);
 		int honey = Profile.GetInventory().Honey;
 		int killed = Profile.GetAchievements().GetAchievement("KillFlies").Progress;
-		BattleBGame.Fly("fly_parasite", 2, 0).BurstVelocity = Vector2.zero;
-		BattleBGame.Fly("fly_weed", 10, 4);
-		BattleBGame.Touch(2, 0);
+		BattleSceneGame.Fly("fly_parasite", 2, 0).BurstVelocity = Vector2.zero;
+		BattleSceneGame.Fly("fly_weed", 10, 4);
+		BattleSceneGame.Touch(2, 0);
 		Assert.True(Game.Stats.GetTotalKillCount() > 0);
 		Game.Player.AddScore(WeeklyChallengeHelper.GetCurrentScore() + 100);
-		BattleBGame.Key(KeyCode.O);
-		BattleBGame.Until(() => BattleBGame.PopupOpen("rescue_gui"), seconds: 8);
-		Assert.True(BattleBGame.Tap("RescueQuitButton"));
+		BattleSceneGame.Key(KeyCode.O);
+		BattleSceneGame.Until(() => BattleSceneGame.PopupOpen("rescue_gui"), seconds: 8);
+		Assert.True(BattleSceneGame.Tap("RescueQuitButton"));
 		Assert.True(Game.HasFinished);
 		Assert.True(Game.IsNewRecord);
-		BattleBGame.Frames(2);
+		BattleSceneGame.Frames(2);
 		string screen = Commands.Screen();
 		Assert.Contains("Score: " + Game.Stats.Score, screen);
 		Assert.Contains("HoneyReward: 30", screen);
 		Assert.Equal(Game.Stats.Score, WeeklyChallengeHelper.GetSavedScoreForWave(Game.Stats.CurrentWave));
 		Assert.Equal(killed + Game.Stats.GetTotalKillCount(), Profile.GetAchievements().GetAchievement("KillFlies").Progress);
 
-		Assert.True(BattleBGame.Tap("AdButtonDoubleHoney"));
+		Assert.True(BattleSceneGame.Tap("AdButtonDoubleHoney"));
 		Assert.Equal(honey + 30, Profile.GetInventory().Honey);
-		Assert.True(BattleBGame.Tap("ContinueButton"));
-		BattleBGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
+		Assert.True(BattleSceneGame.Tap("ContinueButton"));
+		BattleSceneGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
 	}
 
 	// Job 14: a fly type met for the first time stops the battle under its introduction until a
@@ -333,27 +333,27 @@ public class BattleBTests : IClassFixture<BattleBGame>
 	public void FlyIntroductionAndTutorial()
 	{
 		_game.Battle(flyIntro: true);
-		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount > 0, seconds: 10);
+		BattleSceneGame.Until(() => Game.FlySpawner.CurrentFlyCount > 0, seconds: 10);
 		foreach (FlyBase f in UnityEngine.Object.FindObjectsOfType<FlyBase>())
 			f.transform.position = new Vector3(3, 0, 0);
-		BattleBGame.Until(() => Game.GameState == GameController.State.FLYINTRO, seconds: 1);
+		BattleSceneGame.Until(() => Game.GameState == GameController.State.FLYINTRO, seconds: 1);
 		Assert.Contains("FlyName: ", Commands.Screen());
-		BattleBGame.Frames(1);
-		BattleBGame.Touch(0, 0);
-		BattleBGame.Frames(0.2f);
+		BattleSceneGame.Frames(1);
+		BattleSceneGame.Touch(0, 0);
+		BattleSceneGame.Frames(0.2f);
 		Assert.Equal(GameController.State.RUNNING, Game.GameState);
 
 		_game.Battle(tutorial: true);
 		Assert.Equal(GameController.State.RUNNING, Game.GameState);
-		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount == 1 && Time.timeScale < 0.05f, seconds: 10);
+		BattleSceneGame.Until(() => Game.FlySpawner.CurrentFlyCount == 1 && Time.timeScale < 0.05f, seconds: 10);
 		Assert.True(BattleTutorialIntro.Running);
 		Vector3 fly = UnityEngine.Object.FindObjectOfType<FlyBase>().transform.position;
-		BattleBGame.Touch(fly.x, fly.y);
-		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount == 0, seconds: 3);
-		BattleBGame.Frames(1.5f);
-		Assert.True(BattleBGame.Tap("WeaponSlot1"));
+		BattleSceneGame.Touch(fly.x, fly.y);
+		BattleSceneGame.Until(() => Game.FlySpawner.CurrentFlyCount == 0, seconds: 3);
+		BattleSceneGame.Frames(1.5f);
+		Assert.True(BattleSceneGame.Tap("WeaponSlot1"));
 		Assert.Equal(WeaponType.AUTOMATIC, Game.Player.WeaponController.CurrentWeapon.Stats.GetWeaponType());
-		BattleBGame.Until(() => Game.FlySpawner.CurrentFlyCount == 8, seconds: 3);
+		BattleSceneGame.Until(() => Game.FlySpawner.CurrentFlyCount == 8, seconds: 3);
 	}
 
 	// Job 14: the setup screen's weapon-dock lesson takes taps on each pointed slot in turn and
@@ -362,11 +362,11 @@ public class BattleBTests : IClassFixture<BattleBGame>
 	public void WeaponDockTutorialEquipsEachSlot()
 	{
 		_game.Battle(start: false, weaponDock: true);
-		BattleBGame.Frames(1.2f);
+		BattleSceneGame.Frames(1.2f);
 		Assert.False(tk2dUIManager.Instance.InputEnabled);
 		foreach (var p in new[] { new Vector2(-6.5f, -4), new Vector2(-4.5f, -4), new Vector2(-2, -4), new Vector2(-4.5f, 0), new Vector2(-2, 0) })
-			BattleBGame.Touch(p.x, p.y);
-		BattleBGame.Frames(0.2f);
+			BattleSceneGame.Touch(p.x, p.y);
+		BattleSceneGame.Frames(0.2f);
 		var inv = Profile.GetInventory();
 		Assert.Equal(new[] { UsableItemType.EXPLOSIVE_BARREL, UsableItemType.SCYTHE_WHEEL, UsableItemType.WRECKING_BALL }, inv.EquippedItems);
 		Assert.Equal(WeaponType.AUTOMATIC, inv.EquippedWeapons[0]);
@@ -382,33 +382,32 @@ public class BattleBTests : IClassFixture<BattleBGame>
 	{
 		_game.Battle();
 		Game.WCController.Quit();
-		BattleBGame.Frames(2);
+		BattleSceneGame.Frames(2);
 		var iqf = IQLogic.GetInstance().IQF;
 		if (!WeeklyChallengeHelper.IsAuthenticated)
 		{
-			Assert.True(BattleBGame.Tap("EndFacebookButton"));
-			BattleBGame.Until(() => WeeklyChallengeHelper.IsAuthenticated, true);
+			Assert.True(BattleSceneGame.Tap("EndFacebookButton"));
+			BattleSceneGame.Until(() => WeeklyChallengeHelper.IsAuthenticated, true);
 		}
 		GameController old = Game;
-		Assert.True(BattleBGame.Tap("RestartButton"));
-		BattleBGame.Until(() => Game != null && Game != old && Game.IsInitialized);
-		Assert.True(BattleBGame.Tap("PlayButton"));
-		BattleBGame.Until(() => Game.GameState == GameController.State.RUNNING);
+		Assert.True(BattleSceneGame.Tap("RestartButton"));
+		BattleSceneGame.Until(() => Game != null && Game != old && Game.IsInitialized);
+		Assert.True(BattleSceneGame.Tap("PlayButton"));
+		BattleSceneGame.Until(() => Game.GameState == GameController.State.RUNNING);
 		int score = WeeklyChallengeHelper.GetCurrentScore() + 100;
 		Game.Player.AddScore(score - Game.Player.Score);
 		Game.WCController.Quit();
-		BattleBGame.Until(() => iqf.playersModel.GetOwnUser().IntScore == score, true);
+		BattleSceneGame.Until(() => iqf.playersModel.GetOwnUser().IntScore == score, true);
 		Assert.True(Game.IsNewRecord);
 	}
 
-	// The red fly advances left from the spawner on its sine (its advancer once took the fly's
-	// negative velocity and pushed it right, so it stayed pinned at the spawner's edge).
+	// The red fly advances left from the spawner on its sine, not held at the spawner's edge.
 	[Fact]
 	public void RedFlyAdvances()
 	{
 		_game.Battle();
-		FlyBase red = BattleBGame.Fly("fly_red", 11, 0);
-		BattleBGame.Frames(1);
+		FlyBase red = BattleSceneGame.Fly("fly_red", 11, 0);
+		BattleSceneGame.Frames(1);
 		Assert.True(red.Health.IsAlive);
 		Assert.True(red.transform.position.x < 9.5f);
 	}
