@@ -202,6 +202,8 @@ public static class Prefabs
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
+			// its art, which the pickup's announcement shows
+			go.GetComponent<tk2dSprite>().SetSprite(go.name);
 			Build.Add<T>(go);
 			if (more != null)
 				more(go);
@@ -215,6 +217,8 @@ public static class Prefabs
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
+			// its art, which the pickup's announcement shows
+			go.GetComponent<tk2dSprite>().SetSprite(go.name);
 			Build.Add<T>(go);
 			parts(go);
 			Circle(go, 1f, true);

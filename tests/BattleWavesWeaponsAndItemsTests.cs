@@ -256,10 +256,12 @@ public class BattleWavesWeaponsAndItemsTests
 		return item;
 	}
 
+	/// <summary>A tap on the item: its effect runs and its announcement (with its sprite) is made.</summary>
 	static void PickUp(BattleGame b, ItemBase item)
 	{
 		Vector3 p = item.transform.position;
 		b.Run(Touch(p.x, p.y), "wait 0.3");
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	// Job 6: items the loot table drops fall in and a tap picks them; each kind's effect.
