@@ -175,6 +175,14 @@ public static class Prefabs
 				ricochet.MaxRicochetSpeedX = 10;
 				ricochet.MaxRicochetSpeedY = 10;
 				break;
+			case "fly_sergeant":
+				// lobs grenades at the bees
+				Build.Add<GrenadeSpawner>(go, g =>
+				{
+					g.VelXRange = new Vector2(-9, -6);
+					g.VelYRange = new Vector2(3, 6);
+				});
+				break;
 			case "fly_shark":
 				var shark = go.GetComponent<FlyShark>();
 				shark.DashspeedFalloff = new AnimationCurve(new Keyframe(0, 3), new Keyframe(1, 1));

@@ -165,9 +165,9 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 	}
 
 	// Job 8: a fly touching a bee hurts it; a killed fly scores through the combo, leaves a splat,
-	// and its falling corpse kills the fly below it (a drop kill).
+	// and its falling corpse kills the fly below it (a drop kill); the sergeant lobs grenades.
 	[Fact]
-	public void FlyHurtsABeeAndItsCorpseKillsTheFlyBelow()
+	public void FliesHurtBeesAndACorpseKillsTheFlyBelow()
 	{
 		_game.Battle();
 		BeeBase bee = Game.Player.Bees[0];
@@ -187,6 +187,9 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.False(below.Health.IsAlive);
 		Assert.Equal(1, Game.Stats.FlyDropKills);
 		Assert.True(Game.FlySpawner.KillCount >= kills + 2);
+
+		BattleSceneGame.Fly("fly_sergeant", 9, 0).Health.IsInvulnerable = true;
+		BattleSceneGame.Until(() => UnityEngine.Object.FindObjectsOfType<ProjectileGrenade>().Any(g => g.gameObject.activeInHierarchy && g.gameObject.layer == Layers.Projectile), seconds: 6);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
