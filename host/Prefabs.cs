@@ -373,7 +373,13 @@ public static class Prefabs
 		});
 		P("FX/GasFlyCloud", go =>
 		{
-			Build.Add<tk2dSprite>(go);
+			// fades over its time in the pool, as GasCloud.Activate would set it for a cloud of 3 s
+			Build.Add<SpriteFader>(go, f =>
+			{
+				f.FadeOutOnEnable = true;
+				f.FadeDelay = 0.8f;
+				f.FadeTime = 2.2f;
+			});
 			Build.Add<GasCloud>(go);
 			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 3f);
 		});
@@ -529,7 +535,11 @@ public static class Prefabs
 			e.TargetMask = Layers.Mask(Layers.Fly);
 		}));
 		Usable<UsableItemScythe>("Items/UsableItemScythe", go =>
-			go.GetComponent<UsableItemScythe>().HitMask = Layers.Mask(Layers.Fly, Layers.Projectile));
+		{
+			go.GetComponent<UsableItemScythe>().HitMask = Layers.Mask(Layers.Fly, Layers.Projectile);
+			// it rolls away to the left when its time is up
+			go.GetComponent<PoolAnchor>().ReleaseOnHidden = true;
+		});
 		Usable<UsableItemExplosiveBarrel>("Items/UsableItemExplosiveBarrel", go =>
 		{
 			// the barrel bobs around where it was dropped

@@ -332,6 +332,8 @@ public class BattleWavesWeaponsAndItemsTests
 			}
 			// the scythe's and the ball's kills count as the boosters' (the barrel's blast counts none)
 			Assert.True(GC.Stats.ItemKills >= 2);
+			// the scythe rolls off to the left and goes back to its pool
+			Assert.True(RunFor(b, 10, () => !UnityEngine.Object.FindObjectsOfType<UsableItemScythe>().Any(s => s.gameObject.activeInHierarchy)), "the scythe rolls on");
 			// picked up and put back: nothing used
 			var back = inv.EquippedItems[0];
 			int left = inv.GetItemCount(back);
