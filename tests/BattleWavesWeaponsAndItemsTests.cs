@@ -111,12 +111,13 @@ public class BattleWavesWeaponsAndItemsTests
 	}
 
 	// Job 2: the first wave's flies come from its level file; when all are dead the wave pays its
-	// honey, the score has grown and the next wave is announced.
+	// honey, the score has grown and the next wave is announced; its bees are a level up.
 	[Fact]
 	public void ClearedWavePaysHoneyAndAnnouncesTheNext()
 	{
 		using (var b = new BattleGame())
 		{
+			Assert.Equal(2, ((BeeController)Player.Bees[0]).Level);
 			Assert.True(RunFor(b, 3, () => GC.FlySpawner.TotalFlyCount > 0));
 			Assert.True(RunFor(b, 60, () => GC.WCController.WaveIndex == 1), "wave 1 not cleared");
 			Assert.Equal(DataManager.GetWeeklyChallengeData().GetWave(0).Reward.Honey, Player.Honey);
@@ -124,6 +125,36 @@ public class BattleWavesWeaponsAndItemsTests
 			Assert.True(Player.Score > 0);
 			Assert.Contains("Reward: +" + Player.Honey, b.Run("wait 0.5", "screen"));
 			Assert.Contains("NextWaveName: WAVE 2", b.Run("wait 2", "screen"));
+			Assert.True(RunFor(b, 5, () => Player.Bees.Count > 0 && Player.Bees.All(bee => ((BeeController)bee).Level == 3)));
+		}
+	}
+
+	// Job 2: the twenty waves' level files bring every fly type (the marine carries the mariners);
+	// each spawns, moves and dies without an error, and the gas fly's clouds fade out.
+	[Fact]
+	public void EveryFlyTypeOfTheWavesSpawnsMovesAndDies()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var types = DataManager.GetWeeklyChallengeData().Waves.SelectMany(w => DataManager.GetLevelData()[w.LevelDataKey].Flies).Select(f => f.ID).Distinct();
+			Assert.Equal(DataManager.GetFlyData().Keys.Where(id => id != "fly_mariner").OrderBy(id => id), types.OrderBy(id => id));
+			foreach (string id in types)
+			{
+				var fly = GC.FlySpawner.Spawn(new LevelData.FlyData { ID = id });
+				fly.Health.IsInvulnerable = true;
+				Vector3 start = fly.transform.position;
+				Assert.True(RunFor(b, 4, () => (fly.transform.position - start).magnitude > 1), id + " stood still");
+				fly.Health.IsInvulnerable = false;
+				fly.Health.Kill();
+				Assert.False(fly.Health.IsAlive);
+			}
+			GC.FlySpawner.Spawn(new LevelData.FlyData { ID = "fly_gas" }).Health.IsInvulnerable = true;
+			GasCloud cloud = null;
+			Assert.True(RunFor(b, 5, () => (cloud = UnityEngine.Object.FindObjectsOfType<GasCloud>().FirstOrDefault(c => c.gameObject.activeInHierarchy)) != null));
+			RunFor(b, 1.5f, () => false);
+			Assert.True(cloud.GetComponent<tk2dSprite>().color.a < 0.9f, "the gas cloud did not fade");
+			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
 
@@ -154,7 +185,8 @@ public class BattleWavesWeaponsAndItemsTests
 	{
 		using (var b = new BattleGame())
 		{
-			GC.FlySpawner.ClearQueue();
+			// one fly yet to come: the wave, and so its bees, stay while the dead bee is replaced
+			GC.FlySpawner.AddToQueue(new[] { new LevelData.FlyData { ID = "fly_soldier", SpawnTime = 60 } }, true);
 			int pool = Player.BeePoolSize;
 			Assert.True(pool > 0);
 			var bee = Player.Bees[0];
@@ -350,7 +382,8 @@ public class BattleWavesWeaponsAndItemsTests
 		{
 			GC.FlySpawner.ClearQueue();
 			var bee = (BeeController)Player.Bees[0];
-			var fly = SpawnFly(0, bee.transform.position.y);
+			// in the bee's range, far enough not to reach it before its clip is spent
+			var fly = SpawnFly(8, bee.transform.position.y);
 			fly.Health.IsInvulnerable = true;
 			Assert.True(RunFor(b, 8, () => bee.IsReloading && !bee.IsHurt));
 			// firing charged the ability, which a tap uses first; the next tap whips
