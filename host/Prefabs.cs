@@ -322,6 +322,33 @@ public static class Prefabs
 		});
 	}
 
+	/// <summary>A piece of scenery that drifts by and goes back to its pool once it has left the view.</summary>
+	static void Prop<T>(string path, Action<T> set) where T : PropController
+	{
+		P(path, go =>
+		{
+			Build.Add(go, set);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+	}
+
+	/// <summary>
+	/// A background's prop spawner at the view's left edge: it fills the ground up to just past the
+	/// right edge, then spawns there.
+	/// </summary>
+	static PropSpawner PropSpawner(GameObject background, string name, float y, float interval, params string[] prefabs)
+	{
+		var spawner = Build.Child<PropSpawner>(background, name, s =>
+		{
+			s.PropPrefabs = prefabs;
+			s.Interval = interval;
+			s.IntervalVariance = interval / 3;
+			s.HorizontalOffset = 23;
+		});
+		spawner.transform.localPosition = new Vector3(-11.5f, y, 0);
+		return spawner;
+	}
+
 	static readonly string[] _fx =
 	{
 		"FX/GenericExplosion", "FX/SmokeTrail", "FX/PuffEffect", "FX/PuffEffectLarge", "FX/CommonSparkleGUI",
@@ -563,8 +590,40 @@ public static class Prefabs
 			ball.BallCenterTransform.localPosition = new Vector3(0, -4, 0);
 		});
 
-		// scenery
-		P("Backgrounds/meadows", go => { });
+		// scenery: the meadow's ground props, stumps and fly nests, the butterflies over it, and the
+		// midden, which the battle switches off
+		foreach (string prop in new[] { "Props/Flower", "Props/Bush", "Props/Stump", "Props/Midden" })
+			Prop<PropController>(prop, p => p.UseForegroundVelocity = true);
+		Prop<PropController>("Props/Butterfly", p => p.VelocityVariance = 1);
+		Prop<FlyNestController>("Props/FlyNest", n =>
+		{
+			n.gameObject.layer = Layers.Fly;
+			Circle(n.gameObject, 1f, true);
+			n.UseForegroundVelocity = true;
+			n.SpawnPrefab = "Enemies/FlyParasite";
+			n.SpawnInterval = 2;
+			n.SpawnPointOffset = new Vector3(0, 0.5f, 0);
+			n.BurstVelocity = new Vector3(-4, 6, 0);
+			n.BurstVelocityVariance = 1;
+			n.SplatSpawnCount = new Vector2(2, 3);
+			n.HealthBarOffset = new Vector3(0, 1.2f, 0);
+		});
+		P("Backgrounds/meadows", go =>
+		{
+			PropSpawner(go, "Flowers", -5.5f, 1.5f, "Props/Flower", "Props/Bush");
+			// nests only while the battle runs; on the ground, below the lowest bee's line of fire
+			PropSpawner(go, "Nests", -5.3f, 8, "Props/Stump", "Props/FlyNest").SetupPrefabRange = 0;
+			PropSpawner(go, "MiddenSpawner", -5.5f, 10, "Props/Midden");
+			Build.Child<FlyingPropSpawer>(go, "Butterflies", f =>
+			{
+				f.Prefab = "Props/Butterfly";
+				f.SpawnInterval = 3;
+				f.SpawnIntervalVariance = 1;
+				f.SpawnArea = new Bounds(new Vector3(11.5f, 1, 0), new Vector3(0, 8, 0));
+				f.VelocityBounds = new Bounds(new Vector3(-2.5f, 0.3f, 0), new Vector3(1.5f, 1, 0));
+				f.ScaleRange = new Vector2(0.5f, 1);
+			});
+		});
 
 		// lobby and popups' contents
 		P("Meta/FriendScoreTargetDisplay", go =>

@@ -72,11 +72,18 @@ public class BattleSceneGame : IDisposable
 		GameController old = Game;
 		SceneManager.LoadScene("Battle");
 		Until(() => Game != null && Game != old && Game.IsInitialized);
+		StopNests();
 		if (start && !tutorial)
 		{
 			Assert.True(new Commands(false) { Out = TextWriter.Null }.Tap("PlayButton"));
 			Until(() => Game.GameState == GameController.State.RUNNING && Game.WCController.WaveIndex >= 0 && !Game.FlySpawner.Paused && Game.Player.RealBeeCount > 0);
 		}
+	}
+
+	/// <summary>Keeps the background's fly nests out of the field, so only a test's own flies are there.</summary>
+	public static void StopNests()
+	{
+		UnityEngine.Object.FindObjectsOfType<PropSpawner>().Single(s => s.name == "Nests").gameObject.SetActive(false);
 	}
 
 	/// <summary>Clears the wave's queue and the flies on screen, then spawns one fly of that type at (x, y).</summary>
@@ -190,6 +197,34 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 
 		BattleSceneGame.Fly("fly_sergeant", 9, 0).Health.IsInvulnerable = true;
 		BattleSceneGame.Until(() => UnityEngine.Object.FindObjectsOfType<ProjectileGrenade>().Any(g => g.gameObject.activeInHierarchy && g.gameObject.layer == Layers.Projectile), seconds: 6);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// The background: its spawners fill the meadow with props that scroll by (the midden's stays
+	// off); a fly nest spawns flies while in view and splats into more at mid-screen.
+	[Fact]
+	public void BackgroundPropsScrollAndANestSpawnsFlies()
+	{
+		_game.Battle();
+		Game.FlySpawner.ClearQueue();
+		var props = UnityEngine.Object.FindObjectsOfType<PropController>().Where(p => p.gameObject.activeInHierarchy && p.transform.position.x > 0).ToArray();
+		Assert.NotEmpty(props);
+		Assert.DoesNotContain(props, p => p.name.StartsWith("Midden"));
+		float x = props[0].transform.position.x;
+		BattleSceneGame.Frames(0.5f);
+		Assert.True(props[0].transform.position.x < x - 0.5f);
+
+		int spawned = 0;
+		Action<FlyBase> count = f => spawned++;
+		Game.FlySpawner.OnFlySpawn += count;
+		var nest = PoolingSystem.Instance.Get<FlyNestController>("Props/FlyNest", new Vector3(10, -5.3f, 0));
+		nest.GetComponent<Health>().IsInvulnerable = true;
+		BattleSceneGame.Until(() => spawned > 0, seconds: 1);
+		int whileInView = spawned;
+		BattleSceneGame.Until(() => !nest.gameObject.activeInHierarchy, seconds: 8);
+		Game.FlySpawner.OnFlySpawn -= count;
+		Assert.InRange(nest.transform.position.x, -0.5f, 0.5f);
+		Assert.True(spawned >= whileInView + 2);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

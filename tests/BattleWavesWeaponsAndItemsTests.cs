@@ -22,6 +22,7 @@ public sealed class BattleGame : IDisposable
 		Profile.GetCommonData().IntroducedFlies.AddRange(DataManager.GetFlyData().Keys);
 		Game.Run("tap PlayButton");
 		Assert.True(Game.Until(() => MetaGame.InScene("Battle") && GC != null && GC.IsInitialized), "the battle did not load");
+		BattleSceneGame.StopNests();
 		if (start)
 		{
 			Game.Run("tap PlayButton", "wait 0.2");
