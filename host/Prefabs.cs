@@ -86,25 +86,123 @@ public static class Prefabs
 		});
 	}
 
-	/// <summary>What some kinds of fly add: the AI parts they look up and the prefabs they spawn.</summary>
+	/// <summary>
+	/// What some kinds of fly add: the AI parts they look up, the prefabs they spawn and their
+	/// tuning fields (a value a prefab would give, where the code's default of 0 stops the behaviour).
+	/// </summary>
 	static void FlyParts(GameObject go, string flyType)
 	{
 		switch (flyType)
 		{
-			case "fly_bomber": go.GetComponent<FlyBomber>().BombPrefab = "Enemies/Projectiles/Bomb"; break;
+			case "fly_bomber":
+				var bomber = go.GetComponent<FlyBomber>();
+				bomber.BombPrefab = "Enemies/Projectiles/Bomb";
+				bomber.BombAttachOffset = new Vector3(0, -0.6f, 0);
+				bomber.DestinationOffsetX = 4;
+				bomber.BombingMask = Layers.Mask(Layers.Bee);
+				break;
 			case "fly_boom":
 			case "fly_speeder": Build.Add<AIExploder>(go, e => { e.Range = 2f; e.TargetMask = Layers.Mask(Layers.Bee); }); break;
-			case "fly_colonel": go.GetComponent<FlyColonel>().ClonePrefab = "Enemies/FlySoldier"; break;
+			case "fly_colonel":
+				var colonel = go.GetComponent<FlyColonel>();
+				colonel.ClonePrefab = "Enemies/FlySoldier";
+				colonel.WaveTime = 2;
+				colonel.WaveLength = 2;
+				colonel.WaveAmplitude = 2;
+				colonel.SpawnWait = 1;
+				colonel.MaxChargeDistance = 3;
+				colonel.CanSpawnClones = true;
+				colonel.CloneBurstVelocity = 6;
+				break;
+			case "fly_diver":
+				var diver = go.GetComponent<FlyDiver>();
+				diver.MinJumpVelocity = 12;
+				diver.MaxJumpVelocity = 15;
+				diver.HorizontalJumpVelocityModifier = 3;
+				diver.DamageThreshold = 50;
+				diver.DivingTimeInSeconds = 1.5f;
+				diver.MinShotDelayInSeconds = 0.1f;
+				diver.MaxShotDelayInSeconds = 0.3f;
+				diver.ShotsToShoot = 3;
+				break;
+			case "fly_gas":
+				var gas = go.GetComponent<FlyGas>();
+				gas.GasInterval = 2;
+				gas.GasIntervalVariance = 0.5f;
+				break;
+			case "fly_marine":
+				var marine = go.GetComponent<FlyMarine>();
+				for (int i = 0; i < 2; i++)
+				{
+					marine.MarineFlyanchors.Add(Build.Child(go, "MarinerAnchor" + i, new Vector3(-0.5f + i, 0.5f, 0)).transform);
+					marine.Hatches.Add(Build.Child<FlyMarineHatch>(go, "Hatch" + i, h => h.OpeningSpeed = 2));
+				}
+				marine.HatchOpenMinInterval = 1;
+				marine.HatchOpenMaxInterval = 2;
+				marine.HatchClosedMinInterval = 1;
+				marine.HatchClosedMaxInterval = 2;
+				marine.TorpedoInterval = 3;
+				break;
 			case "fly_messy":
-				Build.Add<AIAdvancer>(go);
+				Advancer(go);
 				go.GetComponent<FlyMessy>().SpawnPrefab = "Enemies/FlyParasite";
 				break;
 			case "fly_missile":
 				Build.Add<AIBeeTargeter>(go);
-				go.GetComponent<FlyMissile>().ProjectilePrefab = "Enemies/Projectiles/Missile";
+				var missile = go.GetComponent<FlyMissile>();
+				missile.ProjectilePrefab = "Enemies/Projectiles/Missile";
+				missile.MovementBounds = new Bounds(new Vector3(5, 0, 0), new Vector3(6, 8, 0));
+				missile.MovementSmoothTime = 1;
+				missile.RelocateInterval = 3;
+				missile.TargetToFireTime = 0.5f;
 				break;
-			case "fly_red": Build.Add<AIAdvancer>(go); break;
+			case "fly_monster":
+				var monster = go.GetComponent<FlyMonster>();
+				monster.JumpVelocity = 8;
+				monster.JumpInterval = 2;
+				break;
+			case "fly_red": Advancer(go); break;
+			case "fly_ricochet":
+				var ricochet = go.GetComponent<FlyRicochet>();
+				ricochet.RicochetRotDegreesPerSecond = 360;
+				ricochet.FloatingModifier = 1;
+				ricochet.GroundBoundOffset = 1;
+				ricochet.SideBoundOffset = 1;
+				ricochet.UpperBoundOffset = 1;
+				ricochet.GroundedTimeInSeconds = 1;
+				ricochet.JumpingPower = 10;
+				ricochet.DamageThreshold = 30;
+				ricochet.MaxRicochetSpeedX = 10;
+				ricochet.MaxRicochetSpeedY = 10;
+				break;
+			case "fly_sergeant":
+				// lobs grenades at the bees
+				Build.Add<GrenadeSpawner>(go, g =>
+				{
+					g.VelXRange = new Vector2(-9, -6);
+					g.VelYRange = new Vector2(3, 6);
+				});
+				break;
+			case "fly_shark":
+				var shark = go.GetComponent<FlyShark>();
+				shark.DashspeedFalloff = new AnimationCurve(new Keyframe(0, 3), new Keyframe(1, 1));
+				shark.FalloffSeconds = 1;
+				break;
+			case "fly_siren":
+				var siren = go.GetComponent<FlySiren>();
+				siren.IdleAreaBounds = new Bounds(new Vector3(4, 0, 0), new Vector3(4, 6, 0));
+				siren.ArrivalTime = 2;
+				break;
 		}
+	}
+
+	/// <summary>
+	/// The advancing flies move left (AIAdvancer's offset goes negative), so their prefabs give the
+	/// farthest advance as a negative distance.
+	/// </summary>
+	static void Advancer(GameObject go)
+	{
+		Build.Add<AIAdvancer>(go, a => a.MaxAdvanceDistance = -8);
 	}
 
 	static void Item<T>(string path, Action<GameObject> more = null) where T : ItemBase
@@ -112,6 +210,8 @@ public static class Prefabs
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
+			// its art, which the pickup's announcement shows
+			go.GetComponent<tk2dSprite>().SetSprite(go.name);
 			Build.Add<T>(go);
 			if (more != null)
 				more(go);
@@ -125,6 +225,8 @@ public static class Prefabs
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
+			// its art, which the pickup's announcement shows
+			go.GetComponent<tk2dSprite>().SetSprite(go.name);
 			Build.Add<T>(go);
 			parts(go);
 			Circle(go, 1f, true);
@@ -148,6 +250,12 @@ public static class Prefabs
 			Build.Add<Health>(go);
 			Build.Add<AIWanderer>(go);
 			Build.Add<PoolAnchor>(go);
+			// the ammo and ability bars each bee carries
+			var bee = go.GetComponent<BeeController>();
+			bee.AmmoBar = Build.Child<BeeAmmoBarController>(go, "AmmoBar", a => a.ReloadColor = Color.red);
+			bee.AmmoBar.transform.localPosition = new Vector3(-0.6f, 0, 0);
+			bee.AbilityBar = Build.Child<BeeAbilityBarController>(go, "AbilityBar");
+			bee.AbilityBar.transform.localPosition = new Vector3(0.6f, 0, 0);
 		});
 	}
 
@@ -214,6 +322,33 @@ public static class Prefabs
 		});
 	}
 
+	/// <summary>A piece of scenery that drifts by and goes back to its pool once it has left the view.</summary>
+	static void Prop<T>(string path, Action<T> set) where T : PropController
+	{
+		P(path, go =>
+		{
+			Build.Add(go, set);
+			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
+		});
+	}
+
+	/// <summary>
+	/// A background's prop spawner at the view's left edge: it fills the ground up to just past the
+	/// right edge, then spawns there.
+	/// </summary>
+	static PropSpawner PropSpawner(GameObject background, string name, float y, float interval, params string[] prefabs)
+	{
+		var spawner = Build.Child<PropSpawner>(background, name, s =>
+		{
+			s.PropPrefabs = prefabs;
+			s.Interval = interval;
+			s.IntervalVariance = interval / 3;
+			s.HorizontalOffset = 23;
+		});
+		spawner.transform.localPosition = new Vector3(-11.5f, y, 0);
+		return spawner;
+	}
+
 	static readonly string[] _fx =
 	{
 		"FX/GenericExplosion", "FX/SmokeTrail", "FX/PuffEffect", "FX/PuffEffectLarge", "FX/CommonSparkleGUI",
@@ -265,7 +400,13 @@ public static class Prefabs
 		});
 		P("FX/GasFlyCloud", go =>
 		{
-			Build.Add<tk2dSprite>(go);
+			// fades over its time in the pool, as GasCloud.Activate would set it for a cloud of 3 s
+			Build.Add<SpriteFader>(go, f =>
+			{
+				f.FadeOutOnEnable = true;
+				f.FadeDelay = 0.8f;
+				f.FadeTime = 2.2f;
+			});
 			Build.Add<GasCloud>(go);
 			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 3f);
 		});
@@ -388,7 +529,11 @@ public static class Prefabs
 		{
 			Sprite(go, Layers.Projectile);
 			Circle(go, 0.4f, true);
-			Build.Add<ProjectileBomb>(go, b => b.ExplodeTimer = 3f);
+			Build.Add<ProjectileBomb>(go, b =>
+			{
+				b.ExplodeTimer = 3f;
+				b.FallAcceleration = 10;
+			});
 			Build.Add<Health>(go);
 			Build.Add<AIExploder>(go, e => { e.Range = 2f; e.TargetMask = Layers.Mask(Layers.Bee); });
 			Build.Add<PoolAnchor>(go, a => a.ReleaseOnHidden = true);
@@ -417,7 +562,11 @@ public static class Prefabs
 			e.TargetMask = Layers.Mask(Layers.Fly);
 		}));
 		Usable<UsableItemScythe>("Items/UsableItemScythe", go =>
-			go.GetComponent<UsableItemScythe>().HitMask = Layers.Mask(Layers.Fly, Layers.Projectile));
+		{
+			go.GetComponent<UsableItemScythe>().HitMask = Layers.Mask(Layers.Fly, Layers.Projectile);
+			// it rolls away to the left when its time is up
+			go.GetComponent<PoolAnchor>().ReleaseOnHidden = true;
+		});
 		Usable<UsableItemExplosiveBarrel>("Items/UsableItemExplosiveBarrel", go =>
 		{
 			// the barrel bobs around where it was dropped
@@ -441,8 +590,40 @@ public static class Prefabs
 			ball.BallCenterTransform.localPosition = new Vector3(0, -4, 0);
 		});
 
-		// scenery
-		P("Backgrounds/meadows", go => { });
+		// scenery: the meadow's ground props, stumps and fly nests, the butterflies over it, and the
+		// midden, which the battle switches off
+		foreach (string prop in new[] { "Props/Flower", "Props/Bush", "Props/Stump", "Props/Midden" })
+			Prop<PropController>(prop, p => p.UseForegroundVelocity = true);
+		Prop<PropController>("Props/Butterfly", p => p.VelocityVariance = 1);
+		Prop<FlyNestController>("Props/FlyNest", n =>
+		{
+			n.gameObject.layer = Layers.Fly;
+			Circle(n.gameObject, 1f, true);
+			n.UseForegroundVelocity = true;
+			n.SpawnPrefab = "Enemies/FlyParasite";
+			n.SpawnInterval = 2;
+			n.SpawnPointOffset = new Vector3(0, 0.5f, 0);
+			n.BurstVelocity = new Vector3(-4, 6, 0);
+			n.BurstVelocityVariance = 1;
+			n.SplatSpawnCount = new Vector2(2, 3);
+			n.HealthBarOffset = new Vector3(0, 1.2f, 0);
+		});
+		P("Backgrounds/meadows", go =>
+		{
+			PropSpawner(go, "Flowers", -5.5f, 1.5f, "Props/Flower", "Props/Bush");
+			// nests only while the battle runs; on the ground, below the lowest bee's line of fire
+			PropSpawner(go, "Nests", -5.3f, 8, "Props/Stump", "Props/FlyNest").SetupPrefabRange = 0;
+			PropSpawner(go, "MiddenSpawner", -5.5f, 10, "Props/Midden");
+			Build.Child<FlyingPropSpawer>(go, "Butterflies", f =>
+			{
+				f.Prefab = "Props/Butterfly";
+				f.SpawnInterval = 3;
+				f.SpawnIntervalVariance = 1;
+				f.SpawnArea = new Bounds(new Vector3(11.5f, 1, 0), new Vector3(0, 8, 0));
+				f.VelocityBounds = new Bounds(new Vector3(-2.5f, 0.3f, 0), new Vector3(1.5f, 1, 0));
+				f.ScaleRange = new Vector2(0.5f, 1);
+			});
+		});
 
 		// lobby and popups' contents
 		P("Meta/FriendScoreTargetDisplay", go =>
@@ -470,6 +651,5 @@ public static class Prefabs
 		});
 		for (int i = 1; i <= 5; i++)
 			EngineHost.RegisterResource("ImaginaryFriends/fly_general_" + i, () => new Texture2D(64, 64));
-		BattlePrefabsB.RegisterAll();
 	}
 }

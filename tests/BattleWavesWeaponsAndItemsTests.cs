@@ -22,6 +22,7 @@ public sealed class BattleGame : IDisposable
 		Profile.GetCommonData().IntroducedFlies.AddRange(DataManager.GetFlyData().Keys);
 		Game.Run("tap PlayButton");
 		Assert.True(Game.Until(() => MetaGame.InScene("Battle") && GC != null && GC.IsInitialized), "the battle did not load");
+		BattleSceneGame.StopNests();
 		if (start)
 		{
 			Game.Run("tap PlayButton", "wait 0.2");
@@ -37,9 +38,9 @@ public sealed class BattleGame : IDisposable
 }
 
 [Collection("Engine")]
-public class BattleATests
+public class BattleWavesWeaponsAndItemsTests
 {
-	public BattleATests()
+	public BattleWavesWeaponsAndItemsTests()
 	{
 		TestReset.Run();
 	}
@@ -111,12 +112,13 @@ public class BattleATests
 	}
 
 	// Job 2: the first wave's flies come from its level file; when all are dead the wave pays its
-	// honey, the score has grown and the next wave is announced.
+	// honey, the score has grown and the next wave is announced; its bees are a level up.
 	[Fact]
 	public void ClearedWavePaysHoneyAndAnnouncesTheNext()
 	{
 		using (var b = new BattleGame())
 		{
+			Assert.Equal(2, ((BeeController)Player.Bees[0]).Level);
 			Assert.True(RunFor(b, 3, () => GC.FlySpawner.TotalFlyCount > 0));
 			Assert.True(RunFor(b, 60, () => GC.WCController.WaveIndex == 1), "wave 1 not cleared");
 			Assert.Equal(DataManager.GetWeeklyChallengeData().GetWave(0).Reward.Honey, Player.Honey);
@@ -124,6 +126,36 @@ public class BattleATests
 			Assert.True(Player.Score > 0);
 			Assert.Contains("Reward: +" + Player.Honey, b.Run("wait 0.5", "screen"));
 			Assert.Contains("NextWaveName: WAVE 2", b.Run("wait 2", "screen"));
+			Assert.True(RunFor(b, 5, () => Player.Bees.Count > 0 && Player.Bees.All(bee => ((BeeController)bee).Level == 3)));
+		}
+	}
+
+	// Job 2: the twenty waves' level files bring every fly type (the marine carries the mariners);
+	// each spawns, moves and dies without an error, and the gas fly's clouds fade out.
+	[Fact]
+	public void EveryFlyTypeOfTheWavesSpawnsMovesAndDies()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var types = DataManager.GetWeeklyChallengeData().Waves.SelectMany(w => DataManager.GetLevelData()[w.LevelDataKey].Flies).Select(f => f.ID).Distinct();
+			Assert.Equal(DataManager.GetFlyData().Keys.Where(id => id != "fly_mariner").OrderBy(id => id), types.OrderBy(id => id));
+			foreach (string id in types)
+			{
+				var fly = GC.FlySpawner.Spawn(new LevelData.FlyData { ID = id });
+				fly.Health.IsInvulnerable = true;
+				Vector3 start = fly.transform.position;
+				Assert.True(RunFor(b, 4, () => (fly.transform.position - start).magnitude > 1), id + " stood still");
+				fly.Health.IsInvulnerable = false;
+				fly.Health.Kill();
+				Assert.False(fly.Health.IsAlive);
+			}
+			GC.FlySpawner.Spawn(new LevelData.FlyData { ID = "fly_gas" }).Health.IsInvulnerable = true;
+			GasCloud cloud = null;
+			Assert.True(RunFor(b, 5, () => (cloud = UnityEngine.Object.FindObjectsOfType<GasCloud>().FirstOrDefault(c => c.gameObject.activeInHierarchy)) != null));
+			RunFor(b, 1.5f, () => false);
+			Assert.True(cloud.GetComponent<tk2dSprite>().color.a < 0.9f, "the gas cloud did not fade");
+			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
 
@@ -154,7 +186,8 @@ public class BattleATests
 	{
 		using (var b = new BattleGame())
 		{
-			GC.FlySpawner.ClearQueue();
+			// one fly yet to come: the wave, and so its bees, stay while the dead bee is replaced
+			GC.FlySpawner.AddToQueue(new[] { new LevelData.FlyData { ID = "fly_soldier", SpawnTime = 60 } }, true);
 			int pool = Player.BeePoolSize;
 			Assert.True(pool > 0);
 			var bee = Player.Bees[0];
@@ -256,10 +289,12 @@ public class BattleATests
 		return item;
 	}
 
+	/// <summary>A tap on the item: its effect runs and its announcement (with its sprite) is made.</summary>
 	static void PickUp(BattleGame b, ItemBase item)
 	{
 		Vector3 p = item.transform.position;
 		b.Run(Touch(p.x, p.y), "wait 0.3");
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	// Job 6: items the loot table drops fall in and a tap picks them; each kind's effect.
@@ -330,6 +365,8 @@ public class BattleATests
 			}
 			// the scythe's and the ball's kills count as the boosters' (the barrel's blast counts none)
 			Assert.True(GC.Stats.ItemKills >= 2);
+			// the scythe rolls off to the left and goes back to its pool
+			Assert.True(RunFor(b, 10, () => !UnityEngine.Object.FindObjectsOfType<UsableItemScythe>().Any(s => s.gameObject.activeInHierarchy)), "the scythe rolls on");
 			// picked up and put back: nothing used
 			var back = inv.EquippedItems[0];
 			int left = inv.GetItemCount(back);
@@ -346,7 +383,8 @@ public class BattleATests
 		{
 			GC.FlySpawner.ClearQueue();
 			var bee = (BeeController)Player.Bees[0];
-			var fly = SpawnFly(0, bee.transform.position.y);
+			// in the bee's range, far enough not to reach it before its clip is spent
+			var fly = SpawnFly(8, bee.transform.position.y);
 			fly.Health.IsInvulnerable = true;
 			Assert.True(RunFor(b, 8, () => bee.IsReloading && !bee.IsHurt));
 			// firing charged the ability, which a tap uses first; the next tap whips
@@ -364,7 +402,7 @@ public class BattleATests
 	}
 
 	// A tap on a bee that can neither be whipped nor use its ability goes on to the player's
-	// weapon (Whip reported true for every tap, so such taps did nothing).
+	// weapon.
 	[Fact]
 	public void TapOnAnIdleBeeFiresTheWeapon()
 	{
