@@ -290,20 +290,30 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.Equal(speed, Game.ForegroundVelocity, 3);
 	}
 
-	// Job 12: out of bees the rescue popup stops the game; a video continue (offered only first)
-	// brings three bees back, then continues for crystals; with all three used the next loss ends
-	// the battle.
+	// Job 12: out of bees the rescue popup stops the game; without crystals a continue opens the
+	// poverty popup, whose shop is the mini shop with the crystals-for-video offer; a video continue
+	// (offered only first) brings three bees back, then continues for crystals; with all three used
+	// the next loss ends the battle.
 	[Fact]
 	public void RescueForCrystalsThenVideoThenQuit()
 	{
 		_game.Battle();
-		Profile.GetInventory().AddCurrency(25, true);
-		int crystals = Profile.GetInventory().Crystal;
+		Profile.GetInventory().Crystal = 0;
 
 		BattleSceneGame.Key(KeyCode.O);
 		BattleSceneGame.Until(() => BattleSceneGame.PopupOpen("rescue_gui"), seconds: 3);
 		Assert.Equal(GameController.State.STOPPED, Game.GameState);
 		BattleSceneGame.Frames(0.1f);
+		foreach (string button in new[] { "RescueButton", "OpenShopButton", "crystals_video", "CloseButton", "CloseButton" })
+		{
+			Assert.True(BattleSceneGame.Tap(button));
+			BattleSceneGame.Frames(0.5f);
+		}
+		Assert.Equal(1, Profile.GetInventory().Crystal);
+		Assert.True(BattleSceneGame.PopupOpen("rescue_gui"));
+
+		Profile.GetInventory().AddCurrency(25, true);
+		int crystals = Profile.GetInventory().Crystal;
 		Assert.True(BattleSceneGame.Tap("VideoRescueButton"));
 		Assert.Equal(GameController.State.RUNNING, Game.GameState);
 		BattleSceneGame.Until(() => Game.Player.RealBeeCount == 3, seconds: 10);

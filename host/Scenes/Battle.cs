@@ -162,7 +162,12 @@ public static class Battle
 			Popups.Poverty(),
 			Popups.Shop(),
 			Popups.Plain("challenges"),
-			Popups.Plain("crystal_shop"));
+			// The rescue's mini shop: the crystal packs and the crystals-for-video offer.
+			new Popup("crystal_shop", go =>
+			{
+				foreach (InGameShopItems type in new[] { InGameShopItems.crystals_xs, InGameShopItems.crystals_s, InGameShopItems.crystals_m, InGameShopItems.crystals_l, InGameShopItems.crystals_video })
+					Shop.Item<CurrencyShopItem>(go, type);
+			}));
 
 		GameObject game = Build.Root("GameController");
 		Build.Add<GUIManager>(game, g =>
