@@ -116,6 +116,8 @@ public static class Prefabs
 				break;
 			case "fly_diver":
 				var diver = go.GetComponent<FlyDiver>();
+				// it dives below the ground, out of the flies' band, between its jumps
+				diver.UsePositionLimiting = false;
 				diver.MinJumpVelocity = 12;
 				diver.MaxJumpVelocity = 15;
 				diver.HorizontalJumpVelocityModifier = 3;
@@ -225,8 +227,6 @@ public static class Prefabs
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
-			// its art, which the pickup's announcement shows
-			go.GetComponent<tk2dSprite>().SetSprite(go.name);
 			Build.Add<T>(go);
 			parts(go);
 			Circle(go, 1f, true);
@@ -611,8 +611,9 @@ public static class Prefabs
 		P("Backgrounds/meadows", go =>
 		{
 			PropSpawner(go, "Flowers", -5.5f, 1.5f, "Props/Flower", "Props/Bush");
-			// nests only while the battle runs; on the ground, below the lowest bee's line of fire
-			PropSpawner(go, "Nests", -5.3f, 8, "Props/Stump", "Props/FlyNest").SetupPrefabRange = 0;
+			// now and then a nest, only while the battle runs; on the ground, below the lowest bee's
+			// line of fire
+			PropSpawner(go, "Nests", -5.3f, 20, "Props/Stump", "Props/FlyNest").SetupPrefabRange = 0;
 			PropSpawner(go, "MiddenSpawner", -5.5f, 10, "Props/Midden");
 			Build.Child<FlyingPropSpawer>(go, "Butterflies", f =>
 			{

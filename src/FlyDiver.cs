@@ -141,7 +141,7 @@ public class FlyDiver : FlyBase {
             _velocityModifier = new Vector2(HorizontalJumpVelocityModifier, 1);
             var position = this.Transform.position;
             position.Set(this.Transform.position.x, _groundHeight + 1, this.Transform.position.z);
-            
+            this.Transform.position = position;
         }
 
         protected void DivingUpdate()

@@ -159,6 +159,20 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// The diver runs below the ground, jumps up into the field and dives again.
+	[Fact]
+	public void DiverJumpsAndDivesAgain()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var diver = GC.FlySpawner.Spawn(new LevelData.FlyData { ID = "fly_diver" });
+			diver.Health.IsInvulnerable = true;
+			Assert.True(RunFor(b, 4, () => diver.transform.position.y > 0), "the diver never jumped");
+			Assert.True(RunFor(b, 4, () => diver.transform.position.y <= GC.GroundLevel), "the diver never dived again");
+		}
+	}
+
 	// Job 3: each level's bee fires its weapon at a fly in range and hurts it.
 	[Fact]
 	public void EveryBeeWeaponHurtsAFlyInRange()
@@ -255,12 +269,14 @@ public class BattleWavesWeaponsAndItemsTests
 			rounds = wc.CurrentWeapon.RoundsInClip;
 			fly = SpawnFly(3, -1);
 			full = fly.Health.Value;
-			Vector3 f = fly.transform.position;
-			Input.HostMouse(Camera.main.WorldToScreenPoint(f), true);
+			Input.HostMouse(Camera.main.WorldToScreenPoint(fly.transform.position), true);
 			b.Run("wait 1.5");
 			Assert.True(Time.timeScale < 0.5f, "no slowdown while charging");
 			Assert.True(Camera.main.GetComponent<tk2dCamera>().ZoomFactor > 1.5f, "no zoom while charging");
-			Input.HostMouse(Camera.main.WorldToScreenPoint(f), false);
+			// the hold follows the fly, then lets go
+			Input.HostMouse(Camera.main.WorldToScreenPoint(fly.transform.position), true);
+			b.Game.Host.Frame();
+			Input.HostMouse(Camera.main.WorldToScreenPoint(fly.transform.position), false);
 			b.Run("wait 0.1");
 			Assert.Equal(rounds - 1, wc.CurrentWeapon.RoundsInClip);
 			Assert.True(fly.Health.Value < full || !fly.Health.IsAlive, "the charged shot missed");
