@@ -116,8 +116,9 @@ public static class Prefabs
 				break;
 			case "fly_diver":
 				var diver = go.GetComponent<FlyDiver>();
-				// it dives below the ground, out of the flies' band, between its jumps
-				diver.UsePositionLimiting = false;
+				// its ground (GroundLevel + offset) is the bottom of the flies' band, where it dives
+				// between its jumps
+				diver.DivingDepthOffset = 5.5f;
 				diver.MinJumpVelocity = 12;
 				diver.MaxJumpVelocity = 15;
 				diver.HorizontalJumpVelocityModifier = 3;
@@ -160,6 +161,7 @@ public static class Prefabs
 				break;
 			case "fly_monster":
 				var monster = go.GetComponent<FlyMonster>();
+				monster.GroundLevelOffset = 5.5f;
 				monster.JumpVelocity = 8;
 				monster.JumpInterval = 2;
 				break;
@@ -168,7 +170,7 @@ public static class Prefabs
 				var ricochet = go.GetComponent<FlyRicochet>();
 				ricochet.RicochetRotDegreesPerSecond = 360;
 				ricochet.FloatingModifier = 1;
-				ricochet.GroundBoundOffset = 1;
+				ricochet.GroundBoundOffset = 5.5f;
 				ricochet.SideBoundOffset = 1;
 				ricochet.UpperBoundOffset = 1;
 				ricochet.GroundedTimeInSeconds = 1;

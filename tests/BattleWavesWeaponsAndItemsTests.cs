@@ -159,17 +159,25 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
-	// The diver runs below the ground, jumps up into the field and dives again.
+	// The ground flies (diver, ricochet, monster) jump up from the bottom of the flies' band, come
+	// back down to it and jump again.
 	[Fact]
-	public void DiverJumpsAndDivesAgain()
+	public void GroundFliesJumpAndLandAgain()
 	{
 		using (var b = new BattleGame())
 		{
 			GC.FlySpawner.ClearQueue();
-			var diver = GC.FlySpawner.Spawn(new LevelData.FlyData { ID = "fly_diver" });
-			diver.Health.IsInvulnerable = true;
-			Assert.True(RunFor(b, 4, () => diver.transform.position.y > 0), "the diver never jumped");
-			Assert.True(RunFor(b, 4, () => diver.transform.position.y <= GC.GroundLevel), "the diver never dived again");
+			float ground = GC.FlySpawner.transform.position.y - GC.FlySpawner.VerticalScale;
+			foreach (string id in new[] { "fly_diver", "fly_ricochet", "fly_monster" })
+			{
+				var fly = GC.FlySpawner.Spawn(new LevelData.FlyData { ID = id });
+				fly.Health.IsInvulnerable = true;
+				Assert.True(RunFor(b, 5, () => fly.transform.position.y > ground + 1), id + " never jumped");
+				Assert.True(RunFor(b, 5, () => fly.transform.position.y <= ground + 0.01f), id + " never landed");
+				Assert.True(RunFor(b, 5, () => fly.transform.position.y > ground + 1), id + " never jumped again");
+				fly.Health.IsInvulnerable = false;
+				fly.Health.Kill();
+			}
 		}
 	}
 
