@@ -64,6 +64,15 @@ public class BattleWavesWeaponsAndItemsTests
 		return done();
 	}
 
+	/// <summary>
+	/// Empties the wave's queue but for one fly due in ten minutes (or once the field is cleared
+	/// after a kill), so the wave and its bees stay.
+	/// </summary>
+	static void HoldWave()
+	{
+		GC.FlySpawner.AddToQueue(new[] { new LevelData.FlyData { ID = "fly_soldier", SpawnTime = 600 } }, true);
+	}
+
 	static FlyBase SpawnFly(float x, float y, string type = "fly_soldier")
 	{
 		return GC.FlySpawner.Spawn(DataManager.GetBattleFlyPrefab(type), new Vector3(x, y, 0));
@@ -208,8 +217,7 @@ public class BattleWavesWeaponsAndItemsTests
 	{
 		using (var b = new BattleGame())
 		{
-			// one fly yet to come: the wave, and so its bees, stay while the dead bee is replaced
-			GC.FlySpawner.AddToQueue(new[] { new LevelData.FlyData { ID = "fly_soldier", SpawnTime = 60 } }, true);
+			HoldWave();
 			int pool = Player.BeePoolSize;
 			Assert.True(pool > 0);
 			var bee = Player.Bees[0];
@@ -327,7 +335,7 @@ public class BattleWavesWeaponsAndItemsTests
 	{
 		using (var b = new BattleGame())
 		{
-			GC.FlySpawner.ClearQueue();
+			HoldWave();
 			GC.ItemSpawner.AddToQueue(true, 1, 1);
 			ItemBase dropped = null;
 			Assert.True(RunFor(b, 3, () => (dropped = UnityEngine.Object.FindObjectsOfType<ItemBase>().FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null));
