@@ -116,6 +116,9 @@ public static class Prefabs
 				break;
 			case "fly_diver":
 				var diver = go.GetComponent<FlyDiver>();
+				// its ground (GroundLevel + offset) is the bottom of the flies' band, where it dives
+				// between its jumps
+				diver.DivingDepthOffset = 5.5f;
 				diver.MinJumpVelocity = 12;
 				diver.MaxJumpVelocity = 15;
 				diver.HorizontalJumpVelocityModifier = 3;
@@ -158,6 +161,7 @@ public static class Prefabs
 				break;
 			case "fly_monster":
 				var monster = go.GetComponent<FlyMonster>();
+				monster.GroundLevelOffset = 5.5f;
 				monster.JumpVelocity = 8;
 				monster.JumpInterval = 2;
 				break;
@@ -166,7 +170,7 @@ public static class Prefabs
 				var ricochet = go.GetComponent<FlyRicochet>();
 				ricochet.RicochetRotDegreesPerSecond = 360;
 				ricochet.FloatingModifier = 1;
-				ricochet.GroundBoundOffset = 1;
+				ricochet.GroundBoundOffset = 5.5f;
 				ricochet.SideBoundOffset = 1;
 				ricochet.UpperBoundOffset = 1;
 				ricochet.GroundedTimeInSeconds = 1;
@@ -225,8 +229,6 @@ public static class Prefabs
 		P(path, go =>
 		{
 			Sprite(go, Layers.Item);
-			// its art, which the pickup's announcement shows
-			go.GetComponent<tk2dSprite>().SetSprite(go.name);
 			Build.Add<T>(go);
 			parts(go);
 			Circle(go, 1f, true);
@@ -611,8 +613,9 @@ public static class Prefabs
 		P("Backgrounds/meadows", go =>
 		{
 			PropSpawner(go, "Flowers", -5.5f, 1.5f, "Props/Flower", "Props/Bush");
-			// nests only while the battle runs; on the ground, below the lowest bee's line of fire
-			PropSpawner(go, "Nests", -5.3f, 8, "Props/Stump", "Props/FlyNest").SetupPrefabRange = 0;
+			// now and then a nest, only while the battle runs; on the ground, below the lowest bee's
+			// line of fire
+			PropSpawner(go, "Nests", -5.3f, 20, "Props/Stump", "Props/FlyNest").SetupPrefabRange = 0;
 			PropSpawner(go, "MiddenSpawner", -5.5f, 10, "Props/Midden");
 			Build.Child<FlyingPropSpawer>(go, "Butterflies", f =>
 			{

@@ -64,6 +64,15 @@ public class BattleWavesWeaponsAndItemsTests
 		return done();
 	}
 
+	/// <summary>
+	/// Empties the wave's queue but for one fly due in ten minutes (or once the field is cleared
+	/// after a kill), so the wave and its bees stay.
+	/// </summary>
+	static void HoldWave()
+	{
+		GC.FlySpawner.AddToQueue(new[] { new LevelData.FlyData { ID = "fly_soldier", SpawnTime = 600 } }, true);
+	}
+
 	static FlyBase SpawnFly(float x, float y, string type = "fly_soldier")
 	{
 		return GC.FlySpawner.Spawn(DataManager.GetBattleFlyPrefab(type), new Vector3(x, y, 0));
@@ -159,6 +168,28 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// The ground flies (diver, ricochet, monster) jump up from the bottom of the flies' band, come
+	// back down to it and jump again.
+	[Fact]
+	public void GroundFliesJumpAndLandAgain()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			float ground = GC.FlySpawner.transform.position.y - GC.FlySpawner.VerticalScale;
+			foreach (string id in new[] { "fly_diver", "fly_ricochet", "fly_monster" })
+			{
+				var fly = GC.FlySpawner.Spawn(new LevelData.FlyData { ID = id });
+				fly.Health.IsInvulnerable = true;
+				Assert.True(RunFor(b, 5, () => fly.transform.position.y > ground + 1), id + " never jumped");
+				Assert.True(RunFor(b, 5, () => fly.transform.position.y <= ground + 0.01f), id + " never landed");
+				Assert.True(RunFor(b, 5, () => fly.transform.position.y > ground + 1), id + " never jumped again");
+				fly.Health.IsInvulnerable = false;
+				fly.Health.Kill();
+			}
+		}
+	}
+
 	// Job 3: each level's bee fires its weapon at a fly in range and hurts it.
 	[Fact]
 	public void EveryBeeWeaponHurtsAFlyInRange()
@@ -186,8 +217,7 @@ public class BattleWavesWeaponsAndItemsTests
 	{
 		using (var b = new BattleGame())
 		{
-			// one fly yet to come: the wave, and so its bees, stay while the dead bee is replaced
-			GC.FlySpawner.AddToQueue(new[] { new LevelData.FlyData { ID = "fly_soldier", SpawnTime = 60 } }, true);
+			HoldWave();
 			int pool = Player.BeePoolSize;
 			Assert.True(pool > 0);
 			var bee = Player.Bees[0];
@@ -255,12 +285,14 @@ public class BattleWavesWeaponsAndItemsTests
 			rounds = wc.CurrentWeapon.RoundsInClip;
 			fly = SpawnFly(3, -1);
 			full = fly.Health.Value;
-			Vector3 f = fly.transform.position;
-			Input.HostMouse(Camera.main.WorldToScreenPoint(f), true);
+			Input.HostMouse(Camera.main.WorldToScreenPoint(fly.transform.position), true);
 			b.Run("wait 1.5");
 			Assert.True(Time.timeScale < 0.5f, "no slowdown while charging");
 			Assert.True(Camera.main.GetComponent<tk2dCamera>().ZoomFactor > 1.5f, "no zoom while charging");
-			Input.HostMouse(Camera.main.WorldToScreenPoint(f), false);
+			// the hold follows the fly, then lets go
+			Input.HostMouse(Camera.main.WorldToScreenPoint(fly.transform.position), true);
+			b.Game.Host.Frame();
+			Input.HostMouse(Camera.main.WorldToScreenPoint(fly.transform.position), false);
 			b.Run("wait 0.1");
 			Assert.Equal(rounds - 1, wc.CurrentWeapon.RoundsInClip);
 			Assert.True(fly.Health.Value < full || !fly.Health.IsAlive, "the charged shot missed");
@@ -303,7 +335,7 @@ public class BattleWavesWeaponsAndItemsTests
 	{
 		using (var b = new BattleGame())
 		{
-			GC.FlySpawner.ClearQueue();
+			HoldWave();
 			GC.ItemSpawner.AddToQueue(true, 1, 1);
 			ItemBase dropped = null;
 			Assert.True(RunFor(b, 3, () => (dropped = UnityEngine.Object.FindObjectsOfType<ItemBase>().FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null));
