@@ -219,6 +219,14 @@ public class FlyMarine : FlyBase {
 			this._mariners[hatchIndex].Collider.enabled = false;
 		}
 		
+		// A submarine that gets through to the player takes its crew along.
+		protected override void OnPlayerHit (PlayerCore player) {
+			for (int i = 0; i < this._mariners.Count; i++) {
+				PoolingSystem.Release(this._mariners[i].gameObject);
+			}
+			base.OnPlayerHit(player);
+		}
+		
 		protected override void OnDeath () {
 			
 			for (int i = 0; i < this._mariners.Count; i++) {

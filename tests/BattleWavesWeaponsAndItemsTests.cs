@@ -190,6 +190,21 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// A marine that gets through to the player takes its mariners along: none is left behind to
+	// hold up the wave.
+	[Fact]
+	public void MarineThatGetsThroughTakesItsMariners()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			// behind the bees, out of their fire
+			var marine = SpawnFly(-9, 2, "fly_marine");
+			Assert.True(RunFor(b, 5, () => !marine.gameObject.activeInHierarchy));
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<FlyMariner>(), m => m.gameObject.activeInHierarchy);
+		}
+	}
+
 	// Job 3: each level's bee fires its weapon at a fly in range and hurts it.
 	[Fact]
 	public void EveryBeeWeaponHurtsAFlyInRange()
