@@ -87,6 +87,12 @@ public static class Prefabs
 	}
 
 	/// <summary>
+	/// The ground flies' (diver, monster, ricochet) ground above GameController.GroundLevel (-10): the
+	/// bottom of the band the flies are held in (-4.5), where they land between their jumps.
+	/// </summary>
+	const float GroundFliesOffset = 5.5f;
+
+	/// <summary>
 	/// What some kinds of fly add: the AI parts they look up, the prefabs they spawn and their
 	/// tuning fields (a value a prefab would give, where the code's default of 0 stops the behaviour).
 	/// </summary>
@@ -116,9 +122,7 @@ public static class Prefabs
 				break;
 			case "fly_diver":
 				var diver = go.GetComponent<FlyDiver>();
-				// its ground (GroundLevel + offset) is the bottom of the flies' band, where it dives
-				// between its jumps
-				diver.DivingDepthOffset = 5.5f;
+				diver.DivingDepthOffset = GroundFliesOffset;
 				diver.MinJumpVelocity = 12;
 				diver.MaxJumpVelocity = 15;
 				diver.HorizontalJumpVelocityModifier = 3;
@@ -161,7 +165,7 @@ public static class Prefabs
 				break;
 			case "fly_monster":
 				var monster = go.GetComponent<FlyMonster>();
-				monster.GroundLevelOffset = 5.5f;
+				monster.GroundLevelOffset = GroundFliesOffset;
 				monster.JumpVelocity = 8;
 				monster.JumpInterval = 2;
 				break;
@@ -170,7 +174,7 @@ public static class Prefabs
 				var ricochet = go.GetComponent<FlyRicochet>();
 				ricochet.RicochetRotDegreesPerSecond = 360;
 				ricochet.FloatingModifier = 1;
-				ricochet.GroundBoundOffset = 5.5f;
+				ricochet.GroundBoundOffset = GroundFliesOffset;
 				ricochet.SideBoundOffset = 1;
 				ricochet.UpperBoundOffset = 1;
 				ricochet.GroundedTimeInSeconds = 1;
