@@ -14,8 +14,9 @@ namespace IQServer
 {
 	/// <summary>
 	/// Answers POST /api/1/METHOD with {method, data, includes[]}, GET .../crossdomain.xml with
-	/// 200 and GET /pictures/ID.png with the player's picture. A player is known by the access token sent in each call; "auth" opens a session whose
-	/// salt signs the later calls (X-signature = sha1hex("1" + body + salt)).
+	/// 200 and GET /pictures/ID.png with the player's picture. A player is known by the access
+	/// token sent in each call; "auth" opens a session whose salt signs the later calls
+	/// (X-signature = sha1hex("1" + body + salt)).
 	/// </summary>
 	public static partial class Server
 	{
