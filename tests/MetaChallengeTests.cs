@@ -54,12 +54,26 @@ public class MetaChallengeTests
 			FB.Init("meta-challenge-" + id, true, true, true, false, true, null, "en_US", null, null);
 			game.Run("tap FacebookLoginButton");
 			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
-			// The two friends are the city's king and queen; the daily reward follows.
-			Assert.True(game.Until(() => game.OpenPopup == "royal_status", 10));
-			Assert.Contains("Location: HELSINKI", game.Run("screen"));
-			game.Run("tap RoyalCloseButton");
-			Assert.True(game.Until(() => game.OpenPopup == "daily_reward", 10));
-			game.Run("tap CloseButton", "wait 1");
+			// The two friends are the city's king and queen. The daily reward comes after it, or
+			// before it when the city's scores come in after the first round of popups.
+			bool royal = false, daily = false;
+			while (!royal || !daily)
+			{
+				Assert.True(game.Until(() => game.OpenPopup == "royal_status" || game.OpenPopup == "daily_reward", 10));
+				if (game.OpenPopup == "royal_status")
+				{
+					Assert.False(royal);
+					Assert.Contains("Location: HELSINKI", game.Run("screen"));
+					game.Run("tap RoyalCloseButton", "wait 1");
+					royal = true;
+				}
+				else
+				{
+					Assert.False(daily);
+					game.Run("tap CloseButton", "wait 1");
+					daily = true;
+				}
+			}
 
 			PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::BATTLE", false);
 			PlayerPrefsPlus.SetBool("BRIRAVEL::TUTORIAL::WEAPONDOCK", false);
