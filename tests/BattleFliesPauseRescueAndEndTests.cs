@@ -246,7 +246,9 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.True(Game.Player.Score >= score + 350);
 
 		var bee = (BeeController)Game.Player.Bees[0];
-		Assert.InRange(bee.AmmoBar.Foreground.ClipRect.height - bee.GetComponentInChildren<BeeWeaponBase>().AmmoFactor, -0.05f, 0.05f);
+		// The bar shows the rounds of its own Update; a shot later in that frame takes one more.
+		var weapon = bee.GetComponentInChildren<BeeWeaponBase>();
+		Assert.InRange(bee.AmmoBar.Foreground.ClipRect.height - weapon.AmmoFactor, -0.01f, 1.01f / weapon.WeaponData.MaxRounds);
 		Assert.Equal(Game.Player.BeePoolSize.ToString(), UnityEngine.Object.FindObjectOfType<BeePoolIndicatorController>().CountText.text);
 		Assert.True(Game.WCController.BottomBar.BarFillerSprite.ClipRect.width > 0);
 
