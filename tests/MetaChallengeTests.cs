@@ -89,6 +89,8 @@ public class MetaChallengeTests
 			// The generals, the two friends and the player.
 			Assert.Equal(ImaginaryPlayerManager.GetImaginaryFriends().Count + 3, Regex.Matches(screen, "RecordValue: ").Count);
 			Assert.All(ImaginaryPlayerManager.GetImaginaryFriends(), g => Assert.Single(Regex.Matches(screen, "Name: " + g.Name + "\n")));
+			// The lobby's challenge panel stays hidden when it starts before the server has the score.
+			Assert.True(game.Until(() => IQLogic.GetInstance().IQF.playersModel.GetOwnUser().IntScore == 50));
 			game.Run("wait 3", "tap ContinueButton");
 			game.Reach("Meta");
 
