@@ -69,10 +69,11 @@ public sealed class MetaGame : IDisposable
 	}
 
 	/// <summary>Frames paced to the wall clock, for answers that come from other threads.</summary>
-	public bool Until(Func<bool> done, float seconds = 30f)
+	public bool Until(Func<bool> done, float seconds = 60f)
 	{
 		// Game time runs at most five times the clock: the client's server timeouts are game time,
-		// so a slow first answer (a cold server) is not taken for a server gone offline.
+		// so a slow first answer (a cold server) is not taken for a server gone offline. A time
+		// sync that is lost is asked again after 30 s.
 		Stopwatch clock = Stopwatch.StartNew();
 		double game = 0;
 		while (!done() && clock.Elapsed.TotalSeconds < seconds && !EngineHost.QuitRequested)
