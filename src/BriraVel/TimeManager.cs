@@ -31,15 +31,18 @@ public static class TimeManager {
 		if (_syncedTime != -1)
 			return;
 		
+		// The handler reads the model it listens to: an answer that reaches it after a reload
+		// must not read the new connection's model, which has no time yet.
+		TimeModel timeModel = IQLogic.GetInstance().IQF.timeModel;
 		_timeChangedHandler = () =>
 		{
-			_syncedTime = IQLogic.GetInstance().IQF.timeModel.UnixTime;
+			_syncedTime = timeModel.UnixTime;
 			// The local second counter restarts at each sync, so the current time is the server
 			// time plus seconds since that sync.
 			_incrementedTime = 0;
 			if (SyncEvent != null) SyncEvent(_syncedTime);
 		};
-		IQLogic.GetInstance().IQF.timeModel.ChangedEvent += _timeChangedHandler;
+		timeModel.ChangedEvent += _timeChangedHandler;
 		
 		Loom.Current.StartCoroutine(SyncTimeRoutine());
 		Loom.Current.StartCoroutine(IncrementTime());
