@@ -18,12 +18,7 @@ public class BattleSceneGame : IDisposable
 	public BattleSceneGame()
 	{
 		TestReset.Run();
-		var settings = new HostSettings { Save = _save };
-		_server = HostSettings.StartServer(out settings.Api);
-		settings.Apply();
-		Scenes.RegisterAll();
-		Prefabs.RegisterAll();
-		SceneManager.LoadScene(Scenes.First);
+		_server = MetaGame.Start(_save);
 		Until(() => SceneManager.GetActiveScene().name == "Meta" && Profile.Loaded, true);
 	}
 

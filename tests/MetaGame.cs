@@ -28,13 +28,20 @@ public sealed class MetaGame : IDisposable
 		_keepSave = save != null;
 		Save = save ?? Path.Combine(Path.GetTempPath(), "MetaGame-" + Guid.NewGuid().ToString("N"));
 		TestReset.Restart();
-		var settings = new HostSettings { Save = Save };
-		_server = HostSettings.StartServer(out settings.Api);
+		_server = Start(Save);
+		Reach("Meta");
+	}
+
+	/// <summary>Starts the game as the host does, with its own server stand-in; returns the server.</summary>
+	public static IDisposable Start(string save)
+	{
+		var settings = new HostSettings { Save = save };
+		IDisposable server = HostSettings.StartServer(out settings.Api);
 		settings.Apply();
 		Scenes.RegisterAll();
 		Prefabs.RegisterAll();
 		SceneManager.LoadScene(Scenes.First);
-		Reach("Meta");
+		return server;
 	}
 
 	public static bool InScene(string name)
