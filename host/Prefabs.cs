@@ -436,7 +436,13 @@ public static class Prefabs
 		});
 		P("Battle/BeeAnchor", go =>
 		{
-			Build.Add<BeeAnchor>(go);
+			// the countdown shows under Root; a heated bee is called back through ReturnButton
+			Build.Add<BeeAnchor>(go, a =>
+			{
+				a.Root = Build.Child(go, "Root");
+				a.TimerText = Build.Child<tk2dTextMesh>(a.Root, "TimerText");
+				a.ReturnButton = Build.Button(go, "ReturnButton", go, "OnClick_Return").gameObject;
+			});
 			Build.Add<PoolAnchor>(go);
 		});
 		Bee(2, "Battle/BeeWeapons/MachineGun");
@@ -501,13 +507,26 @@ public static class Prefabs
 			{
 				a.Duration = 2f;
 				a.DurationNextWave = 2f;
+				// the texts sit under the roots that the announcement shows and hides
+				a.Root = Build.Child(go, "Root");
+				a.WaveName = Build.Child<tk2dTextMesh>(a.Root, "WaveName");
+				a.RewardRoot = Build.Child(a.Root, "RewardRoot");
+				a.Reward = Build.Child<tk2dTextMesh>(a.RewardRoot, "Reward");
+				a.Compliment = Build.Child<tk2dTextMesh>(a.Root, "Compliment");
+				a.CheckpointReachedRoot = Build.Child(go, "CheckpointReachedRoot");
+				a.CheckPointInfo = Build.Child<tk2dTextMesh>(a.CheckpointReachedRoot, "CheckPointInfo");
 			});
 			Build.Button(announcement.CheckpointReachedRoot, "CheckpointButton", go, "OnClick_Checkpoint");
 			Build.Add<PoolAnchor>(go);
 		});
 		P("Battle/Modes/WeeklyChallenge/IQPlayerAnnouncement", go =>
 		{
-			Build.Add<IQPlayerAnnouncement>(go);
+			Build.Add<IQPlayerAnnouncement>(go, a =>
+			{
+				a.Root = Build.Child(go, "Root");
+				a.Text = Build.Child<tk2dTextMesh>(a.Root, "Text");
+				a.Name = Build.Child<tk2dTextMesh>(a.Root, "Name");
+			});
 			Build.Add<PoolAnchor>(go, a => a.ReleaseTimer = 3f);
 		});
 

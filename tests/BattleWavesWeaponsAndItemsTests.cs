@@ -135,6 +135,9 @@ public class BattleWavesWeaponsAndItemsTests
 			Assert.True(Player.Score > 0);
 			Assert.Contains("Reward: +" + Player.Honey, b.Run("wait 0.5", "screen"));
 			Assert.Contains("NextWaveName: WAVE 2", b.Run("wait 2", "screen"));
+			// the cleared wave's banner is gone once the next wave has begun
+			Assert.True(RunFor(b, 5, () => GC.FlySpawner.TotalFlyCount > 0));
+			Assert.DoesNotContain("Reward: +", b.Run("screen"));
 			Assert.True(RunFor(b, 5, () => Player.Bees.Count > 0 && Player.Bees.All(bee => ((BeeController)bee).Level == 3)));
 		}
 	}
@@ -445,6 +448,32 @@ public class BattleWavesWeaponsAndItemsTests
 			}
 			Assert.Equal(1, GC.Stats.BeeWhipped);
 			Assert.False(bee.IsReloading);
+		}
+	}
+
+	// Job 3: a bee that fired long with the field ahead clear heats up and advances; its anchor's
+	// ReturnButton calls it back (after the ability, which a charged bee uses first).
+	[Fact]
+	public void HeatedBeeIsCalledBackToItsAnchor()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var fly = SpawnFly(8, 0);
+			fly.Health.IsInvulnerable = true;
+			// the fly stays beyond the heat's danger zone
+			Assert.True(RunFor(b, 60, () => { fly.transform.position = new Vector3(8, 0, 0); return Player.BeeAnchors.Any(a => a.CurrentBee.HeatLevel > 0); }));
+			Assert.Contains("ReturnButton", b.Run("screen"));
+			BeeAnchor anchor = Player.BeeAnchors.First(a => a.CurrentBee.HeatLevel > 0);
+			BeeController bee = anchor.CurrentBee;
+			Assert.True(RunFor(b, 3, () => bee.transform.position.x > anchor.transform.position.x + 1));
+			Vector3 p = anchor.transform.position;
+			b.Run(Touch(p.x, p.y));
+			if (GC.Stats.BeeWhipped == 0)
+				b.Run(Touch(p.x, p.y));
+			Assert.Equal(1, GC.Stats.BeeWhipped);
+			Assert.Equal(0, bee.HeatLevel);
+			Assert.True(RunFor(b, 3, () => Mathf.Abs(bee.transform.position.x - anchor.transform.position.x) < 0.5f));
 		}
 	}
 

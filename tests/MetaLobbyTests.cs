@@ -24,6 +24,7 @@ public class MetaLobbyTests
 			Assert.Contains("TotalBeeCountText: " + bees.Count, game.Run("screen"));
 
 			Assert.True(game.Until(() => game.OpenPopup == "facebook_motivational", 10));
+			Assert.Contains("Text_Title: CONNECT TO FACEBOOK", game.Run("screen"));
 			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
 			FB.Init("meta-lobby-" + Guid.NewGuid().ToString("N"), true, true, true, false, true, null, "en_US", null, null);
 			game.Run("tap MotivationalLoginButton");

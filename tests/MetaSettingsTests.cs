@@ -49,7 +49,8 @@ public class MetaSettingsTests
 			}
 			using (var game = new MetaGame(save))
 			{
-				Assert.Contains("Text_Title: SPRACHE", game.Run("tap SettingsButton", "wait 1", "tap LanguageButton", "wait 1", "screen"));
+				Assert.Contains("Text_Title: EINSTELLUNGEN", game.Run("tap SettingsButton", "wait 1", "screen"));
+				Assert.Contains("Text_Title: SPRACHE", game.Run("tap LanguageButton", "wait 1", "screen"));
 			}
 		}
 		finally

@@ -64,7 +64,13 @@ public static class Battle
 		Build.Add<ParticleSystem>(Build.Root("FlyHurt"));
 
 		var background = Build.Add<BackgroundController>(Build.Root("Background"), b => b.CameraSpeed = 2);
-		var announcer = Build.Add<AnnouncementController>(Build.Root("Announcer"));
+		// the texts sit under the Root that the announcer shows and hides
+		var announcer = Build.Add<AnnouncementController>(Build.Root("Announcer"), a =>
+		{
+			a.Root = Build.Child(a.gameObject, "Root");
+			a.TextAnnouncement = Build.Child<tk2dTextMesh>(a.Root, "TextAnnouncement");
+			a.TextInfo = Build.Child<tk2dTextMesh>(a.Root, "TextInfo");
+		});
 
 		// the GUI screens
 		GameObject gui = Build.Root("GUI", GUIOrigin);
