@@ -10,7 +10,8 @@ public class MetaFreeBoosterTests
 	}
 
 	// Using up a booster starts its recharge clock; the shop shows the time left and, when it
-	// runs out, gives the free boosters, saves them and hides the clock.
+	// runs out, gives the free boosters, saves them and hides the clock. Used up again, they
+	// recharge anew.
 	[Fact]
 	public void UsedUpBoosterRechargesInTheShop()
 	{
@@ -34,6 +35,27 @@ public class MetaFreeBoosterTests
 			Assert.Equal(recharge, inventory.GetItemCount(UsableItemType.WRECKING_BALL));
 			Assert.DoesNotContain("TimerTextContainer", game.Run("screen"));
 			Assert.Contains("\"WRECKING_BALL\":" + recharge, UnityEngine.PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+
+			for (int i = 0; i < recharge; i++)
+				inventory.UseItem(UsableItemType.WRECKING_BALL);
+			Assert.Contains("TimerTextContainer: 9:5", game.Run("wait 2", "screen"));
+			Assert.Equal(0, inventory.GetItemCount(UsableItemType.WRECKING_BALL));
+		}
+	}
+
+	// A refill that would land in the small hours waits until 8:00 of that day.
+	[Fact]
+	public void NightRefillWaitsForTheMorning()
+	{
+		using (var game = new MetaGame())
+		{
+			FreeBoosterManager boosters = FreeBoosterManager.GetInstance();
+			System.DateTime now = System.DateTime.Now;
+			System.DateTime night = now.Date.AddDays(1).AddHours(3);
+			Profile.GetInventory().Items[UsableItemType.WRECKING_BALL] = 0;
+			boosters._unixTimesWhenBoostersAvailable[(int)UsableItemType.WRECKING_BALL] = boosters.CurrentUnixTime + (int)(night - now).TotalSeconds;
+			int morning = (int)(night.Date.AddHours(8) - now).TotalSeconds;
+			Assert.InRange(boosters.GetSecondsToWaitForAllBoosters(true), morning - 2, morning + 2);
 		}
 	}
 }

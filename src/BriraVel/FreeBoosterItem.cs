@@ -21,8 +21,8 @@ namespace BriraVel
         
         private void Start()
         {
-            // Read once at start, so a later change to the manager's timestamp is not picked up by
-            // this item.
+            // Read at start, and again each frame in LateUpdate, so a recharge the manager schedules
+            // later (the boosters used up again) is picked up by this item.
             _unixTimeWhenAvailable = FreeBoosterManager.GetInstance().GetBoosterNextAvailability(BoosterType);
         }
         
@@ -31,6 +31,7 @@ namespace BriraVel
             if (!Profile.Loaded || !DataManager.GetSettings().Features.FreeBoosters)
                 return;
             
+            _unixTimeWhenAvailable = FreeBoosterManager.GetInstance().GetBoosterNextAvailability(BoosterType);
             // Negative once the availability time has passed. A stored value of 0 also makes this
             // negative, but the claim method refuses that case.
             _timeLeft = _unixTimeWhenAvailable - FreeBoosterManager.GetInstance().CurrentUnixTime;

@@ -82,10 +82,10 @@ namespace BriraVel
                 
                 if (available.Hour < 8 || available.Hour >= 22)
                 {
-                    DateTime next = local;
+                    DateTime next = available;
                     
-                    // A refill at 22:00 or later waits until 8:00 the next day. One before 8:00
-                    // waits until 8:00 on the current date.
+                    // A refill at 22:00 or later waits until 8:00 the day after it. One before 8:00
+                    // waits until 8:00 on the refill's own date.
                     if (available.Hour >= 22)
                         next = next.AddDays(1d);
                     
