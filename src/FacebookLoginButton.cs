@@ -27,14 +27,15 @@ public class FacebookLoginButton : MonoBehaviour
     }
     
     /// <summary>
-    /// Runs on every authentication change and once from Awake, so the analytics event is sent each
-    /// time, whatever the value of authenticated.
+    /// Runs on every authentication change and once from Awake; the 'connected' analytics event is
+    /// sent each time the player is authenticated (IQLogic.Disconnect sends 'disconnected').
     /// </summary>
     private void Authenticated(bool authenticated) {
-        AnalyticsWrapper.Custom("FacebookConnectionEvent", false,
-            AnalyticsWrapper.Param("new_user", IQLogic.GetInstance().IQF.authenticationModel.Created ? "true" : "false"),
-            AnalyticsWrapper.Param("status", "connected")
-        );
+        if (authenticated)
+            AnalyticsWrapper.Custom("FacebookConnectionEvent", false,
+                AnalyticsWrapper.Param("new_user", IQLogic.GetInstance().IQF.authenticationModel.Created ? "true" : "false"),
+                AnalyticsWrapper.Param("status", "connected")
+            );
         // The button hides once signed in and shows again on sign-out; the click lock is cleared
         // either way.
         this.gameObject.SetActive(!authenticated);

@@ -25,6 +25,20 @@ public class MetaSignInTests
 		return IQLogic.GetInstance().IQF.authenticationModel.Authenticated;
 	}
 
+	// The lobby reports a Facebook connection to the analytics only once the player has signed in.
+	[Fact]
+	public void ConnectionIsReportedOnlyWhenSignedIn()
+	{
+		using (var game = new MetaGame())
+		{
+			NewFacebookUser(game, "meta-report-" + Guid.NewGuid().ToString("N"));
+			Func<bool> reported = () => UnityEngine.Analytics.Analytics.Events.Exists(e => e.Key == "FacebookConnectionEvent" && (string)e.Value["status"] == "connected");
+			Assert.False(reported());
+			game.Run("tap FacebookLoginButton");
+			Assert.True(game.Until(() => SignedIn() && reported()));
+		}
+	}
+
 	// Signing in from the lobby authenticates with the server, names the player to the analytics
 	// and gives a new player the first-connect honey; on a second device with progress of its own the player picks which
 	// profile to keep.
