@@ -105,7 +105,7 @@ public class PopUpGUIController : MonoBehaviour
 		}
         // Drops the top entry; if another remains, it is reopened through ChangeType instead of
         // running the closing animation.
-        _openedPopUps.Pop();
+        PopUpData closed = _openedPopUps.Pop();
         if (_openedPopUps.Count != 0)
         {
             StopCoroutine("ChangeType");
@@ -123,11 +123,11 @@ public class PopUpGUIController : MonoBehaviour
 
         }
 
-	    // Reached only when the stack is already empty, so Peek here relies on CustomStack's
-	    // behaviour on an empty stack.
+	    // Reached only when the stack is already empty, so the closing sound and fade use the
+	    // entry popped above.
 	    if (IsOpen)
         {
-            var popData = _openedPopUps.Peek();
+            var popData = closed;
             DarkTonic.MasterAudio.MasterAudio.PlaySound("PopUp");
             UpdateTintSettings(popData, true);
         }

@@ -41,4 +41,16 @@ public class MetaLobbyTests
 			Assert.True(EngineHost.QuitRequested);
 		}
 	}
+
+	// Closing the last open popup fades its background tint out while the popup slides away.
+	[Fact]
+	public void ClosingTheLastPopupFadesItsTintOut()
+	{
+		using (var game = new MetaGame())
+		{
+			Assert.True(game.Until(() => game.OpenPopup == "facebook_motivational", 10));
+			game.Run("wait 1", "tap CloseButton", "wait 0.1");
+			Assert.InRange(PopUpGUIController.Instance.BackgroundFader.GetComponent<tk2dSprite>().color.a, 0.05f, 0.7f);
+		}
+	}
 }
