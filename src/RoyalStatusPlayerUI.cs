@@ -26,10 +26,11 @@ public class RoyalStatusPlayerUI : MonoBehaviour {
         if (_originalTexture == null)
             _originalTexture = Picture.texture;
 
-        // A null player shows the invite instead, and Root is not activated in that case.
+        // A null player shows the invite instead of Root; a player shows Root instead of the invite.
         if (player == null)
         {
             Invite.SetActive(true);
+            Root.SetActive(false);
         }
         else
         {
@@ -38,6 +39,7 @@ public class RoyalStatusPlayerUI : MonoBehaviour {
             Name.text = player.FullName;
             Score.text = player.Score.ToString();
             Root.SetActive(true);
+            Invite.SetActive(false);
         }
     }
 

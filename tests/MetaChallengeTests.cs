@@ -64,6 +64,8 @@ public class MetaChallengeTests
 				{
 					Assert.False(royal);
 					Assert.Contains("Location: HELSINKI", game.Run("screen"));
+					var status = UnityEngine.Object.FindObjectOfType<WeeklyChallengeRoyalStatusController>();
+					Assert.False(status.King.Invite.activeSelf || status.Queen.Invite.activeSelf);
 					game.Run("tap RoyalCloseButton", "wait 1");
 					royal = true;
 				}
@@ -104,6 +106,32 @@ public class MetaChallengeTests
 			game.Run("tap ChallengeRewardButton", "wait 1");
 			Assert.Equal(honey + reward, Profile.GetInventory().Honey);
 			Assert.Contains("\"Honey\":" + (honey + reward), PlayerPrefs.GetString("BRIRAVEL::INVENTORY"));
+		}
+	}
+
+	// Signed in with no friends yet, the lobby's challenge panel is hidden; it shows once a later
+	// friends' list (signing in again) brings friends the player has outscored.
+	[Fact]
+	public void ChallengePanelShowsWhenFriendsComeLater()
+	{
+		using (var game = new MetaGame())
+		{
+			string id = Guid.NewGuid().ToString("N");
+			Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
+			FB.Init("meta-panel-" + id, true, true, true, false, true, null, "en_US", null, null);
+			game.Run("tap FacebookLoginButton");
+			Assert.True(game.Until(() => WeeklyChallengeHelper.IsAuthenticated));
+			game.Run("wait 1", "tap ShopButton");
+			game.Reach("Shop");
+			game.Run("tap BackButton");
+			game.Reach("Meta");
+			Assert.DoesNotContain("ChallengeFriend1", game.Run("screen"));
+
+			OtherPlayer("friend-a-" + id, 1);
+			OtherPlayer("friend-b-" + id, 2);
+			OtherPlayer(AccessToken.CurrentAccessToken.TokenString, 3);
+			game.Run("tap SettingsButton", "wait 1", "tap FBDisconnectButton", "wait 1", "tap ConfirmDisconnectButton", "wait 1", "tap FacebookLoginButton");
+			Assert.True(game.Until(() => Commands.Screen().Contains("ChallengeFriend1"), 20));
 		}
 	}
 }

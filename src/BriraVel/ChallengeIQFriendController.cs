@@ -53,6 +53,8 @@ namespace BriraVel
 				gameObject.SetActive(false);
 				return;
 			}
+			// Shows the panel again when a later update brings enough friends.
+			gameObject.SetActive(true);
 			for(int i = 0; i < Friends.Length; i++){
 				// Fills the entries from the end of the list, so entry 0 gets the last friend.
 				Friends[i].Setup(friends[friends.Count - (1 + i)]);
