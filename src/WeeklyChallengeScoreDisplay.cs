@@ -16,6 +16,7 @@ public class WeeklyChallengeScoreDisplay : GUICarouselItem
     public GameObject BackgroundHighlight;
 
     private Texture _originalTexture;
+    private IQ.Player _player;
 
     private void OnDisable()
     {
@@ -27,6 +28,7 @@ public class WeeklyChallengeScoreDisplay : GUICarouselItem
         // Cache the original texture, since we're gonna reuse the object
         if (_originalTexture == null)
             _originalTexture = Picture.texture;
+        _player = player;
 
         // An age of -1 marks a generated friend: the first name only, a generic icon, and a
         // picture loaded from Resources using lastName as the path.
@@ -64,9 +66,11 @@ public class WeeklyChallengeScoreDisplay : GUICarouselItem
                 return;
             }
 
+            // A pooled row set up for another player since the request keeps that player's picture.
             Loom.QueueOnMainThread(() =>
             {
-                SetPicture(texture);
+                if (_player == player)
+                    SetPicture(texture);
             }, 0.05f);
 
         }, new Vector2(320, 320));

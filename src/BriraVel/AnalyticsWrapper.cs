@@ -17,7 +17,7 @@ namespace BriraVel
                 // mixpanel flag is set.
                 IQ.IQFrontHTTP iqf = IQLogic.GetInstance().IQF;
                 if(iqf.authenticationModel.Authenticated &&
-                   !Utility.IsNull(iqf.playersModel, iqf.playersModel.GetOwnUser()))
+                   !Utility.IsNull(iqf.playersModel) && !Utility.IsNull(iqf.playersModel.GetOwnUser()))
                 {
                     return iqf.playersModel.GetOwnUser().mixpanel;
                 }

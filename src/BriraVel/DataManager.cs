@@ -172,7 +172,7 @@ namespace BriraVel
 
 		/// <summary>
 		/// Coroutine that downloads the data archive and parses every section, repeating the whole
-		/// download and parse until DataLoaded is true. A failed section waits 5 seconds and
+		/// download and parse until one pass reaches its end and DataLoaded is true. A failed section waits 5 seconds and
 		/// restarts from the download, so earlier fields may hold data from the previous attempt.
 		/// </summary>
 		private IEnumerator LoadDataRoutine()
@@ -378,7 +378,7 @@ namespace BriraVel
 				// Yields once per attempt so a failing loop never spins within a single frame.
 				yield return 0;
 			}
-			while (!DataLoaded);
+			while (!DataLoaded || LoadingProgress < 1);
 		}
 
 		private static string ParseStringFromZip(string zip, string entry, ref byte[] buffer)

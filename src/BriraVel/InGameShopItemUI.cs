@@ -20,7 +20,7 @@ namespace BriraVel
 
         void OnDisable()
         {
-            StopCoroutine("Init");
+            StopCoroutine("UpdateData");
         }
         
         IEnumerator UpdateData()

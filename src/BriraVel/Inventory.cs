@@ -166,7 +166,7 @@ namespace BriraVel
         }
         
         /// <summary>
-        /// Only the first two item slots are reset. Currency and booster counts stay as they are.
+        /// The equipped weapon and item slots are reset. Currency and booster counts stay as they are.
         /// </summary>
         public void ClearInventory()
         {
@@ -175,6 +175,7 @@ namespace BriraVel
             
             EquippedItems[0] = UsableItemType.NONE;
             EquippedItems[1] = UsableItemType.NONE;
+            EquippedItems[2] = UsableItemType.NONE;
         }
 
         /// <summary>

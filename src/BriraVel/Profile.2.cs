@@ -393,7 +393,7 @@ namespace BriraVel
             var controller = PlaylistController.InstanceByName("PlaylistMusic");
             if (controller != null)
             {
-                float oldTime = controller.ActiveAudioSource.time;
+                float oldTime = controller.ActiveAudioSource != null ? controller.ActiveAudioSource.time : 0f;
 
                 if (force)
                 {
@@ -407,8 +407,7 @@ namespace BriraVel
                     yield break;
                 }
 
-                // The oldTime read above already reads ActiveAudioSource, so this null check only
-                // guards the later steps.
+                // Without an active source oldTime above is 0, and the else branch triggers the clip.
                 if (controller.ActiveAudioSource != null)
                 {
                     AudioClip acceptNull = controller.ActiveAudioSource.clip;
@@ -708,7 +707,7 @@ namespace BriraVel
                     if (DataManager.GetSettings().Features.LocalNotificationTwoMonths)
                     {
                         // Uses the same text as the one-month reminder.
-                        SocialPlatform.RegisterNotification(3 * 2600000, Localizator.GetValueByKey("notification_one_month"), null);
+                        SocialPlatform.RegisterNotification(2 * 2600000, Localizator.GetValueByKey("notification_one_month"), null);
                     }
 
                     if (DataManager.GetSettings().Features.LocalNotificationBoostersRecharged)

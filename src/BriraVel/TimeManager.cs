@@ -26,14 +26,17 @@ public static class TimeManager {
 
 	public static void StartSyncing()
 	{
-		// Repeat calls return early once a sync has landed, but calls made before the first sync
-		// register the handler and coroutines again.
+		// Repeat calls return early once a sync has landed; calls made before the first sync
+		// register the handler with the current connection's model, and the coroutines, which
+		// always ask the current connection, start only on the first call.
 		if (_syncedTime != -1)
 			return;
 		
 		// The handler reads the model it listens to: an answer that reaches it after a reload
 		// must not read the new connection's model, which has no time yet.
 		TimeModel timeModel = IQLogic.GetInstance().IQF.timeModel;
+		bool started = _timeChangedHandler != null;
+		timeModel.ChangedEvent -= _timeChangedHandler;
 		_timeChangedHandler = () =>
 		{
 			_syncedTime = timeModel.UnixTime;
@@ -43,6 +46,8 @@ public static class TimeManager {
 			if (SyncEvent != null) SyncEvent(_syncedTime);
 		};
 		timeModel.ChangedEvent += _timeChangedHandler;
+		if (started)
+			return;
 		
 		Loom.Current.StartCoroutine(SyncTimeRoutine());
 		Loom.Current.StartCoroutine(IncrementTime());
