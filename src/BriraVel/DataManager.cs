@@ -172,8 +172,9 @@ namespace BriraVel
 
 		/// <summary>
 		/// Coroutine that downloads the data archive and parses every section, repeating the whole
-		/// download and parse until one pass reaches its end and DataLoaded is true. A failed section waits 5 seconds and
-		/// restarts from the download, so earlier fields may hold data from the previous attempt.
+		/// download and parse until one pass reaches its end and DataLoaded is true. A failed
+		/// section waits 5 seconds and restarts from the download, so earlier fields may hold data
+		/// from the previous attempt.
 		/// </summary>
 		private IEnumerator LoadDataRoutine()
 		{
