@@ -27,7 +27,7 @@ public class BattleIntroFlyBy : MonoBehaviour
 		while (!GameController.Instance.IsInitialized)
 			yield return null;
 
-		_initalPosition = _transform.position;
+		_initalPosition = _transform.localPosition;
 		_hidePosition = _initalPosition + CustomHidePosition;
 
 		// _timer only grows while in ShowInState and is never reset, so once past Delay plus

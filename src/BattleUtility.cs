@@ -169,7 +169,7 @@ public class BattleUtility
 
     public static string FormatMultiplier (float value)
     {
-        if (Mathf.RoundToInt(value / 10f) % 10 == 0 )
+        if (Mathf.RoundToInt(value * 100f) % 10 == 0 )
         {
             return string.Format("{0:0.0}x", value);
         }

@@ -170,9 +170,10 @@ public class BriraVelSystem : MonoBehaviour
             return;
         }
 
-        // Only an active buzz is reset; an AVAILABLE one stays ready.
+        // Only an active buzz is reset, its meter emptied; an AVAILABLE one stays ready.
         if (_instance._bbState == State.ACTIVE)
         {
+            BBProgress = 0;
             _instance._bbState = State.UNAVAILABLE;
         }
 

@@ -453,7 +453,7 @@ public class GameController : MonoBehaviour
 					// picks the end state.
 					Save();
 					
-					if(IsNewRecord ) {
+					if(!IsNewRecord ) {
 						GameState = State.DEFEAT;
 						MasterAudio.PlaySound(DefeatSound);
 						Invoke("DoDefeatCheer", CheerDelay);
@@ -682,7 +682,8 @@ public class GameController : MonoBehaviour
 		
 		Result = ComposeBattleResult(); 
 		
-		if(GameState == State.DEFEAT) {
+		// The battle's end saves while still RUNNING; the pause screen's saves record no reason.
+		if(GameState == State.RUNNING) {
 			Stats.DefeatReason = "bees_lost";
 		}
 		

@@ -119,8 +119,10 @@ public class RescueGUIController : MonoBehaviour
 
 	public void OnClick_Rescue()
 	{
-        // Subscription is per click and is undone inside the result handlers; a purchase that
-        // never reports back leaves the handlers attached.
+        // Subscription is per click and is undone inside the result handlers; a click first removes
+        // those of a purchase still waiting, so each handler is attached once.
+        InGameShopManager.OnPurchaseSuccess -= OnPurchaseSuccess;
+        InGameShopManager.OnPurchaseFailed -= OnPurchaseFailed;
         InGameShopManager.OnPurchaseSuccess += OnPurchaseSuccess;
         InGameShopManager.OnPurchaseFailed += OnPurchaseFailed;
 
@@ -129,6 +131,8 @@ public class RescueGUIController : MonoBehaviour
 
     public void OnClick_VideoRescue()
     {
+        InGameShopManager.OnPurchaseSuccess -= OnPurchaseSuccess;
+        InGameShopManager.OnPurchaseFailed -= OnPurchaseFailed;
         InGameShopManager.OnPurchaseSuccess += OnPurchaseSuccess;
         InGameShopManager.OnPurchaseFailed += OnPurchaseFailed;
 

@@ -178,10 +178,10 @@ public class TutorialControllerWeaponDock : MonoBehaviour
 
 	private bool CheckClickPosition(Transform transform, Vector3 inputPos)
 	{
-        // Compares the slot's local position with the world click position, within 2 units on each
+        // Compares the slot's world position with the world click position, within 2 units on each
         // axis.
-        var xThreshold = BriraVel.Utility.Approximately(transform.localPosition.x, inputPos.x, 2f);
-        var yThreshold = BriraVel.Utility.Approximately(transform.localPosition.y, inputPos.y, 2f);
+        var xThreshold = BriraVel.Utility.Approximately(transform.position.x, inputPos.x, 2f);
+        var yThreshold = BriraVel.Utility.Approximately(transform.position.y, inputPos.y, 2f);
         
         if (xThreshold && yThreshold)
         {

@@ -180,8 +180,8 @@ public class WaveGenerator {
         float lastSpawnTime = set[set.Count - 1].SpawnTime;
 
         // Stretches the span from first to last kept spawn time onto duration, e.g. times 2..6
-        // with duration 8 give a factor of 2; a last time of zero or less leaves times unscaled.
-        float quotient = lastSpawnTime > 0.0f ? duration / (lastSpawnTime - firstSpawnTime) : 1.0f;
+        // with duration 8 give a factor of 2; a span of zero leaves times unscaled.
+        float quotient = lastSpawnTime > firstSpawnTime ? duration / (lastSpawnTime - firstSpawnTime) : 1.0f;
 
         for (int i = 0; i < set.Count; i++) {
             // Works on a copy so the layout data shared between waves is not changed.

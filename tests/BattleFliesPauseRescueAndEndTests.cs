@@ -287,6 +287,36 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.Equal(speed, Game.ForegroundVelocity, 3);
 	}
 
+	// Job 10: the next wave ends a running Beemania; its meter fills again from empty.
+	[Fact]
+	public void NextWaveStopsBeemaniaWithAnEmptyMeter()
+	{
+		_game.Battle();
+		BattleSceneGame.Key(KeyCode.U);
+		Assert.True(BattleSceneGame.Tap("LaunchBBButton"));
+		BattleSceneGame.Frames(1);
+		int wave = Game.WCController.WaveIndex;
+		BattleSceneGame.Key(KeyCode.P);
+		BattleSceneGame.Until(() => Game.WCController.WaveIndex > wave, seconds: 10);
+		Assert.False(BriraVelSystem.BBActive);
+		Assert.InRange(BriraVelSystem.BBProgress, 0f, 0.05f);
+	}
+
+	// A fly-by element under a parent away from the origin rests at its own place there.
+	[Fact]
+	public void FlyByRestsAtItsPlaceUnderAMovedParent()
+	{
+		_game.Battle();
+		var parent = new GameObject("FlyByParent");
+		parent.transform.position = new Vector3(0, 2, 0);
+		var flyBy = new GameObject("FlyBy");
+		flyBy.transform.SetParent(parent.transform, false);
+		flyBy.transform.localPosition = new Vector3(1, 0, 0);
+		flyBy.AddComponent<BattleIntroFlyBy>().ShowInState = GameController.State.RUNNING;
+		BattleSceneGame.Frames(1);
+		Assert.True(Vector3.Distance(new Vector3(1, 2, 0), flyBy.transform.position) < 0.01f);
+	}
+
 	// Job 12: out of bees the rescue popup stops the game; without crystals a continue opens the
 	// poverty popup, whose shop is the mini shop with the crystals-for-video offer; a video continue
 	// (offered only first) brings three bees back, then continues for crystals; with all three used
@@ -370,6 +400,20 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		BattleSceneGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
 	}
 
+	// Job 13: a battle that ends below the record is a defeat, its stats saying the bees were lost.
+	[Fact]
+	public void EndBelowTheRecordIsADefeat()
+	{
+		_game.Battle();
+		BattleSceneGame.Key(KeyCode.O);
+		BattleSceneGame.Until(() => BattleSceneGame.PopupOpen("rescue_gui"), seconds: 8);
+		Game.Player.Score = 0;
+		Assert.True(BattleSceneGame.Tap("RescueQuitButton"));
+		Assert.False(Game.IsNewRecord);
+		Assert.Equal(GameController.State.DEFEAT, Game.GameState);
+		Assert.Equal("bees_lost", Game.Stats.DefeatReason);
+	}
+
 	// Job 14: a fly type met for the first time stops the battle under its introduction until a
 	// tap. The first battle is the lesson: time stops until the player taps the first fly, then
 	// the automatic weapon's slot is shown and eight flies come. (The lesson is left unfinished,
@@ -407,9 +451,11 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 	public void WeaponDockTutorialEquipsEachSlot()
 	{
 		_game.Battle(start: false, weaponDock: true);
+		// the setup screen sits 3 above the origin, so each slot's world place differs from its local one
+		UnityEngine.Object.FindObjectOfType<BattleSetupGUIController>().transform.position += new Vector3(0, 3, 0);
 		BattleSceneGame.Frames(1.2f);
 		Assert.False(tk2dUIManager.Instance.InputEnabled);
-		foreach (var p in new[] { new Vector2(-6.5f, -4), new Vector2(-4.5f, -4), new Vector2(-2, -4), new Vector2(-4.5f, 0), new Vector2(-2, 0) })
+		foreach (var p in new[] { new Vector2(-6.5f, -1), new Vector2(-4.5f, -1), new Vector2(-2, -1), new Vector2(-4.5f, 3), new Vector2(-2, 3) })
 			BattleSceneGame.Touch(p.x, p.y);
 		BattleSceneGame.Frames(0.2f);
 		var inv = Profile.GetInventory();

@@ -120,6 +120,18 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// Job 2: a generated wave holds every fly whose difficulty it counted, also the single fly a
+	// layout gave.
+	[Fact]
+	public void GeneratedWaveHoldsEveryCountedFly()
+	{
+		using (new BattleGame(false))
+		{
+			var flies = new WaveGenerator("^level").GenerateWave(10, 10, 1).Flies;
+			Assert.True(flies.Sum(f => DataManager.GetFlyData()[f.ID].Difficulty) >= 10 * 100 * 10);
+		}
+	}
+
 	// Job 2: the first wave's flies come from its level file; when all are dead the wave pays its
 	// honey, the score has grown and the next wave is announced; its bees are a level up.
 	[Fact]
@@ -388,6 +400,14 @@ public class BattleWavesWeaponsAndItemsTests
 			Assert.True(Player.HasSlowdown);
 			Assert.Equal(gathered + 8, GC.Stats.CollectableItemsGathered);
 		}
+	}
+
+	// A multiplier shows its hundredths only when they are not zero.
+	[Fact]
+	public void MultiplierShowsItsHundredths()
+	{
+		Assert.Equal("1.25x", BattleUtility.FormatMultiplier(1.25f));
+		Assert.Equal("1.5x", BattleUtility.FormatMultiplier(1.5f));
 	}
 
 	// Job 7: each booster dragged from its slot onto the field is used there (barrel, scythe,
