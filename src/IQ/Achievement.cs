@@ -69,7 +69,7 @@ namespace IQ
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id.GetHashCode();
         }
     }
 }

@@ -101,6 +101,7 @@ namespace IQ {
             } else if(www != null) { // is not timeout
                 www.Dispose();
                 www = null;
+                StopCoroutine(wwwTimeoutCoroutine);
                 FailedCheck();
             }
         }

@@ -108,9 +108,9 @@ namespace IQ
 
 			string[] _to = aTo == null ? new string[0] : aTo.ToArray();
 			int lFirstTo;
-            // Numeric mode is decided from the first id alone. The Select below then parses every
+            // Numeric mode needs every id to parse as an int. The Select below then parses every
             // id.
-            bool isNumeric = aTo != null && aTo.Count > 0 && int.TryParse(aTo[0], out lFirstTo);
+            bool isNumeric = aTo != null && aTo.Count > 0 && aTo.All(to => int.TryParse(to, out lFirstTo));
 
 			// Lambda-callback
 			Action<JSON.IQApprequestResponse> lApprequestCallback = delegate (JSON.IQApprequestResponse aApprequestResponse) {
@@ -192,7 +192,7 @@ namespace IQ
 
         public void AppRequest (string aMessage, OGActionType aActionType, string aObjectId, string[] aTo, string aData = "", string aTitle = "", FacebookDelegate<IAppRequestResult> aCallback = null)
         {
-            NDF.Debug.LogFormat(string.Format("--> (FB.Apprequest): message: {0}, actionType: {1}, objectId: {2}, to: {3}, data: {4}, title: {5}", aMessage, aActionType, aObjectId ?? string.Empty, aTo == null ? string.Empty : string.Join(",", aTo), aData, aTitle), NDF.Debug.cat.FACEBOOK);
+            NDF.Debug.Log(string.Format("--> (FB.Apprequest): message: {0}, actionType: {1}, objectId: {2}, to: {3}, data: {4}, title: {5}", aMessage, aActionType, aObjectId ?? string.Empty, aTo == null ? string.Empty : string.Join(",", aTo), aData, aTitle), NDF.Debug.cat.FACEBOOK);
 
             // Logs the outcome to the IQ layer first, then forwards the same result to aCallback,
             // even when it is null.
@@ -235,7 +235,7 @@ namespace IQ
 
 		public void AppRequest (string aMessage, string[] aTo = null, List<object> aFilters = null, string[] aExcludeIds = null, int? aMaxRecipients = null, string aData = "", string aTitle = "", FacebookDelegate<IAppRequestResult> aCallback = null)
 		{
-            NDF.Debug.LogFormat(string.Format("--> (FB.Apprequest): message: {0}, to: {1}, filters: {2}, excludeIds: {3}, maxRecipients: {4}, data: {5}, title: {6}", aMessage, aTo == null ? string.Empty : string.Join(",", aTo), aFilters == null ? string.Empty : string.Join(",",aFilters.Select(o => o.ToString()).ToArray()), aExcludeIds == null ? string.Empty : string.Join(",", aExcludeIds), !aMaxRecipients.HasValue ? 0 : aMaxRecipients, aData, aTitle), NDF.Debug.cat.FACEBOOK);
+            NDF.Debug.Log(string.Format("--> (FB.Apprequest): message: {0}, to: {1}, filters: {2}, excludeIds: {3}, maxRecipients: {4}, data: {5}, title: {6}", aMessage, aTo == null ? string.Empty : string.Join(",", aTo), aFilters == null ? string.Empty : string.Join(",",aFilters.Select(o => o.ToString()).ToArray()), aExcludeIds == null ? string.Empty : string.Join(",", aExcludeIds), !aMaxRecipients.HasValue ? 0 : aMaxRecipients, aData, aTitle), NDF.Debug.cat.FACEBOOK);
 
             // Same wrapping as the action-type overload.
             FacebookDelegate<IAppRequestResult> callback = (IAppRequestResult result) =>
@@ -303,14 +303,15 @@ namespace IQ
 				{
 					Uri uri = new Uri(result.Url);
 					// AppLink gets the URL's query pairs first, then every entry of the result
-					// dictionary, with values stored as strings.
+					// dictionary, with values stored as strings; a key seen again takes the later
+					// value.
 					foreach (var param in ParseQueryString(uri.Query) ?? new Dictionary<string, string>())
 					{
-						AppLink.Add(new KeyValuePair<string, string>(param.Key, param.Value.ToString()));
+						AppLink[param.Key] = param.Value.ToString();
 					}
 					foreach (var param in result.ResultDictionary)
 					{
-						AppLink.Add(new KeyValuePair<string, string>(param.Key, param.Value.ToString()));
+						AppLink[param.Key] = param.Value.ToString();
 					}
 				}
                 _initCallback();
@@ -428,9 +429,9 @@ namespace IQ
 		/// <returns>The query parameters.</returns>
 		private IDictionary<string, string> ParseQueryString(string queryString)
 		{
-			// "?a=1&b" gives a → "1" and b → "". The leading "?" is excluded, and values are not
-			// unescaped.
-			return Regex.Matches(queryString, "([^?=&]+)(=([^&]*))?").Cast<Match>().ToDictionary(x => x.Groups[1].Value, x => x.Groups[3].Value);
+			// "?a=1&b" gives a → "1" and b → "". The leading "?" is excluded, values are not
+			// unescaped, and a repeated name keeps its first value.
+			return Regex.Matches(queryString, "([^?=&]+)(=([^&]*))?").Cast<Match>().GroupBy(x => x.Groups[1].Value).ToDictionary(g => g.Key, g => g.First().Groups[3].Value);
 		}
 	}
 }

@@ -13,6 +13,11 @@ namespace IQ
         /// </summary>
         private List<IQQueueRequest.QueueRequestItem> _queue;
 
+        /// <summary>
+        /// The actions of the "queue" call in flight; null while none is.
+        /// </summary>
+        private List<IQQueueRequest.QueueRequestItem> _sent;
+
         public HTTPRequestManager(IQFront aIQ) : base(aIQ)
         {
             _queue = new List<IQQueueRequest.QueueRequestItem>();
@@ -26,25 +31,27 @@ namespace IQ
         void HandleQueueFailedEvent(string aMethod, int aError, string aMessage, Message aOriginalMessage)
         {
             Debug.LogWarning("Got error after sending queued commands. What do???");
+            _sent = null;
         }
 
         /// <summary>
-        /// Flushes on reconnect, and only if something is waiting.
+        /// Flushes on reconnect, and only if something is waiting and no queue call is in flight.
         /// </summary>
         void HandleConnectionChangedEvent(bool isConnected)
         {
-            if (isConnected && _queue.Count > 0)
+            if (isConnected && _queue.Count > 0 && _sent == null)
             {
                 ProcessQueue();
             }
         }
 
         /// <summary>
-        /// Empties the whole queue at once on success.
+        /// Removes the actions that call sent on success; ones queued meanwhile stay.
         /// </summary>
         void HandleQueueSuccessEvent(IQQueueResponse aResponse)
         {
-            _queue.Clear();
+            _queue.RemoveRange(0, _sent.Count);
+            _sent = null;
         }
 
         public void RequestAwardLevel(int aBrainMeterlLevel)
@@ -129,7 +136,8 @@ namespace IQ
             Debug.LogFormat("Processing queue. There are {0} items in queue.", _queue.Count);
 
             IQQueueRequest data = new IQQueueRequest();
-            data.list = _queue;
+            _sent = new List<IQQueueRequest.QueueRequestItem>(_queue);
+            data.list = _sent;
 
             IQ.MakeRequest("queue", data);
         }

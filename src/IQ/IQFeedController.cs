@@ -15,8 +15,8 @@ namespace IQ
         }
 
         /// <summary>
-        /// Holds the one pending callback. It is cleared after it runs, so a reply with nothing
-        /// pending is logged and dropped.
+        /// Holds the one pending callback. It is cleared before it runs, so the callback may start
+        /// a new request; a reply with nothing pending is logged and dropped.
         /// </summary>
         private Action<IQFeedResponse> _callback;
 
@@ -30,8 +30,9 @@ namespace IQ
                 return;
             }
 
-            _callback(lResponse);
+            Action<IQFeedResponse> callback = _callback;
             _callback = null;
+            callback(lResponse);
         }
 
         public void RequestFeed(string aContext, List<int> aTo, Action<IQFeedResponse> aCallback)

@@ -240,6 +240,8 @@ namespace IQ
                 throw new Exception("Could not add friend");
             }
 
+            _friends[aUserID] = player;
+
             return player;
         }
 
@@ -301,7 +303,7 @@ namespace IQ
                 return existingPlayer;
             }
 
-            Player newPlayer = CreatePlayer(aIQUser, aPrevious);
+            Player newPlayer = CreatePlayer(aIQUser, aPrevious, aDataType);
             return newPlayer;
         }
 
@@ -492,7 +494,7 @@ namespace IQ
             }            
         }
 
-        private Player CreatePlayer(IQUserResponse aIQUser, bool aPrevious = false)
+        private Player CreatePlayer(IQUserResponse aIQUser, bool aPrevious = false, DataType aDataType = DataType.IQUser)
         {
             Player newPlayer = new Player(aIQUser.id);
 
@@ -505,7 +507,7 @@ namespace IQ
                 playersCurrent[newPlayer.id] = newPlayer;
             }
 
-            SetData(newPlayer, aIQUser, aPrevious, DataType.IQUser);
+            SetData(newPlayer, aIQUser, aPrevious, aDataType);
             return newPlayer;
         }
 
@@ -523,8 +525,7 @@ namespace IQ
                 Player player = IQ.playersModel.GetPlayer(buddy.id);
                 if (player == null)
                 {
-                    // New buddies are created as BuddyUser, but AddPlayer fills a new player with
-                    // IQUser data, so the friend flags stay unset for them here.
+                    // New buddies are created as BuddyUser, which also sets the friend flags.
                     player = IQ.playersModel.AddPlayer(buddy, false, PlayersModel.DataType.BuddyUser);
                 }
 

@@ -37,9 +37,8 @@ namespace IQ
             {
                 if (levels == null)
                 {
-                    // Before SetLevels has run a count of 5 is reported, though levels is still
-                    // null.
-                    return 5;
+                    // Before SetLevels has run there are no levels to count.
+                    return 0;
                 }
 
                 return levels.Count;

@@ -147,7 +147,7 @@ namespace IQ
         public IList<Player> GetFriendHOFScores(int aLimit = 0)
         {
             if (aLimit == 0)
-                return friendScores;
+                return friendScores.OrderByDescending(x => x.alltimescore).ToList();
             if (aLimit > 0)
                 return friendScores.OrderByDescending(x => x.alltimescore).Take(aLimit).ToList();
             throw new Exception("Trying to get list with negative index");

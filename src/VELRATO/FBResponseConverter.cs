@@ -60,7 +60,7 @@ namespace VELRATO
 
 		public override object ReadJson (JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			var obj = JsonConvert.DeserializeObject(reader.ToString(), typeof(object), settings);
+			var obj = JsonConvert.DeserializeObject(JToken.Load(reader).ToString(), objectType, settings);
 			return obj;
 		}
 
