@@ -154,4 +154,13 @@ public class AServTests : IDisposable
 		Assert.False(paid);
 		Assert.DoesNotContain("Exception", Log);
 	}
+
+	[Fact]
+	public void FacebookReplyIsReadAsAMessage()
+	{
+		FBMessage message = new FBResponseConverter().GetMessage("{\"path\":\"me\",\"data\":{\"error_message\":\"denied\"}}");
+
+		Assert.Equal("me", message.path);
+		Assert.True(message.data.IsError);
+	}
 }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using BriraVel;
 using Facebook.Unity;
 using IQ;
@@ -199,6 +201,59 @@ public class IQTests : IDisposable
 	}
 
 	[Fact]
+	public void ActionQueuedWhileTheQueueIsSentGoesWithTheNextOne()
+	{
+		SignIn();
+		Pump(() => ConnectionChecker.Instance.IsConnected);
+		int score = (int)IQF.playersModel.GetOwnUser().Score + 50;
+		int flushed = 0;
+		IQQueueController.HandleQueueSuccess handler = r => flushed++;
+		IQF.queueController.QueueSuccessEvent += handler;
+
+		SetOnline(false);
+		IQF.scoreController.SubmitScore(score - 1, 2, "Offline", null, 10);
+		SetOnline(true);
+		// The queue call is on its way.
+		IQF.requestManager.AddToQueue(new IQSingleMessageHTTPRequest("score", new IQScoreRequest { score = score, level = 2, round_id = IQF.authenticationModel.RoundID }));
+		Pump(() => flushed == 1);
+		SetOnline(false);
+		SetOnline(true);
+		Pump(() => flushed == 2);
+		IQF.queueController.QueueSuccessEvent -= handler;
+
+		WaitForOwnScore(score);
+	}
+
+	// Each change is checked at once rather than at the next regular check, 20 s on.
+	void SetOnline(bool aOnline)
+	{
+		if (aOnline)
+			Server.Start(Port);
+		else
+			Server.Stop();
+		ConnectionChecker.Instance.CheckConnection();
+		Pump(() => IQF.server.IsOnline == aOnline);
+	}
+
+	[Fact]
+	public void RetryAfterAQuickFailureWaitsItsOwnTimeout()
+	{
+		Server.Stop();
+		// The first check is turned away at once; the retry gets no answer.
+		var listener = new TcpListener(System.Net.IPAddress.Loopback, Port);
+		listener.Start();
+		var held = new List<TcpClient>();
+		Task.Run(() => { listener.AcceptTcpClient().Close(); while (true) held.Add(listener.AcceptTcpClient()); });
+		ConnectionChecker.Instance.CheckConnection();
+		float until = Time.time + 7;
+		Pump(() => Time.time > until);
+		listener.Stop();
+
+		// Three failed checks mean offline: the retry's runs out 5 s after it started.
+		Assert.True(ConnectionChecker.Instance.IsConnected);
+	}
+
+	[Fact]
 	public void StorePaidPurchaseIsRefusedUnlessTheServerAcceptsIt()
 	{
 		var manager = (ProductManager)IQF.productManager;
@@ -247,6 +302,56 @@ public class IQTests : IDisposable
 		Pump(() => result != null && Server.ReceivedLogs().Any(l => (string)l["type"] == "Facebook_Apprequest" && l["data"]["request_id"].ToString() == result.RequestID));
 
 		Assert.Equal(new[] { "7" }, result.To);
+	}
+
+	[Fact]
+	public void AppRequestSentFromTheLastOnesCallbackIsSent()
+	{
+		SignIn();
+		IAppRequestResult result = null;
+		// JSON data, and an id past the int range.
+		IQF.facebookManager.ApprequestByContext("CHALLENGE", r =>
+			IQF.facebookManager.ApprequestByContext("{\"level\":3}", r2 => result = r2, new List<string> { "7", "10000000000" }), new List<string> { "7" });
+		Pump(() => result != null);
+
+		Assert.Equal(new[] { "7", "10000000000" }, result.To);
+	}
+
+	[Fact]
+	public void FeedAskedFromTheLastOnesCallbackArrives()
+	{
+		SignIn();
+		IQFeedResponse next = null;
+		var feed = IQF.iqResponseController.GetController<IQFeedController>();
+		feed.RequestFeed("ACHIEVEMENT_ALLIN_1", null, r => feed.RequestFeed("ACHIEVEMENT_ALLIN_2", null, r2 => next = r2));
+		Pump(() => next != null);
+
+		Assert.EndsWith("ACHIEVEMENT_ALLIN_2", next.link);
+	}
+
+	[Fact]
+	public void FriendsHallOfFameIsByAllTimeScore()
+	{
+		var week = new Player(1) { Score = 9, alltimescore = 10 };
+		var ever = new Player(2) { Score = 5, alltimescore = 90 };
+		IQF.scoreModel.SetFriendScores(new List<Player> { week, ever }, false);
+
+		Assert.Equal(new[] { ever, week }, IQF.scoreModel.GetFriendHOFScores());
+	}
+
+	[Fact]
+	public void KnownPlayerAddedAsFriendIsAFriend()
+	{
+		Player player = IQF.playersModel.AddPlayer(new IQUserResponse { id = 42 }, false, PlayersModel.DataType.IQUser);
+		IQF.playersModel.AddFriend(42);
+
+		Assert.Same(player, IQF.playersModel.GetFriendByID(42));
+	}
+
+	[Fact]
+	public void AchievementsWithOneIdAreOneKey()
+	{
+		Assert.Single(new HashSet<IQ.Achievement> { new IQ.Achievement { id = 3 }, new IQ.Achievement { id = 3 } });
 	}
 
 	[Fact]

@@ -87,10 +87,11 @@ namespace IQ {
                 yield break;
             }
             www = new WWW(URL);
+            WWW request = www;
             var wwwTimeoutCoroutine = WWWTimeout(TIMEOUT);
             StartCoroutine(wwwTimeoutCoroutine);
             yield return www;
-            if(www != null && www.isDone && www.error == null) {
+            if(www == request && www.isDone && www.error == null) {
                 failedConnects = 0;
                 www = null;
                 StopCoroutine(wwwTimeoutCoroutine);
@@ -98,7 +99,7 @@ namespace IQ {
                     _isConnected = true; 
                     if(ConnectionChangedEvent != null) ConnectionChangedEvent(_isConnected);
                 }
-            } else if(www != null) { // is not timeout
+            } else if(www == request) { // is not timeout, nor a later check's request
                 www.Dispose();
                 www = null;
                 StopCoroutine(wwwTimeoutCoroutine);
