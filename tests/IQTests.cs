@@ -243,7 +243,15 @@ public class IQTests : IDisposable
 		var listener = new TcpListener(System.Net.IPAddress.Loopback, Port);
 		listener.Start();
 		var held = new List<TcpClient>();
-		Task.Run(() => { listener.AcceptTcpClient().Close(); while (true) held.Add(listener.AcceptTcpClient()); });
+		Task.Run(() => {
+			using (TcpClient first = listener.AcceptTcpClient())
+			{
+				first.GetStream().Read(new byte[4096]);
+				first.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 503 Down\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+			}
+			while (true)
+				held.Add(listener.AcceptTcpClient());
+		});
 		ConnectionChecker.Instance.CheckConnection();
 		float until = Time.time + 7;
 		Pump(() => Time.time > until);
