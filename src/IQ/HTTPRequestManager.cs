@@ -46,7 +46,7 @@ namespace IQ
         }
 
         /// <summary>
-        /// Removes the actions that call sent on success; ones queued meanwhile stay.
+        /// On success, removes the actions that call sent; ones queued meanwhile stay.
         /// </summary>
         void HandleQueueSuccessEvent(IQQueueResponse aResponse)
         {
