@@ -106,9 +106,9 @@ public class ItemSlotController : MonoBehaviour {
 			return ItemType;
 		}
 		else {
-			// With Left Shift held, an empty slot is refilled to a full carry and the item is used
-			// again.
-			if(Input.GetKey(KeyCode.LeftShift)) {
+			// In a debug build, with Left Shift held, an empty slot is refilled to a full carry and
+			// the item is used again.
+			if(UnityEngine.Debug.isDebugBuild && Input.GetKey(KeyCode.LeftShift)) {
 				for(int i = 0; i < DataManager.GetItemData(ItemType).MaxCarryAmount; i++)
 					Add();
 				

@@ -432,7 +432,7 @@ public class PlayerCore : MonoBehaviour
 
             // Falls through to firing when nothing tappable was hit, or when a bee was hit but
             // refused the whip.
-            if ((item == null && bee == null) || (bee != null && !bee.Whip(true)))
+            if (item == null && (bee == null || !bee.Whip(true)))
             {
                 bool clickConsumed = true;
 

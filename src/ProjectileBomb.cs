@@ -37,7 +37,11 @@ public class ProjectileBomb : EntityBase
         _activated = false;
         _activationTimer = 0;
 
-        _healthBar = PoolingSystem.Instance.Get<HealthBar>("Battle/HealthBar");
+        // A pooled bomb keeps the bar it got on its first Setup; OnEnable and OnDisable toggle it.
+        if (!_healthBar)
+        {
+            _healthBar = PoolingSystem.Instance.Get<HealthBar>("Battle/HealthBar");
+        }
         _healthBar.Setup(gameObject, HealthBarOffset, "gui_health_bar_enemy", 1);
 
         // The warning light starts fully transparent and only blinks after Activate.

@@ -60,7 +60,7 @@ public class WeaponSlotController : MonoBehaviour
 
 		if (GameController.Instance.GameState == GameController.State.SETUP)
 		{
-			// A WeaponIndex of -1 marks a slot that always shows the long gun instead of reading
+			// A WeaponIndex of -1 marks a slot that always shows the melee weapon instead of reading
 			// the loadout.
 			var type = (WeaponIndex == -1) ? WeaponType.MELEE : Profile.GetInventory().EquippedWeapons[WeaponIndex];
 			Equip(GameController.Instance.Player.WeaponController.GetWeaponByType(type), true);
@@ -155,6 +155,7 @@ public class WeaponSlotController : MonoBehaviour
 		if (Weapon.IsMelee)
 		{
 			RemoveButton.SetActive(false);
+			MeleeIcon.gameObject.SetActive(true);
 		}
 		else
 		{

@@ -131,6 +131,21 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		_game = game;
 	}
 
+	// A bomber's bomb goes back to its pool when it explodes; the next bomber takes it up with the
+	// one health bar it had, so no bar is left following it.
+	[Fact]
+	public void ReusedBombKeepsOneHealthBar()
+	{
+		_game.Battle();
+		BattleSceneGame.Fly("fly_bomber", 8, 2).Health.Kill();
+		BattleSceneGame.Until(() => !UnityEngine.Object.FindObjectsOfType<ProjectileBomb>().Any(), seconds: 5);
+		BattleSceneGame.Fly("fly_bomber", 8, 2);
+		BattleSceneGame.Frames(0.1f);
+		ProjectileBomb bomb = UnityEngine.Object.FindObjectsOfType<ProjectileBomb>().Single();
+		Vector3 at = bomb.transform.position + bomb.HealthBarOffset;
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<HealthBar>(), h => (h.transform.position - at).magnitude < 0.5f);
+	}
+
 	// Job 11: Escape pauses (time stops, the pause popup opens); the sound toggle writes the
 	// option; Resume runs again; Restart reloads the battle; Exit goes to the lobby.
 	[Fact]

@@ -425,6 +425,26 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// Job 7: a slot whose boosters are spent gives no more, Left Shift held or not.
+	[Fact]
+	public void SpentBoosterSlotGivesNoMore()
+	{
+		using (var b = new BattleGame(false))
+		{
+			b.Run("tap PlayButton", "wait 0.5");
+			GC.FlySpawner.ClearQueue();
+			var inv = Profile.GetInventory();
+			var type = inv.EquippedItems[0];
+			for (int i = 0; i < 3; i++)
+				b.Run(Touch(3, -5, -8.8f, 0, 0.1f));
+			int stock = inv.GetItemCount(type);
+			Input.HostKey(KeyCode.LeftShift);
+			b.Run(Touch(3, -5, -8.8f, 0, 0.1f));
+			Assert.Equal(stock, inv.GetItemCount(type));
+			Assert.Equal(3, GC.Stats.GetItemUseCount(type));
+		}
+	}
+
 	// Job 3: a bee that ran dry is whipped by a tap: reloaded at once, counted.
 	[Fact]
 	public void TappingAReloadingBeeWhipsIt()
