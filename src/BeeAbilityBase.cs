@@ -77,7 +77,8 @@ public abstract class BeeAbilityBase
 
     public void Update()
     {
-        if (Input.GetKey(KeyCode.A))
+        // Developer key: holding A sets the charge to 1, in debug builds only.
+        if (Debug.isDebugBuild && Input.GetKey(KeyCode.A))
         {
             Charge = 1f;
         }

@@ -9,8 +9,7 @@ public class BeeAbilityBombardment : BeeAbilityBase
 		Vector3 position = bee.Transform.position;
 		var beeCtrl = bee.GetComponent<BeeController>();
 
-		// Without a controller the bee's own position is kept, but CreateBullet still reads
-		// beeCtrl.Weapon.
+		// Without a controller the bee's own position is kept.
 		if (beeCtrl != null)
 		{
 			if (beeCtrl.Weapon != null && beeCtrl.Weapon.FiringPoint != null)
@@ -34,16 +33,18 @@ public class BeeAbilityBombardment : BeeAbilityBase
 	private void CreateBullet(Vector3 position, BeeController beeCtrl, int bulletIndex)
 	{
 		var projectile = getProjectile(position, beeCtrl, bulletIndex);
-		projectile.Setup(null, beeCtrl.Weapon.TargetMask, data.Damage, 5, data.Lifetime, false);
+		// Without a weapon the missiles hit the flies and their shots, as the bee's weapons do.
+		projectile.Setup(null, beeCtrl != null && beeCtrl.Weapon != null ? beeCtrl.Weapon.TargetMask : (LayerMask)LayerMask.GetMask("Fly", "Projectile"), data.Damage, 5, data.Lifetime, false);
 	}
 
 	private ProjectileMissile getProjectile(Vector3 position, BeeController beeCtrl, int bulletIndex)
 	{
 		// Each missile spawns within 0.2 units of the start point, so the four missiles never
-		// share one exact spawn spot.
+		// share one exact spawn spot. Without a weapon's firing point the fan is centred straight
+		// ahead.
 		var projectile = PoolingSystem.Instance.Get<ProjectileMissile>("Battle/BeeWeapons/MissileBombardment",
 			position + (Vector3)Random.insideUnitCircle * 0.2f,
-			beeCtrl.Weapon.FiringPoint.rotation * Quaternion.Euler(0, 0, -12 + 8 * bulletIndex));
+			(beeCtrl != null && beeCtrl.Weapon != null && beeCtrl.Weapon.FiringPoint != null ? beeCtrl.Weapon.FiringPoint.rotation : Quaternion.identity) * Quaternion.Euler(0, 0, -12 + 8 * bulletIndex));
 		return projectile;
 	}
 }

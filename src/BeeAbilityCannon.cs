@@ -21,15 +21,17 @@ public class BeeAbilityCannon : BeeAbilityBase
             {
                 position = beeCtrl.Weapon.FiringPoint.position;
             }
-            // This assignment always runs, so the anchor position replaces the firing-point
-            // position.
-            position = beeCtrl.WeaponAnchor.position;
+            else
+            {
+                position = beeCtrl.WeaponAnchor.position;
+            }
         }
 
-        // Offset 2 units ahead and 0.2 down from the weapon anchor.
+        // Offset 2 units ahead and 0.2 down from the firing point, or from the weapon anchor when
+        // there is none; without a firing point the bullet flies straight ahead.
         var bullet = PoolingSystem.Instance.Get<BeeWeaponBullet>("Battle/BeeWeapons/SniperCharge",
             position + new Vector3(2f, -0.2f),
-            beeCtrl.Weapon.FiringPoint.rotation);
+            beeCtrl != null && beeCtrl.Weapon != null && beeCtrl.Weapon.FiringPoint != null ? beeCtrl.Weapon.FiringPoint.rotation : Quaternion.identity);
 
         bullet.Setup(data.VelocityX, data.Damage, 1f, 3f, 1f);
 

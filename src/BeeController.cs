@@ -287,11 +287,11 @@ public class BeeController : BeeBase {
                             else if(!IsHurt) {
                                 UseWeapon();
 
-                                // While reloading, the target keeps moving right every frame, so
+                                // While reloading, the target keeps moving left every frame, so
                                 // the bee drifts further back until the reload ends.
                                 if(IsReloading) {
                                     standsStill = false;
-                                    _targetPosition += Vector3.right * ReloadFallbackSpeed * BriraVel.Profile.AspectRatioFactor * Time.deltaTime;
+                                    _targetPosition += Vector3.left * ReloadFallbackSpeed * BriraVel.Profile.AspectRatioFactor * Time.deltaTime;
                                 }
                             }
                         }
@@ -609,7 +609,7 @@ public class BeeController : BeeBase {
     /// Vector3.right when no living target lies inside the dotTreshold cone.
     /// </summary>
     private Vector3 FindTarget(float dotTreshold) {
-        if(Weapon == null) {
+        if(Weapon == null || Weapon.FiringPoint == null) {
             return Vector3.right;
         }
 
@@ -631,7 +631,7 @@ public class BeeController : BeeBase {
             }
 
             var target = __targetCache[i].transform;
-            float distance = minDistance == float.MaxValue ? 0f : (firingPoint.position - target.position).sqrMagnitude;
+            float distance = (firingPoint.position - target.position).sqrMagnitude;
             if(distance < minDistance) {
                 var dir = (target.position - firingPoint.position).normalized;
                 float dot = Vector2.Dot(firingPoint.right, dir);

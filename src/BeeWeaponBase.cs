@@ -90,6 +90,16 @@ public abstract class BeeWeaponBase : MonoBehaviour
         _reloadTimer = 0f;
     }
 
+    private void OnDisable()
+    {
+        // A weapon put away while firing ends its firing, so its looping sound stops with it.
+        if (_lastFireFrame > 0)
+        {
+            _lastFireFrame = -1;
+            OnFiringEnd();
+        }
+    }
+
     private void Update()
     {
         OnUpdate();

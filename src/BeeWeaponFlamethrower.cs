@@ -21,7 +21,7 @@ public class BeeWeaponFlamethrower : BeeWeaponBase
 		float range = BriraVel.Utility.Approximately(WeaponData.BulletVelocity, 0) ? 0.1f : WeaponData.RangeX / WeaponData.BulletVelocity;
 		bullet.Velocity = WeaponData.BulletVelocity;
 		// During frenzy a range of -1 is passed in place of the computed time.
-		bullet.Setup(WeaponData.BB_DamageModifier, BriraVelSystem.BBActive ? WeaponData.BB_DamageModifier : 1, BriraVelSystem.BBActive ? -1 : range, FiringPoint.right);
+		bullet.Setup(WeaponData.Damage, BriraVelSystem.BBActive ? WeaponData.BB_DamageModifier : 1, BriraVelSystem.BBActive ? -1 : range, FiringPoint.right);
 	}
 
 	protected override void OnFiringStart()

@@ -4,7 +4,7 @@ using UnityEngine;
 public class BeeWeaponMinigun : BeeWeaponBase
 {
 	private PlaySoundResult _firingSound;
-	private Vector3 _defaultFirePosition;
+	private Vector3? _defaultFirePosition;
 
 	public tk2dSpriteAnimator BarrelAnimator;
 
@@ -16,7 +16,8 @@ public class BeeWeaponMinigun : BeeWeaponBase
 		base.OnEnable();
 		// Stores the authored muzzle offset once, because OnFire moves FiringPoint on every shot
 		// and would otherwise drift.
-		_defaultFirePosition = FiringPoint.localPosition;
+		if (_defaultFirePosition == null)
+			_defaultFirePosition = FiringPoint.localPosition;
 	}
 
 	protected override BeeWeaponData GetData() { return BriraVel.DataManager.GetBeeData().Weapons["MINIGUN"]; }
@@ -31,7 +32,7 @@ public class BeeWeaponMinigun : BeeWeaponBase
 	{
 		// The jitter is rebuilt from the stored offset each shot, so it stays within 0.2 units of
 		// the authored muzzle.
-		FiringPoint.position = transform.TransformPoint(_defaultFirePosition) + (Vector3)(Random.insideUnitCircle * 0.2f);
+		FiringPoint.position = transform.TransformPoint(_defaultFirePosition.Value) + (Vector3)(Random.insideUnitCircle * 0.2f);
 
 		var bullet = PoolingSystem.Instance.Get<BeeWeaponBullet>("Battle/BeeWeapons/MinigunBullet",
 			FiringPoint.position, GetRandomAngle());

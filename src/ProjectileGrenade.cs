@@ -61,8 +61,8 @@ public class ProjectileGrenade : EntityBase
         gravity.x *= BriraVel.Profile.AspectRatioFactor;
         _velocity += gravity;
         // VelocityModifier applies to both gravity and movement, so it scales the arc in time
-        // rather than its shape.
-        Transform.Translate(_velocity * VelocityModifier * Time.deltaTime);
+        // rather than its shape. The move is in world space, so the spin does not turn the path.
+        Transform.Translate(_velocity * VelocityModifier * Time.deltaTime, Space.World);
         Transform.Rotate(Vector3.forward, _spinSpeed * Time.deltaTime);
 
         _lifeTime += Time.deltaTime;

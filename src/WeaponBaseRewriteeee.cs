@@ -187,6 +187,7 @@ public abstract class WeaponBase
 				AffectRadius = wd.AffectRadius;
 				SpreadRadius = wd.SpreadRadius;
 				SpreadDelay = wd.SpreadDelay;
+				SpreadTime = wd.SpreadTime;
 				SpreadEaser = Interpolate.Ease(wd.SpreadEaser);
 		}
 

@@ -229,6 +229,45 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// Job 3: the flamethrower's flames hurt by the weapon's configured damage.
+	[Fact]
+	public void FlamethrowerHurtsByItsDamage()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			DataManager.GetBeeData().Weapons["FLAMETHROWER"].Damage = 10;
+			Player.SwapBees(4);
+			b.Run("wait 0.1");
+			var fly = SpawnFly(0, Player.Bees[0].transform.position.y);
+			float full = fly.Health.Value;
+			Assert.True(RunFor(b, 4, () => fly.Health.Value < full));
+			Assert.True(full - fly.Health.Value > 5, "a flame took " + (full - fly.Health.Value));
+		}
+	}
+
+	// Job 3: of two flies ahead a bee turns to the nearer, though the farther came first.
+	[Fact]
+	public void BeeAimsAtTheNearerFly()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var bee = (BeeController)Player.Bees[0];
+			var far = SpawnFly(0, 0);
+			var near = SpawnFly(0, 0);
+			far.Health.IsInvulnerable = near.Health.IsInvulnerable = true;
+			RunFor(b, 1.5f, () =>
+			{
+				Vector3 p = bee.Weapon.FiringPoint.position;
+				far.transform.position = p + new Vector3(12, 1.5f);
+				near.transform.position = p + new Vector3(4, -0.8f);
+				return false;
+			});
+			Assert.True(bee.transform.right.y < 0, "aims at the farther fly");
+		}
+	}
+
 	// Job 3: a bee that dies counts as lost and the next bee of the pool takes its anchor.
 	[Fact]
 	public void DeadBeeIsReplacedFromThePool()
@@ -257,6 +296,8 @@ public class BattleWavesWeaponsAndItemsTests
 		string[] shots = { "Grenade", "SniperCharge", "Molotov", "MinigunBarrage", "MissileBombardment" };
 		using (var b = new BattleGame())
 		{
+			// the developer key A charges the abilities in a debug build
+			Debug.isDebugBuild = true;
 			GC.FlySpawner.ClearQueue();
 			for (int level = 2; level <= 6; level++)
 			{
@@ -270,6 +311,41 @@ public class BattleWavesWeaponsAndItemsTests
 				string shot = shots[level - 2] + "(Clone)";
 				Assert.True(RunFor(b, 1, () => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == shot && t.gameObject.activeInHierarchy)), shot);
 			}
+		}
+	}
+
+	// Job 4: a bee whose weapon has no firing point fires its cannon, barrage and bombardment
+	// from the weapon anchor.
+	[Fact]
+	public void AbilitiesFireWithoutAFiringPoint()
+	{
+		using (var b = new BattleGame())
+		{
+			Debug.isDebugBuild = true;
+			GC.FlySpawner.ClearQueue();
+			foreach (int level in new[] { 3, 5, 6 })
+			{
+				Player.SwapBees(level);
+				b.Run("wait 0.1", "key A");
+				var bee = (BeeController)Player.Bees[0];
+				bee.Weapon.FiringPoint = null;
+				Vector3 p = bee.transform.position;
+				b.Run(Touch(p.x, p.y), "wait 0.7");
+			}
+			Assert.Empty(EngineHost.Exceptions);
+			Assert.Equal(3, GC.Stats.BeeAbilityUses);
+		}
+	}
+
+	// Job 4: outside a debug build the key A charges no ability.
+	[Fact]
+	public void KeyAChargesNoAbilityInAPlayersBuild()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			b.Run("wait 0.1", "key A");
+			Assert.False(((BeeController)Player.Bees[0]).CanUseAbility);
 		}
 	}
 
@@ -329,6 +405,20 @@ public class BattleWavesWeaponsAndItemsTests
 			Assert.Same(wc.GetWeaponByType(Profile.GetInventory().EquippedWeapons[0]), wc.CurrentWeapon);
 			b.Run("key Alpha1");
 			Assert.Equal(WeaponType.MELEE, wc.CurrentWeapon.Stats.GetWeaponType());
+		}
+	}
+
+	// Job 5: held past its spread delay, the automatic's shots scatter only a little at first.
+	[Fact]
+	public void AutomaticSpreadGrowsGradually()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			b.Run("key Alpha2", Touch(4, 2, 4, 2, 0.7f));
+			var puffs = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "PuffEffect(Clone)" && t.gameObject.activeInHierarchy).ToList();
+			Assert.True(puffs.Count > 4);
+			Assert.All(puffs, t => Assert.True(Vector2.Distance(t.position, new Vector2(4, 2)) < 0.3f));
 		}
 	}
 
@@ -425,7 +515,8 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
-	// Job 3: a bee that ran dry is whipped by a tap: reloaded at once, counted.
+	// Job 3: a bee that ran dry falls back while it reloads and is whipped by a tap: reloaded at
+	// once, counted.
 	[Fact]
 	public void TappingAReloadingBeeWhipsIt()
 	{
@@ -437,6 +528,9 @@ public class BattleWavesWeaponsAndItemsTests
 			var fly = SpawnFly(8, bee.transform.position.y);
 			fly.Health.IsInvulnerable = true;
 			Assert.True(RunFor(b, 8, () => bee.IsReloading && !bee.IsHurt));
+			// reloading, it falls back behind its anchor
+			RunFor(b, 1.5f, () => { fly.transform.position = new Vector3(8, bee.transform.parent.position.y, 0); return false; });
+			Assert.True(bee.transform.position.x < bee.transform.parent.position.x, "the reloading bee went forward");
 			// firing charged the ability, which a tap uses first; the next tap whips
 			Vector3 p = bee.transform.position;
 			b.Run(Touch(p.x, p.y));
@@ -503,6 +597,7 @@ public class BattleWavesWeaponsAndItemsTests
 		using (var b = new BattleGame())
 		{
 			GC.FlySpawner.ClearQueue();
+			Debug.isDebugBuild = true;
 			GC.FlySpawner.KillAllFlies();
 			Player.SwapBees(2);
 			b.Run("wait 0.2", "key A");
@@ -514,6 +609,21 @@ public class BattleWavesWeaponsAndItemsTests
 			Assert.Equal(1, GC.Stats.BeeAbilityUses);
 			b.Run("wait 3");
 			Assert.Equal(kills, GC.FlySpawner.KillCount);
+		}
+	}
+
+	// A spinning grenade still flies its arc, forward and up, not round in a spiral.
+	[Fact]
+	public void SpinningGrenadeFliesItsArc()
+	{
+		using (var b = new BattleGame())
+		{
+			var grenade = PoolingSystem.Instance.Get<ProjectileGrenade>("Battle/BeeWeapons/Grenade", Vector3.zero);
+			grenade.SpinSpeed = new Vector2(720, 720);
+			grenade.Setup(new Vector2(8, 6), 30, null, false);
+			b.Run("wait 0.25");
+			Vector3 p = grenade.transform.position;
+			Assert.True(p.x > 1.5f && p.y > 0.8f, p.ToString());
 		}
 	}
 }
