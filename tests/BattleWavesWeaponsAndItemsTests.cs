@@ -254,8 +254,11 @@ public class BattleWavesWeaponsAndItemsTests
 		{
 			GC.FlySpawner.ClearQueue();
 			var bee = (BeeController)Player.Bees[0];
-			var far = SpawnFly(0, 0);
-			var near = SpawnFly(0, 0);
+			SpawnFly(0, 0);
+			SpawnFly(0, 0);
+			// the first fly the search meets is put farther away
+			var flies = UnityEngine.Object.FindObjectsOfType<FlyBase>();
+			FlyBase far = flies[0], near = flies[1];
 			far.Health.IsInvulnerable = near.Health.IsInvulnerable = true;
 			RunFor(b, 1.5f, () =>
 			{
@@ -515,8 +518,7 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
-	// Job 3: a bee that ran dry falls back while it reloads and is whipped by a tap: reloaded at
-	// once, counted.
+	// Job 3: a bee that ran dry is whipped by a tap: reloaded at once, counted.
 	[Fact]
 	public void TappingAReloadingBeeWhipsIt()
 	{
@@ -528,9 +530,6 @@ public class BattleWavesWeaponsAndItemsTests
 			var fly = SpawnFly(8, bee.transform.position.y);
 			fly.Health.IsInvulnerable = true;
 			Assert.True(RunFor(b, 8, () => bee.IsReloading && !bee.IsHurt));
-			// reloading, it falls back behind its anchor
-			RunFor(b, 1.5f, () => { fly.transform.position = new Vector3(8, bee.transform.parent.position.y, 0); return false; });
-			Assert.True(bee.transform.position.x < bee.transform.parent.position.x, "the reloading bee went forward");
 			// firing charged the ability, which a tap uses first; the next tap whips
 			Vector3 p = bee.transform.position;
 			b.Run(Touch(p.x, p.y));
@@ -542,6 +541,22 @@ public class BattleWavesWeaponsAndItemsTests
 			}
 			Assert.Equal(1, GC.Stats.BeeWhipped);
 			Assert.False(bee.IsReloading);
+		}
+	}
+
+	// Job 3: a bee out of rounds falls back behind its anchor while it reloads.
+	[Fact]
+	public void ReloadingBeeFallsBack()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var bee = (BeeController)Player.Bees[0];
+			Transform anchor = bee.transform.parent;
+			SpawnFly(8, anchor.position.y).Health.IsInvulnerable = true;
+			Assert.True(RunFor(b, 8, () => bee.IsReloading));
+			RunFor(b, 2, () => !bee.IsReloading);
+			Assert.True(bee.transform.position.x < anchor.position.x, "the reloading bee went forward");
 		}
 	}
 
