@@ -271,7 +271,6 @@ public static class Prefabs
 		{
 			Build.Add<T>(go, w =>
 			{
-				w.AutoFire = true;
 				w.TargetMask = Layers.Mask(Layers.Fly, Layers.Projectile);
 				w.CasingPrefab = "Battle/BeeWeapons/BulletCasing";
 			});

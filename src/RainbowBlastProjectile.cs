@@ -27,8 +27,8 @@ public class RainbowBlastProjectile : EntityBase
         _damage = damage * damageFactor;
         _lifetime = lifetime;
 
-        // Defaults to moving right at Velocity; a given direction is used as is, so it should be
-        // unit length for the stated speed.
+        // Defaults to moving right at Velocity; a given direction is used as is, in world space,
+        // so it should be unit length for the stated speed.
         _velocity = direction == null ? (Vector3.right * Velocity) : ((Vector3)direction * Velocity);
     }
 
@@ -36,7 +36,7 @@ public class RainbowBlastProjectile : EntityBase
     protected override void Update()
     {
         base.Update();
-        Transform.Translate(_velocity * BriraVel.Profile.AspectRatioFactor * Time.deltaTime);
+        Transform.Translate(_velocity * BriraVel.Profile.AspectRatioFactor * Time.deltaTime, Space.World);
 
         // A lifetime of zero or less means no fade and no expiry; the projectile keeps flying.
         if (_lifetime <= 0)

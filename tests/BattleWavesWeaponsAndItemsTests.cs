@@ -667,18 +667,23 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
-	// A spinning grenade still flies its arc, forward and up, not round in a spiral.
+	// A spinning grenade still flies its arc, forward and up, not round in a spiral; a turned
+	// flame (the molotov's ring) flies the direction it is given.
 	[Fact]
-	public void SpinningGrenadeFliesItsArc()
+	public void TurnedShotsKeepTheirPaths()
 	{
 		using (var b = new BattleGame())
 		{
 			var grenade = PoolingSystem.Instance.Get<ProjectileGrenade>("Battle/BeeWeapons/Grenade", Vector3.zero);
 			grenade.SpinSpeed = new Vector2(720, 720);
 			grenade.Setup(new Vector2(8, 6), 30, null, false);
+			var flame = PoolingSystem.Instance.Get<RainbowBlastProjectile>("Battle/BeeWeapons/FlamethrowerEffect", Vector3.zero, Quaternion.Euler(0, 0, 90));
+			flame.Setup(0, 1, 1.5f, Vector3.right);
 			b.Run("wait 0.25");
 			Vector3 p = grenade.transform.position;
 			Assert.True(p.x > 1.5f && p.y > 0.8f, p.ToString());
+			p = flame.transform.position;
+			Assert.True(p.x > 0.2f && Mathf.Abs(p.y) < 0.05f, p.ToString());
 		}
 	}
 }
