@@ -51,13 +51,13 @@ public class FlyIntroController : MonoBehaviour
 	IEnumerator IntroRoutine(FlyBase fly)
 	{
 		// Waits until the fly is left of and above this object, so the intro starts only from that
-		// point.
-		while (fly.Transform.position.x > this._transform.position.x || fly.Transform.position.y < this._transform.position.y)
+		// point, or until it is killed or back in its pool.
+		while (fly.Health.IsAlive && fly.gameObject.activeInHierarchy && (fly.Transform.position.x > this._transform.position.x || fly.Transform.position.y < this._transform.position.y))
 		{
 			yield return null;
 		}
 		
-		if (!fly.Health.IsAlive || GameController.Instance.Player.HoldingItem || GameController.Instance.Player.OutOfBees || GameController.Instance.HasFinished)
+		if (!fly.Health.IsAlive || !fly.gameObject.activeInHierarchy || GameController.Instance.Player.HoldingItem || GameController.Instance.Player.OutOfBees || GameController.Instance.HasFinished)
 		{
 			// The type is not recorded yet, so a later fly of this type can still get the intro.
 			this._introRunning = false;

@@ -370,6 +370,20 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		BattleSceneGame.Until(() => SceneManager.GetActiveScene().name == "Meta");
 	}
 
+	// Job 14: a fly killed before it reaches the introduction's point gives up its turn, so the
+	// next new fly is introduced.
+	[Fact]
+	public void FlyKilledBeforeItsIntroductionLeavesItToTheNext()
+	{
+		_game.Battle(flyIntro: true);
+		BattleSceneGame.Until(() => Game.FlySpawner.CurrentFlyCount > 0, seconds: 10);
+		Game.FlySpawner.ClearQueue();
+		Game.FlySpawner.KillAllFlies();
+		BattleSceneGame.Frames(0.2f);
+		BattleSceneGame.Fly("fly_soldier", 3, 0);
+		BattleSceneGame.Until(() => Game.GameState == GameController.State.FLYINTRO, seconds: 1);
+	}
+
 	// Job 14: a fly type met for the first time stops the battle under its introduction until a
 	// tap. The first battle is the lesson: time stops until the player taps the first fly, then
 	// the automatic weapon's slot is shown and eight flies come. (The lesson is left unfinished,
