@@ -205,12 +205,11 @@ public static class Prefabs
 	}
 
 	/// <summary>
-	/// The advancing flies move left (AIAdvancer's offset goes negative), so their prefabs give the
-	/// farthest advance as a negative distance.
+	/// The advancing flies move left from where they spawn, at most MaxAdvanceDistance.
 	/// </summary>
 	static void Advancer(GameObject go)
 	{
-		Build.Add<AIAdvancer>(go, a => a.MaxAdvanceDistance = -8);
+		Build.Add<AIAdvancer>(go, a => a.MaxAdvanceDistance = 8);
 	}
 
 	static void Item<T>(string path, Action<GameObject> more = null) where T : ItemBase

@@ -63,9 +63,9 @@ public class AIAdvancer : MonoBehaviour {
 
     public bool IsAtMaxAdvance
     {
-        // Exact float comparison works because the clamp in Update assigns _maxAdvance itself once
+        // Exact float comparison works because the clamp in Update assigns -_maxAdvance itself once
         // the limit is reached.
-        get { return _advance == _maxAdvance; }
+        get { return _advance == -_maxAdvance; }
     }
     
     /// <summary>
@@ -100,7 +100,7 @@ public class AIAdvancer : MonoBehaviour {
         // Handle advance.
 
         float position = _advance + (Fallback ? _velocity : -_velocity) * Time.deltaTime;
-        _advance = Mathf.Min(_initialPosition.x, Mathf.Max(position, _maxAdvance));
+        _advance = Mathf.Min(0.0f, Mathf.Max(position, -_maxAdvance));
 
         // Counts only the time spent at the limit, and only Setup resets it, so leaving the limit
         // and returning keeps adding to the same total.

@@ -460,14 +460,18 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.True(Game.IsNewRecord);
 	}
 
-	// The red fly advances left from the spawner on its sine, not held at the spawner's edge.
+	// The red fly advances left from the spawner on its sine, not held at the spawner's edge, and
+	// stops at its farthest advance.
 	[Fact]
 	public void RedFlyAdvances()
 	{
 		_game.Battle();
 		FlyBase red = BattleSceneGame.Fly("fly_red", 11, 0);
+		red.Health.IsInvulnerable = true;
+		float start = red.GetComponent<AIAdvancer>().AdvancePosition.x;
 		BattleSceneGame.Frames(1);
-		Assert.True(red.Health.IsAlive);
 		Assert.True(red.transform.position.x < 9.5f);
+		BattleSceneGame.Frames(4);
+		Assert.Equal(start - 8, red.transform.position.x, 2);
 	}
 }
