@@ -94,7 +94,7 @@ public class FlyColonel : FlyBase {
 					this._spawnTimer = 0;
 				}
 				else {
-					this._moveTimer += Time.deltaTime;
+					this._moveTimer += Time.deltaTime*this.VelocityModifier;
 					float advX = Time.deltaTime*this.VelocityModifier;
 					float speedX = advX*(this.WaveLength/this.WaveTime);
 					// The Y step is the difference of two wave samples, so the fly follows the
@@ -105,8 +105,8 @@ public class FlyColonel : FlyBase {
 				this._spawnTimer += Time.deltaTime;
 			}
 			
-			// This multiplies every frame, so any nonzero burst grows geometrically while alive.
-			this.BurstVelocity = this.BurstVelocity*20.0f;
+			// The burst, which FlyBase decays every frame, moves the fly on top of its charge or wave.
+			advancement += (Vector3)this.BurstVelocity*Time.deltaTime;
 			this.Transform.position += advancement;
 		}
 		

@@ -460,6 +460,17 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.True(Game.IsNewRecord);
 	}
 
+	// The colonel's entry burst carries it in and dies away.
+	[Fact]
+	public void ColonelEntryBurstDiesAway()
+	{
+		_game.Battle();
+		FlyBase colonel = BattleSceneGame.Fly("fly_colonel", 11, 0);
+		colonel.Health.IsInvulnerable = true;
+		BattleSceneGame.Frames(1);
+		Assert.Equal(Vector2.zero, colonel.BurstVelocity);
+	}
+
 	// The red fly advances left from the spawner on its sine, not held at the spawner's edge, and
 	// stops at its farthest advance.
 	[Fact]
