@@ -71,6 +71,7 @@ public class FlyMarine : FlyBase {
 			
 			for (int i = 0; i < Hatches.Count; i++) {
 				var hatch = Hatches[i];
+				hatch.enabled = true;
 				hatch.Reinitialize();
 			}
 			

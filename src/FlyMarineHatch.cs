@@ -56,9 +56,9 @@ public class FlyMarineHatch : MonoBehaviour {
 		}
 		
 		void Update () {
-			// Runs only while Opened differs from the last completed state; _oldOpened updates
-			// only when a swing ends.
-			if (this._oldOpened != this.Opened){
+			// Runs while Opened differs from the last completed state or a swing is under way;
+			// _oldOpened updates only when a swing ends, so a swing finishes before it turns back.
+			if (this._oldOpened != this.Opened || this._currentState == HatchState.Opening || this._currentState == HatchState.Closing){
 				switch( this._currentState )
 				{
 					case HatchState.Opened:

@@ -208,6 +208,22 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// A marine killed and back in its pool opens its hatches again when it is reused.
+	[Fact]
+	public void ReusedMarineOpensItsHatches()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var marine = (FlyMarine)SpawnFly(6, 2, "fly_marine");
+			marine.Health.Kill();
+			Assert.True(RunFor(b, 5, () => !marine.gameObject.activeInHierarchy));
+			Assert.Same(marine, SpawnFly(6, 2, "fly_marine"));
+			var shut = marine.Hatches.Select(h => h.transform.localRotation).ToArray();
+			Assert.True(RunFor(b, 2, () => marine.Hatches.All(h => h.transform.localRotation != shut[marine.Hatches.IndexOf(h)])));
+		}
+	}
+
 	// Job 3: each level's bee fires its weapon at a fly in range and hurts it.
 	[Fact]
 	public void EveryBeeWeaponHurtsAFlyInRange()
