@@ -65,7 +65,7 @@ public class AIExploder : MonoBehaviour
         // Damage and kick are each passed as a pair from half to full value; for example, damage
         // 40 gives (20, 40).
         BattleUtility.HurtCircle(position,
-                                 ScaleWithTransformScale ? range : range * transform.localScale.x,
+                                 ScaleWithTransformScale ? range * transform.localScale.x : range,
                                  TargetMask,
                                  new Vector2(damage * 0.5f, damage),
                                  new Vector2(kickforce * 0.5f, kickforce),

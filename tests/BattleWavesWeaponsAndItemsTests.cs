@@ -406,6 +406,22 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// Job 6: a bomb drawn at twice its size still blasts only its own range (it does not scale
+	// with its transform).
+	[Fact]
+	public void ScaledBombBlastsItsOwnRange()
+	{
+		using (var b = new BattleGame())
+		{
+			HoldWave();
+			var fly = SpawnFly(-8.5f, 1.5f, "fly_colonel");
+			var bomb = Drop("Items/ItemBomb", -4.5f);
+			bomb.transform.localScale = Vector3.one * 2;
+			PickUp(b, bomb);
+			Assert.Equal(fly.Health.Maximum, fly.Health.Value);
+		}
+	}
+
 	// Job 7: each booster dragged from its slot onto the field is used there (barrel, scythe,
 	// wrecking ball), kills a fly and is taken from the stock; one dropped back on its slot returns.
 	[Fact]
