@@ -90,6 +90,7 @@ public class PropSpawner : MonoBehaviour
             return;
 
         var time = 0f;
+        var velocityX = 0f;
 
         while (time < HorizontalOffset)
         {
@@ -98,7 +99,7 @@ public class PropSpawner : MonoBehaviour
             if (OverridePropVelocity)
                 prop.Velocity = PropVelocity;
 
-            var velocityX = Mathf.Abs(prop.Velocity.x);
+            velocityX = Mathf.Abs(prop.Velocity.x);
             // Interval times speed turns spacing into distance; a prop with zero horizontal speed
             // counts as speed 1.
             time += RandomInterval() * (velocityX == 0f ? 1f : velocityX);
@@ -107,9 +108,9 @@ public class PropSpawner : MonoBehaviour
             HandleFlip(prop);
         }
 
-        // Carries the overshoot past HorizontalOffset into the first Update wait, so the next prop
-        // continues the same spacing.
-        _cooldown = time - HorizontalOffset;
+        // Carries the overshoot past HorizontalOffset, in seconds at the last prop's speed, into the
+        // first Update wait, which so ends as that prop reaches HorizontalOffset.
+        _cooldown = (time - HorizontalOffset) / (velocityX == 0f ? 1f : velocityX);
     }
 
     private float RandomInterval()
