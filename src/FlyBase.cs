@@ -220,6 +220,7 @@ public abstract class FlyBase : EntityBase
 
         _hitRotation = 0;
         _damageCounter = 0;
+        _effectProtectionDuration = 0;
 
         if (doBurst)
         {

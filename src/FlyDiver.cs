@@ -96,13 +96,13 @@ public class FlyDiver : FlyBase {
         protected override float OnHurt(float damage, Vector2? hitLocation = null, Vector2? kickback = null, DamageType hitType = DamageType.NORMAL)
         {
              // Only a hit at or above DamageThreshold knocks the fly down, at most once per jump;
-             // it stops its motion and is kicked at least 3 units left and 10 down.
+             // it stops its motion, and its kickback is at least 3 units left and 10 down.
              if(damage >= DamageThreshold && !_knockedDown)
              {
                  if (kickback.HasValue)
                      kickback = new Vector2(Mathf.Min(kickback.Value.x,-3), -10);
                  else
-                     kickback = new Vector2(3, -10);
+                     kickback = new Vector2(-3, -10);
                  _velocity = Vector3.zero;
                  _velocityModifier.x = 0;
                  _knockedDown = true;

@@ -72,6 +72,8 @@ public class LightningFX : MonoBehaviour {
 
         _transform.LookAt2D(destination);
 
+        // Each use fades from EffectColor.
+        _currentColor = EffectColor;
         _activated = true;
 
         // Hack to recompile shader to use discard and therefore work with transparency
