@@ -108,6 +108,6 @@ public class LightningController : MonoBehaviour
 		}
 
 		Gizmos.color = Color.blue;
-		Gizmos.DrawWireCube(transform.position + SpawnArea.center, SpawnArea.size);
+		Gizmos.DrawWireCube(transform.position + SpawnArea.center, SpawnArea.extents * 2f);
 	}
 }
