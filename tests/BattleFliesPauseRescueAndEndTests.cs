@@ -429,6 +429,20 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.Equal("bees_lost", Game.Stats.DefeatReason);
 	}
 
+	// Job 14: a fly killed before it reaches the introduction's point gives up its turn, so the
+	// next new fly is introduced.
+	[Fact]
+	public void FlyKilledBeforeItsIntroductionLeavesItToTheNext()
+	{
+		_game.Battle(flyIntro: true);
+		BattleSceneGame.Until(() => Game.FlySpawner.CurrentFlyCount > 0, seconds: 10);
+		Game.FlySpawner.ClearQueue();
+		Game.FlySpawner.KillAllFlies();
+		BattleSceneGame.Frames(0.2f);
+		BattleSceneGame.Fly("fly_soldier", 3, 0);
+		BattleSceneGame.Until(() => Game.GameState == GameController.State.FLYINTRO, seconds: 1);
+	}
+
 	// Job 14: a fly type met for the first time stops the battle under its introduction until a
 	// tap. The first battle is the lesson: time stops until the player taps the first fly, then
 	// the automatic weapon's slot is shown and eight flies come. (The lesson is left unfinished,
@@ -507,14 +521,29 @@ public class BattleFliesPauseRescueAndEndTests : IClassFixture<BattleSceneGame>
 		Assert.True(Game.IsNewRecord);
 	}
 
-	// The red fly advances left from the spawner on its sine, not held at the spawner's edge.
+	// The colonel's entry burst carries it in and dies away.
+	[Fact]
+	public void ColonelEntryBurstDiesAway()
+	{
+		_game.Battle();
+		FlyBase colonel = BattleSceneGame.Fly("fly_colonel", 11, 0);
+		colonel.Health.IsInvulnerable = true;
+		BattleSceneGame.Frames(1);
+		Assert.Equal(Vector2.zero, colonel.BurstVelocity);
+	}
+
+	// The red fly advances left from the spawner on its sine, not held at the spawner's edge, and
+	// stops at its farthest advance.
 	[Fact]
 	public void RedFlyAdvances()
 	{
 		_game.Battle();
 		FlyBase red = BattleSceneGame.Fly("fly_red", 11, 0);
+		red.Health.IsInvulnerable = true;
+		float start = red.GetComponent<AIAdvancer>().AdvancePosition.x;
 		BattleSceneGame.Frames(1);
-		Assert.True(red.Health.IsAlive);
 		Assert.True(red.transform.position.x < 9.5f);
+		BattleSceneGame.Frames(4);
+		Assert.Equal(start - 8, red.transform.position.x, 2);
 	}
 }

@@ -220,6 +220,22 @@ public class BattleWavesWeaponsAndItemsTests
 		}
 	}
 
+	// A marine killed and back in its pool opens its hatches again when it is reused.
+	[Fact]
+	public void ReusedMarineOpensItsHatches()
+	{
+		using (var b = new BattleGame())
+		{
+			GC.FlySpawner.ClearQueue();
+			var marine = (FlyMarine)SpawnFly(6, 2, "fly_marine");
+			marine.Health.Kill();
+			Assert.True(RunFor(b, 5, () => !marine.gameObject.activeInHierarchy));
+			Assert.Same(marine, SpawnFly(6, 2, "fly_marine"));
+			var shut = marine.Hatches.Select(h => h.transform.localRotation).ToArray();
+			Assert.True(RunFor(b, 2, () => marine.Hatches.All(h => h.transform.localRotation != shut[marine.Hatches.IndexOf(h)])));
+		}
+	}
+
 	// Job 3: each level's bee fires its weapon at a fly in range and hurts it.
 	[Fact]
 	public void EveryBeeWeaponHurtsAFlyInRange()
@@ -501,6 +517,22 @@ public class BattleWavesWeaponsAndItemsTests
 	{
 		Assert.Equal("1.25x", BattleUtility.FormatMultiplier(1.25f));
 		Assert.Equal("1.5x", BattleUtility.FormatMultiplier(1.5f));
+	}
+
+	// Job 6: a bomb drawn at twice its size still blasts only its own range (it does not scale
+	// with its transform).
+	[Fact]
+	public void ScaledBombBlastsItsOwnRange()
+	{
+		using (var b = new BattleGame())
+		{
+			HoldWave();
+			var fly = SpawnFly(-8.5f, 1.5f, "fly_colonel");
+			var bomb = Drop("Items/ItemBomb", -4.5f);
+			bomb.transform.localScale = Vector3.one * 2;
+			PickUp(b, bomb);
+			Assert.Equal(fly.Health.Maximum, fly.Health.Value);
+		}
 	}
 
 	// Job 7: each booster dragged from its slot onto the field is used there (barrel, scythe,
