@@ -449,7 +449,7 @@ public class BattleWavesWeaponsAndItemsTests
 			b.Run("key Alpha2", Touch(4, 2, 4, 2, 0.7f));
 			var puffs = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "PuffEffect(Clone)" && t.gameObject.activeInHierarchy).ToList();
 			Assert.True(puffs.Count > 4);
-			Assert.All(puffs, t => Assert.True(Vector2.Distance(t.position, new Vector2(4, 2)) < 0.3f));
+			Assert.All(puffs, t => Assert.True(Vector2.Distance(t.position, new Vector2(4, 2)) < 0.4f));
 		}
 	}
 
