@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using BriraVel;
 using Facebook.Unity;
 using UnityEngine;
@@ -18,6 +21,20 @@ public class MetaSignInTests
 		// The login button asks for the connection check's answer first.
 		Assert.True(game.Until(() => IQ.ConnectionChecker.Instance.IsConnected));
 		FB.Init(app, true, true, true, false, true, null, "en_US", null, null);
+	}
+
+	// The game's last save of the inventory has reached the server.
+	static bool ServerHasHoney(int honey)
+	{
+		Type server = typeof(IQServer.Server);
+		lock (server.GetField("_lock", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+			foreach (object user in (IList)server.GetField("_users", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+			{
+				var data = (Dictionary<string, string>)user.GetType().GetField("data").GetValue(user);
+				if (data.TryGetValue("BRIRAVEL::INVENTORY", out string inventory) && inventory.Contains("\"Honey\":" + honey))
+					return true;
+			}
+		return false;
 	}
 
 	static bool SignedIn()
@@ -63,6 +80,7 @@ public class MetaSignInTests
 			game.Run("tap honey_xs", "wait 1");
 			honey = Profile.GetInventory().Honey;
 			crystals = Profile.GetInventory().Crystal;
+			Assert.True(game.Until(() => ServerHasHoney(honey)));
 		}
 
 		// Another device: some progress of its own, then the same player signs in.
