@@ -446,7 +446,7 @@ public class BattleWavesWeaponsAndItemsTests
 		using (var b = new BattleGame())
 		{
 			GC.FlySpawner.ClearQueue();
-			b.Run("key Alpha2", Touch(4, 2, 4, 2, 0.7f));
+			b.Run("key Alpha2", Touch(4, 2, 4, 2, 0.5f));
 			var puffs = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "PuffEffect(Clone)" && t.gameObject.activeInHierarchy).ToList();
 			Assert.True(puffs.Count > 4);
 			Assert.All(puffs, t => Assert.True(Vector2.Distance(t.position, new Vector2(4, 2)) < 0.4f));
