@@ -25,6 +25,6 @@ public class RandomScriptTesting : MonoBehaviour {
     {
         // Seconds left until the next weekly boundary, i.e. the end of the current round minus the
         // time elapsed since the epoch.
-        return (int)(((int)(OfflineRoundID(unixTime) + 1) * _secondsInWeek) - (unixTime - _iqEpoch));
+        return (int)(((OfflineRoundID(unixTime) + 1) * _secondsInWeek) - (unixTime - _iqEpoch));
     }
 }
