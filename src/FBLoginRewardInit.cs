@@ -33,7 +33,6 @@ public class FBLoginRewardInit : MonoBehaviour {
 
 	private string AmountToFormattedString(int amount) {
 		// Example: 21 becomes "+21".
-		string s = string.Format("+" + amount);
-		return s;
+		return string.Format("+" + amount);
 	}
 }

@@ -127,9 +127,8 @@ public class PopUpGUIController : MonoBehaviour
 	    // entry popped above.
 	    if (IsOpen)
         {
-            var popData = closed;
             DarkTonic.MasterAudio.MasterAudio.PlaySound("PopUp");
-            UpdateTintSettings(popData, true);
+            UpdateTintSettings(closed, true);
         }
 
 		if (OnChanged != null)
