@@ -63,7 +63,7 @@ public class SettingsGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Only updates Options and applies it. Persisting happens wherever SaveProfile is called.
+    /// Updates Options, applies it and saves it.
     /// </summary>
     public void OnMusicToggle(bool isEnabled)
     {
