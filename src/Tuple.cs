@@ -5,13 +5,13 @@ using System;
 /// </summary>
 public static class Tuple
 {
-	public static Tuple<T1, T2> Create<T1, T2>(T1 item1, T2 second)
+	public static Tuple<T1, T2> Create<T1, T2>(T1 first, T2 second)
 	{
-		return new Tuple<T1, T2>(item1, second);
+		return new Tuple<T1, T2>(first, second);
 	}
 
-	public static Tuple<T1, T2, T3> Create<T1, T2, T3>(T1 item1, T2 second, T3 third)
+	public static Tuple<T1, T2, T3> Create<T1, T2, T3>(T1 first, T2 second, T3 third)
 	{
-		return new Tuple<T1, T2, T3>(item1, second, third);
+		return new Tuple<T1, T2, T3>(first, second, third);
 	}
 }
