@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CameraUtility
 {
-	public static Bounds CalculateOrthograpchisBoundaries(Vector3 defaultPosition, Bounds min, Bounds max, float currentZoom, float minZoom, float maxZoom, float defaultZ = 100f)
+	public static Bounds CalculateOrthographicBoundaries(Vector3 defaultPosition, Bounds min, Bounds max, float currentZoom, float minZoom, float maxZoom, float defaultZ = 100f)
 	{
 		// Equals 1 at minZoom and 0 at twice minZoom. e.g. minZoom 5 and currentZoom 7.5 give 0.5.
 		// maxZoom is not used.
