@@ -633,12 +633,12 @@ public class GameController : MonoBehaviour
 			return;
 		}
 		
-		var obj = Instantiate(Resources.Load(prefab)) as GameObject;
-		obj.SetActive(true);
+		var gameModeObject = Instantiate(Resources.Load(prefab)) as GameObject;
+		gameModeObject.SetActive(true);
 		
-		_gameModeController = obj.GetComponent<GameModeBase>();
+		_gameModeController = gameModeObject.GetComponent<GameModeBase>();
 		// WCController stays null when the prefab has no WeeklyChallengeController.
-		WCController = obj.GetComponent<WeeklyChallengeController>();
+		WCController = gameModeObject.GetComponent<WeeklyChallengeController>();
 		
 		if(_gameModeController == null) {
 			Debug.LogWarning("Instantiated a prefab that had no GameModeBase.");	
