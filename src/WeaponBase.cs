@@ -366,7 +366,7 @@ public abstract class WeaponBase
 						float distance = Vector2.Distance(firePos, flyPos.Value);
 						// Falloff by distance from the fire point, but never below a quarter of
 						// base damage.
-						damage = Mathf.Max(Damage * 0.25f, Damage - (float)DamageEaser(0.0f, Damage, distance, AffectRadius));
+						damage = Mathf.Max(Damage * 0.25f, Damage - DamageEaser(0.0f, Damage, distance, AffectRadius));
 				}
 
 				return damage;
@@ -383,7 +383,7 @@ public abstract class WeaponBase
 				float duration = BriraVel.Utility.Approximately(SpreadTime, 0.0f) ? 1.0f : SpreadDelay + SpreadTime;
 				float spreadTime = BriraVel.Utility.Approximately(SpreadTime, 0.0f) ? duration : holdTime - SpreadDelay;
 		
-				float spreadOffset = (float)SpreadEaser(0.0f, SpreadRadius, spreadTime, duration);
+				float spreadOffset = SpreadEaser(0.0f, SpreadRadius, spreadTime, duration);
 				inputPosition += UnityEngine.Random.insideUnitCircle * spreadOffset;
 		
 				return inputPosition;
