@@ -72,17 +72,15 @@ public class ProjectileMissile : EntityBase
         if (_target != null && _target.Health.IsAlive)
         {
             Vector3 towardTarg = (_target.Transform.position - Transform.position);
-            // Holds the plain length, not the squared length, so dividing by it gives a unit
-            // vector.
-            float sqrLength = towardTarg.magnitude;
+            float length = towardTarg.magnitude;
 
-            if (BriraVel.Utility.Approximately(sqrLength, 0))
+            if (BriraVel.Utility.Approximately(length, 0))
             {
                 // Returning here skips movement for this frame while sitting on the target.
                 return;
             }
 
-            towardTarg /= sqrLength;
+            towardTarg /= length;
 
             // Blends from the launch heading to the target direction over the first two seconds;
             // after that it homes fully.
