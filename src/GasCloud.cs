@@ -70,10 +70,10 @@ public class GasCloud : MonoBehaviour {
 
             if (_damageTickTimer < _tickRate) {
                 // The radius follows the sprite's x scale.
-                Collider2D[] hitColldiers = Physics2D.OverlapCircleAll(_transform.position, AffectRadius * _sprite.scale.x, WeaponController.TargetMask);
+                Collider2D[] hitColliders = Physics2D.OverlapCircleAll(_transform.position, AffectRadius * _sprite.scale.x, WeaponController.TargetMask);
 
-                for (int i = 0; i < hitColldiers.Length; i++) {
-                    EntityBase entity = hitColldiers[i].GetComponent<EntityBase>();
+                for (int i = 0; i < hitColliders.Length; i++) {
+                    EntityBase entity = hitColliders[i].GetComponent<EntityBase>();
 
                     if (entity != null) {
                         Vector3 p = entity.Transform.position;

@@ -62,8 +62,8 @@ public class ProjectileBomb : EntityBase
         {
             // Blinks at 4 cycles per second of alpha, and 12 in the last second before the timer
             // expires.
-            float frequncy = ExplodeTimer - _activationTimer < 1 ? 12 : 4;
-            float alpha = (1 + Mathf.Sin(_activationTimer * Mathf.PI * frequncy)) / 2;
+            float frequency = ExplodeTimer - _activationTimer < 1 ? 12 : 4;
+            float alpha = (1 + Mathf.Sin(_activationTimer * Mathf.PI * frequency)) / 2;
             SpriteLight.color = new Color(1, 1, 1, alpha);
             // The countdown only advances once activated; an unactivated bomb explodes only from
             // ground or bee contact.

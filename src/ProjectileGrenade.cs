@@ -5,7 +5,7 @@ using System;
 [RequireComponent(typeof(AIExploder))]
 public class ProjectileGrenade : EntityBase
 {
-    PoolAnchor _pollAnchor;
+    PoolAnchor _poolAnchor;
     AIExploder _exploder;
 
     float _damage;
@@ -24,7 +24,7 @@ public class ProjectileGrenade : EntityBase
     {
         base.Awake();
 
-        _pollAnchor = GetComponent<PoolAnchor>();
+        _poolAnchor = GetComponent<PoolAnchor>();
         _exploder = GetComponent<AIExploder>();
     }
 
@@ -101,7 +101,7 @@ public class ProjectileGrenade : EntityBase
         }
 
         // Released after the explosion so the transform passed to it is still placed.
-        _pollAnchor.Release();
+        _poolAnchor.Release();
     }
 
     void OnDrawGizmos()

@@ -66,7 +66,7 @@ public class WaveGenerator {
         }
 
         // Squaring the seed means seed and -seed give the same sequence.
-        System.Random radnomizer = new System.Random(seed * seed);
+        System.Random randomizer = new System.Random(seed * seed);
         // Copies the list so the source stays intact across calls.
         List<SpawnSet> spawnSets = sourceSpawnSets.GetRange(0, sourceSpawnSets.Count);
 
@@ -90,7 +90,7 @@ public class WaveGenerator {
                 // select a spawnSet based on the adjDiff and the sorted list of the sourceSpawnSets
                 // calc a float value x, for 0 <= x <= 1, where 0 = potential spawn set of low difficulty entries,
                 // to 1 = potential entry of high difficulty entries
-                float quotient = (float)radnomizer.NextDouble();
+                float quotient = (float)randomizer.NextDouble();
 
                 // bias the quotient by the difficulty value (i.e. as lower the difficulty, as lower the quotient)
                 float biasedQuotient = quotient * Mathf.Min(1.0f, Mathf.Max(0.1f, adjDiff / 10.0f));
