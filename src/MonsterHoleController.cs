@@ -38,9 +38,9 @@ public class MonsterHoleController : MonoBehaviour
 
 		for (int i = 0; i < 25; i++)
 		{
-			var _position = _transform.position + new Vector3(Random.Range(-2.5f, 2.5f), Random.Range(0, -2f), 0);
+			var position = _transform.position + new Vector3(Random.Range(-2.5f, 2.5f), Random.Range(0, -2f), 0);
 
-			var dirt = PoolingSystem.Instance.Get<Particle>(DirtParticlePrefab, _position, null, PoolType.DEFAULT);
+			var dirt = PoolingSystem.Instance.Get<Particle>(DirtParticlePrefab, position, null, PoolType.DEFAULT);
 			var velocity = Vector3.up * 11f + Random.insideUnitSphere * 6f;
 			dirt.Setup(velocity, 0.5f, Random.Range(0.2f, 0.7f));
 			dirt.Sprite.scale = Vector3.one * Random.Range(2f, 8f);

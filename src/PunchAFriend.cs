@@ -131,8 +131,8 @@ public class PunchAFriend : MonoBehaviour
                 LeanTween.scaleX(Spring.gameObject, 0.4f, 1.2f);
             });
 
-        IQPlayerAnnouncement _iqAnnounce = PoolingSystem.Instance.Get<IQPlayerAnnouncement>("Battle/Modes/WeeklyChallenge/IQPlayerAnnouncement");
-        _iqAnnounce.Announce(_friend);
+        IQPlayerAnnouncement announcement = PoolingSystem.Instance.Get<IQPlayerAnnouncement>("Battle/Modes/WeeklyChallenge/IQPlayerAnnouncement");
+        announcement.Announce(_friend);
 
         // Index 0 is the top scorer, so no one is left to chase after this punch.
         if (_friendIndex == 0)
