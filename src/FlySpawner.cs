@@ -263,11 +263,11 @@ public class FlySpawner : MonoBehaviour
         if (options.Count == 0)
             return string.Empty;
 
-        var mutationSum = 0f;
+        var weightSum = 0f;
         for (var i = 0; i < options.Count; ++i)
-            mutationSum += options[i]._1;
+            weightSum += options[i]._1;
 
-        var number = (float)rng.NextDouble() * mutationSum;
+        var number = (float)rng.NextDouble() * weightSum;
         var accumulator = 0f;
         for (var i = 0; i < options.Count - 1; ++i)
         {
