@@ -30,19 +30,19 @@ public class BeeAbilityBarrage : BeeAbilityBase
         // Indices 1 to 3 give delays of 0.2, 0.4 and 0.6 s and offsets of 0.4, 0.8 and 1.2 units.
         for (var i = 1; i < 4; i++)
         {
-            Lol(position, beeCtrl, i);
+            QueueBulletPair(position, beeCtrl, i);
         }
 
     }
 
-    private void Lol(Vector3 position, BeeController beeCtrl, int bIndex)
+    private void QueueBulletPair(Vector3 position, BeeController beeCtrl, int bulletIndex)
     {
         // The position is captured once, so later pairs fire from where the bee was when the
         // ability was used.
         Loom.QueueOnMainThread(() =>
         {
-            CreateBullet(position, beeCtrl, bIndex);
-        }, bIndex * 0.2f);
+            CreateBullet(position, beeCtrl, bulletIndex);
+        }, bulletIndex * 0.2f);
     }
 
     private void CreateBullet(Vector3 position, BeeController beeCtrl, int bulletIndex)
