@@ -58,10 +58,8 @@ public class BeeAbilityBarrage : BeeAbilityBase
     {
         // Adds up to 0.2 units of random scatter on top of the vertical step of 0.4 times the
         // index. Without a weapon's firing point the bullets fly straight ahead.
-        var bullet = PoolingSystem.Instance.Get<BeeWeaponBullet>("Battle/BeeWeapons/MinigunBarrage",
+        return PoolingSystem.Instance.Get<BeeWeaponBullet>("Battle/BeeWeapons/MinigunBarrage",
                   position + (Vector3)Random.insideUnitCircle * 0.2f + new Vector3(0f, 0.4f * bulletIndex),
                   beeCtrl != null && beeCtrl.Weapon != null && beeCtrl.Weapon.FiringPoint != null ? beeCtrl.Weapon.FiringPoint.rotation : Quaternion.identity);
-
-        return bullet;
     }
 }

@@ -42,9 +42,8 @@ public class BeeAbilityBombardment : BeeAbilityBase
 		// Each missile spawns within 0.2 units of the start point, so the four missiles never
 		// share one exact spawn spot. Without a weapon's firing point the fan is centred straight
 		// ahead.
-		var projectile = PoolingSystem.Instance.Get<ProjectileMissile>("Battle/BeeWeapons/MissileBombardment",
+		return PoolingSystem.Instance.Get<ProjectileMissile>("Battle/BeeWeapons/MissileBombardment",
 			position + (Vector3)Random.insideUnitCircle * 0.2f,
 			(beeCtrl != null && beeCtrl.Weapon != null && beeCtrl.Weapon.FiringPoint != null ? beeCtrl.Weapon.FiringPoint.rotation : Quaternion.identity) * Quaternion.Euler(0, 0, -12 + 8 * bulletIndex));
-		return projectile;
 	}
 }
