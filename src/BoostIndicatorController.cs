@@ -27,7 +27,7 @@ public class BoostIndicatorController : MonoBehaviour {
 			// Under 2.25 s left, alpha pulses twice a second between 1/3 and 1; the 0.75 shift
 			// puts the wave on its peak at 2.25 s, so it starts with no jump.
 			if(duration < 2.25f) {
-				float alpha = (2f + Mathf.Sin((duration + 0.75f) * 4f * 3.1415927f)) / 3f;
+				float alpha = (2f + Mathf.Sin((duration + 0.75f) * 4f * Mathf.PI)) / 3f;
 				sprite.color = new Color(1f, 1f, 1f, alpha);
 			}
 			else {
