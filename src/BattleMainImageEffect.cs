@@ -4,10 +4,6 @@ public class BattleMainImageEffect : MonoBehaviour
 {
     public Material Material;
 
-    public BattleMainImageEffect()
-    {
-    }
-
     /// <summary>
     /// Every rendered frame passes through Material.
     /// </summary>
