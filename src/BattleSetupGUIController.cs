@@ -162,9 +162,9 @@ public class BattleSetupGUIController : GUIControllerBase {
 		
 		// Best weapon first; with none unlocked, empty slots stay empty.
 		unlockedWeapons.Sort(
-			delegate(WeaponType stats1, WeaponType stats2) {
-				float score1 = CalculateWeaponScore(stats1);
-				float score2 = CalculateWeaponScore(stats2);
+			delegate(WeaponType weapon1, WeaponType weapon2) {
+				float score1 = CalculateWeaponScore(weapon1);
+				float score2 = CalculateWeaponScore(weapon2);
 				return score2.CompareTo(score1);	// descending order
 			}
 		);
