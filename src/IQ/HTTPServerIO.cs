@@ -132,10 +132,8 @@ namespace IQ {
 		}
 
         void HandleResponse(string aResponse, IQ.JSON.IQMessage aMessage ) {
-			string message = aResponse;
-
             if(UnityEngine.Debug.isDebugBuild)
-                Debug.LogFormat(" <-- {0}", Debug.cat.NETWORK, message);
+                Debug.LogFormat(" <-- {0}", Debug.cat.NETWORK, aResponse);
 
             if(string.IsNullOrEmpty(aResponse)) {
 				Debug.LogWarning("Received empty response from server. Ignoring message.");

@@ -38,8 +38,7 @@ namespace IQ
             {
                 lContents.Add(new IQDataLoadRequest(iKey));
             }
-            var lMessage = new IQListMessage<IQDataLoadRequest>( "multidata", lContents );
-            return lMessage;
+            return new IQListMessage<IQDataLoadRequest>( "multidata", lContents );
         }
 
         public void SaveData(string aKey, string aValue)
@@ -54,8 +53,7 @@ namespace IQ
         public IQSingleMessage SaveData<T>(string aKey, string aValue) where T: IQSingleMessage
         {
             var lContent = new IQDataSaveRequest(aKey, aValue);
-            var lMessage = new IQSingleMessage( "data", lContent );
-            return lMessage;
+            return new IQSingleMessage( "data", lContent );
         }
 
     }

@@ -46,10 +46,9 @@ namespace IQ
             _callback = aCallback;
 
             IQFeedRequest lFeedData = new IQFeedRequest();
-            // aTo goes into the request as given, including null.
-            var aToCopy = aTo;
             lFeedData.context = aContext;
-            lFeedData.to = aToCopy;
+            // aTo goes into the request as given, including null.
+            lFeedData.to = aTo;
             var lMessage = new IQSingleMessage( "feed", lFeedData );
             IQ.MakeRequest( lMessage );
         }

@@ -26,9 +26,7 @@ namespace IQ
         public IQSingleMessage RequestGiftRecipients<T>(int aTimespan, string aType) where T: IQSingleMessage
         {
             IQGiftRecipientsRequest lGiftListRequest = new IQGiftRecipientsRequest( aTimespan, aType );
-            var lMessage = new IQSingleMessage( "giftrecipients", lGiftListRequest );
-
-            return lMessage;
+            return new IQSingleMessage( "giftrecipients", lGiftListRequest );
         }
 
         public override void DataReceived(Data aData)

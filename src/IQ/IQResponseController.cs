@@ -28,8 +28,7 @@ namespace IQ {
         }
 
         public IQ.JSON.IQMessageResponse GetMessage( string aResponse ) {
-            var message = converter.GetMessage(aResponse);
-            return message;
+            return converter.GetMessage(aResponse);
         }
 
         public IServerController GetController( IQ.JSON.IQMessage aMessage ) {

@@ -303,8 +303,7 @@ namespace IQ
                 return existingPlayer;
             }
 
-            Player newPlayer = CreatePlayer(aIQUser, aPrevious, aDataType);
-            return newPlayer;
+            return CreatePlayer(aIQUser, aPrevious, aDataType);
         }
 
         public void SetScore(int aPlayerId, long aScore, bool aPrevious = false)
