@@ -32,8 +32,7 @@ namespace IQ {
         }
 
         public IServerController GetController( IQ.JSON.IQMessage aMessage ) {
-            var iqMessage = aMessage as IQ.JSON.IQMessage;
-			string controllerName = string.Format("{0}.IQ{1}Controller", GetType().Namespace, iqMessage.method).ToLower();
+			string controllerName = string.Format("{0}.IQ{1}Controller", GetType().Namespace, aMessage.method).ToLower();
 
 
 			return GetController(controllerName);
