@@ -46,8 +46,8 @@ namespace IQ
             _callback = aCallback;
 
             // A null recipient list is sent as an empty list.
-            var aToCopy = aTo ?? new List<int>();
-            var reqData = new IQApprequestRequest( aContext, aToCopy );
+            var lTo = aTo ?? new List<int>();
+            var reqData = new IQApprequestRequest( aContext, lTo );
             var lMessage = new IQSingleMessage( "apprequest", reqData );
             IQ.MakeRequest( lMessage );
         }

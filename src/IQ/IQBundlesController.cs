@@ -24,8 +24,8 @@ namespace IQ
             foreach (IQBundlesResponse.BundleInfo lBundleInfo in lResponse.list) {
                 List<Bundle.BundleProductInfo> lProducts = new List<Bundle.BundleProductInfo>();
                 foreach (IQBundlesResponse.BundleInfo.BundleProductInfo lBundleProductInfo in lBundleInfo.products) {
-                    Bundle.BundleProductInfo lBundleInfo2 = new Bundle.BundleProductInfo( lBundleProductInfo.amount, IQ.productsModel.GetProduct( lBundleProductInfo.product ) );
-                    lProducts.Add( lBundleInfo2 );
+                    Bundle.BundleProductInfo lProductInfo = new Bundle.BundleProductInfo( lBundleProductInfo.amount, IQ.productsModel.GetProduct( lBundleProductInfo.product ) );
+                    lProducts.Add( lProductInfo );
                 }
                 // The price becomes a two-decimal string, e.g. 4.5 gives "4.50". The decimal
                 // separator follows the current culture.

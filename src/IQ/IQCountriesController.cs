@@ -17,9 +17,9 @@ namespace IQ
             IQCountriesResponse lResponse = (IQCountriesResponse)aData;
 
             IList<Country> lCountries = new List<Country>();
-            foreach (IQCountriesResponse.Country lCity in lResponse.list) {
+            foreach (IQCountriesResponse.Country lCountry in lResponse.list) {
                 // Country takes the code, the name and the score, in that order.
-                Country lNewCountry = new Country( lCity.country, lCity.name, lCity.score );
+                Country lNewCountry = new Country( lCountry.country, lCountry.name, lCountry.score );
                 lCountries.Add( lNewCountry );
             }
 

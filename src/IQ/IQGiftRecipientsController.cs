@@ -25,8 +25,8 @@ namespace IQ
         /// </summary>
         public IQSingleMessage RequestGiftRecipients<T>(int aTimespan, string aType) where T: IQSingleMessage
         {
-            IQGiftRecipientsRequest lGiftListRequest = new IQGiftRecipientsRequest( aTimespan, aType );
-            return new IQSingleMessage( "giftrecipients", lGiftListRequest );
+            IQGiftRecipientsRequest lGiftRecipientsRequest = new IQGiftRecipientsRequest( aTimespan, aType );
+            return new IQSingleMessage( "giftrecipients", lGiftRecipientsRequest );
         }
 
         public override void DataReceived(Data aData)

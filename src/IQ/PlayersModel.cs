@@ -709,17 +709,17 @@ namespace IQ
 
         public void AddSentFriendInvite(int aUserID)
         {
-            bool replaced = false;
+            bool alreadySent = false;
 
             for (int buddyIndex = 0; buddyIndex < _sentBuddyInvites.Count; buddyIndex++)
             {
                 if (aUserID == _sentBuddyInvites[buddyIndex])
                 {
-                    replaced = true;
+                    alreadySent = true;
                 }
             }
 
-            if (!replaced)
+            if (!alreadySent)
             {
                 _sentBuddyInvites.Add(aUserID);
             }
@@ -755,17 +755,17 @@ namespace IQ
 
         public void AddSentGameInvite(int aUserID)
         {
-            bool replaced = false;
+            bool alreadySent = false;
 
             for (int buddyIndex = 0; buddyIndex < _sentGameInvites.Count; buddyIndex++)
             {
                 if (aUserID == _sentGameInvites[buddyIndex])
                 {
-                    replaced = true;
+                    alreadySent = true;
                 }
             }
 
-            if (!replaced)
+            if (!alreadySent)
             {
                 _sentGameInvites.Add(aUserID);
             }
