@@ -68,16 +68,16 @@ namespace IQ {
 
             AServMessage message = null;
 
-            Type controllerType = GetTypeByName(string.Format("{0}.AServ{1}Response", GetType().Namespace, cmd));
-            if(controllerType == null) {
-                controllerType = GetTypeByName(string.Format("{0}.AServ{1}Response", typeof(AServMessage).Namespace, cmd));
+            Type responseType = GetTypeByName(string.Format("{0}.AServ{1}Response", GetType().Namespace, cmd));
+            if(responseType == null) {
+                responseType = GetTypeByName(string.Format("{0}.AServ{1}Response", typeof(AServMessage).Namespace, cmd));
             }
-            if(controllerType != null) {
-                message = CreateMessage(controllerType, type, serializer, data);
+            if(responseType != null) {
+                message = CreateMessage(responseType, type, serializer, data);
             } else {
-                controllerType = GetTypeByName(string.Format("AServ{0}Response", cmd));
-                if(controllerType != null) {
-                    message = CreateMessage(controllerType, type, serializer, data);
+                responseType = GetTypeByName(string.Format("AServ{0}Response", cmd));
+                if(responseType != null) {
+                    message = CreateMessage(responseType, type, serializer, data);
                 } else {
                     message = CreateMessage(typeof(AServData), type, serializer, data);
                 }
@@ -108,14 +108,14 @@ namespace IQ {
                 o.WriteTo(writer);
             } else {
                 var obj = (JObject)o;
-                var obj2 = obj.Value<JObject>("data");
+                var data = obj.Value<JObject>("data");
                 var meth = obj.Value<string>("method");
                 if((meth == "purchase") || (meth == "feed") || (meth == "apprequest") || (meth == "log") || (meth == "user")) {
                     meth = "iq_" + meth;
                 } else {
                     meth = "iq" + meth;
                 }
-                obj2.AddFirst(new JProperty("cmd", meth));
+                data.AddFirst(new JProperty("cmd", meth));
                 obj.AddFirst(new JProperty("type", "user"));
                 obj.Remove("method");
                 obj.Remove("id");
