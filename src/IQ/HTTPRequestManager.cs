@@ -54,11 +54,11 @@ namespace IQ
             _sent = null;
         }
 
-        public void RequestAwardLevel(int aBrainMeterlLevel)
+        public void RequestAwardLevel(int aBrainMeterLevel)
         {
             // The argument is a level number looked up in the reward model; the server receives
             // that level's id.
-            BrainMeterLevel level = IQ.rewardModel.GetLevel(aBrainMeterlLevel);
+            BrainMeterLevel level = IQ.rewardModel.GetLevel(aBrainMeterLevel);
 
             IQAwardLevelRequest data = new IQAwardLevelRequest();
             data.id = level.id;

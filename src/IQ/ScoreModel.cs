@@ -280,10 +280,10 @@ namespace IQ
             {
                 cityScores = aScores.OrderByDescending(x => x.Score).ToList();
             }
-            int? newPostition = GetOwnPositionOnList(cityScores);
-            if(oldPosition != newPostition && OwnPositionChangedEvent != null)
+            int? newPosition = GetOwnPositionOnList(cityScores);
+            if(oldPosition != newPosition && OwnPositionChangedEvent != null)
             {
-                OwnPositionChangedEvent(ScoreType.CITY, oldPosition, newPostition);
+                OwnPositionChangedEvent(ScoreType.CITY, oldPosition, newPosition);
             }
             if(ChangedEvent != null)
             {
@@ -318,10 +318,10 @@ namespace IQ
             {
                 countryScores = aScores.OrderByDescending(x => x.Score).ToList();
             }
-            int? newPostition = GetOwnPositionOnList(countryScores);
-            if(oldPosition != newPostition && OwnPositionChangedEvent != null)
+            int? newPosition = GetOwnPositionOnList(countryScores);
+            if(oldPosition != newPosition && OwnPositionChangedEvent != null)
             {
-                OwnPositionChangedEvent(ScoreType.COUNTRY, oldPosition, newPostition);
+                OwnPositionChangedEvent(ScoreType.COUNTRY, oldPosition, newPosition);
             }
             if(ChangedEvent != null)
             {
@@ -353,10 +353,10 @@ namespace IQ
             {
                 worldScores = aScores.OrderByDescending(x => x.Score).ToList();
             }
-            int? newPostition = GetOwnPositionOnList(worldScores);
-            if(oldPosition != newPostition && OwnPositionChangedEvent != null)
+            int? newPosition = GetOwnPositionOnList(worldScores);
+            if(oldPosition != newPosition && OwnPositionChangedEvent != null)
             {
-                OwnPositionChangedEvent(ScoreType.WORLD, oldPosition, newPostition);
+                OwnPositionChangedEvent(ScoreType.WORLD, oldPosition, newPosition);
             }
             if(ChangedEvent != null)
             {
