@@ -1,4 +1,4 @@
 namespace IQ.UI
 {
-    // Named only in using lines (BriraVelIQConfigModel.cs, IQFrontAServ.cs); it holds no types.
+    // Named only in a using line (BriraVelIQConfigModel.cs); it holds no types.
 }
