@@ -51,30 +51,30 @@ namespace IQ
 
         public override void RequestAuth(bool aIsRefresh = false, IList<IQSingleMessage> aInclude = null)
         {
-            AServLoginRequest aData = new AServLoginRequest();
-            aData.accesstoken = IQ.facebookManager.AccessToken;
+            AServLoginRequest data = new AServLoginRequest();
+            data.accesstoken = IQ.facebookManager.AccessToken;
             // int.Parse throws if Config.CLIENT_VERSION is not a plain integer, which aborts the
             // login request.
-            aData.clientversion = int.Parse(Config.CLIENT_VERSION);
+            data.clientversion = int.Parse(Config.CLIENT_VERSION);
 
             // Canvas parameters can be absent, so the ticket is sent as an empty string rather
             // than null.
             if (IQ.canvasParameters == null)
             {
-                aData.ticket = string.Empty;
+                data.ticket = string.Empty;
             }
-            else if (!IQ.canvasParameters.TryGetValue("ticket", out aData.ticket))
+            else if (!IQ.canvasParameters.TryGetValue("ticket", out data.ticket))
             {
-                aData.ticket = string.Empty;
+                data.ticket = string.Empty;
             }
-            aData.referrer = IQ.facebookManager.AppLink;
+            data.referrer = IQ.facebookManager.AppLink;
             // The preload list is always sent empty; the aInclude argument is not used.
-            aData.multidataload = new List<string>();
+            data.multidataload = new List<string>();
 
-            AServMessage aMessage = new AServMessage("user", aData);
+            AServMessage message = new AServMessage("user", data);
 
 
-            IQ.MakeRequest(aMessage);
+            IQ.MakeRequest(message);
         }
 
     }

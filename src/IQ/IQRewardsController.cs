@@ -20,16 +20,16 @@ namespace IQ
 
             IList<BrainMeterLevel> levels = new List<BrainMeterLevel>();
 
-            foreach (IQRewardsResponse.RewardInfo aLevelInfo in response.list)
+            foreach (IQRewardsResponse.RewardInfo levelInfo in response.list)
             {
                 List<Bundle> bundles = new List<Bundle>();
 
-                foreach (string bundleID in aLevelInfo.bundles)
+                foreach (string bundleID in levelInfo.bundles)
                 {
                     bundles.Add(IQ.bundleModel.GetBundle(bundleID));
                 }
 
-                BrainMeterLevel level = new BrainMeterLevel(aLevelInfo.id, aLevelInfo.level, aLevelInfo.threshold, bundles);
+                BrainMeterLevel level = new BrainMeterLevel(levelInfo.id, levelInfo.level, levelInfo.threshold, bundles);
                 levels.Add(level);
             }
 
