@@ -60,8 +60,7 @@ namespace VELRATO
 
 		public override object ReadJson (JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			var obj = JsonConvert.DeserializeObject(JToken.Load(reader).ToString(), objectType, settings);
-			return obj;
+			return JsonConvert.DeserializeObject(JToken.Load(reader).ToString(), objectType, settings);
 		}
 
 		FBMessage CreateMessage(Type aType, string messageType, JsonSerializer serializer, JToken reader)
@@ -87,8 +86,7 @@ namespace VELRATO
 		/// </summary>
 		public FBMessage GetMessage (string aResponse)
 		{
-			FBMessage type = JsonConvert.DeserializeObject<FBMessage>(aResponse, this);
-			return type;
+			return JsonConvert.DeserializeObject<FBMessage>(aResponse, this);
 		}
 
 		/// <summary>
@@ -96,8 +94,7 @@ namespace VELRATO
 		/// </summary>
 		public FBData GetMessage<T> (string aResponse) where T:FBData
 		{
-			var obj = JsonConvert.DeserializeObject(aResponse, typeof(T), settings) as T;
-			return obj;
+			return JsonConvert.DeserializeObject(aResponse, typeof(T), settings) as T;
 		}
 	}
 
