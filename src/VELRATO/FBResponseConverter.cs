@@ -63,9 +63,9 @@ namespace VELRATO
 			return JsonConvert.DeserializeObject(JToken.Load(reader).ToString(), objectType, settings);
 		}
 
-		FBMessage CreateMessage(Type aType, string messageType, JsonSerializer serializer, JToken reader)
+		FBMessage CreateMessage(Type aType, string messageType, JsonSerializer serializer, JToken aData)
 		{
-			var obj = JsonConvert.DeserializeObject(reader.ToString(), aType, settings);
+			var obj = JsonConvert.DeserializeObject(aData.ToString(), aType, settings);
 			return new FBMessage (messageType, (FBData)obj);
 		}
 
