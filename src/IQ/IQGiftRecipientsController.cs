@@ -25,10 +25,8 @@ namespace IQ
         /// </summary>
         public IQSingleMessage RequestGiftRecipients<T>(int aTimespan, string aType) where T: IQSingleMessage
         {
-            IQGiftRecipientsRequest lGiftListRequest = new IQGiftRecipientsRequest( aTimespan, aType );
-            var lMessage = new IQSingleMessage( "giftrecipients", lGiftListRequest );
-
-            return lMessage;
+            IQGiftRecipientsRequest lGiftRecipientsRequest = new IQGiftRecipientsRequest( aTimespan, aType );
+            return new IQSingleMessage( "giftrecipients", lGiftRecipientsRequest );
         }
 
         public override void DataReceived(Data aData)

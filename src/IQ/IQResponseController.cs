@@ -28,13 +28,11 @@ namespace IQ {
         }
 
         public IQ.JSON.IQMessageResponse GetMessage( string aResponse ) {
-            var message = converter.GetMessage(aResponse);
-            return message;
+            return converter.GetMessage(aResponse);
         }
 
         public IServerController GetController( IQ.JSON.IQMessage aMessage ) {
-            var iqMessage = aMessage as IQ.JSON.IQMessage;
-			string controllerName = string.Format("{0}.IQ{1}Controller", GetType().Namespace, iqMessage.method).ToLower();
+			string controllerName = string.Format("{0}.IQ{1}Controller", GetType().Namespace, aMessage.method).ToLower();
 
 
 			return GetController(controllerName);
