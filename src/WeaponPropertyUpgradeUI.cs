@@ -35,29 +35,29 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
         // True only when the same weapon type is shown again, so the bar setup can tell a refresh
         // after an upgrade from a switch to another weapon; the first call, with no stats yet,
         // counts as a switch.
-        bool flag = this._stats != null && this._stats.GetWeaponType() == stats.GetWeaponType();
+        bool sameWeapon = this._stats != null && this._stats.GetWeaponType() == stats.GetWeaponType();
         this._stats = stats;
         this._propertyType = type;
         switch (this._propertyType)
         {
             case WeaponPropertyUpgradeUI.PropertyType.Damage:
-                this.InitDamage(flag);
+                this.InitDamage(sameWeapon);
                 break;
             case WeaponPropertyUpgradeUI.PropertyType.Reload:
-                this.InitReload(flag);
+                this.InitReload(sameWeapon);
                 break;
             case WeaponPropertyUpgradeUI.PropertyType.Rounds:
-                this.InitRounds(flag);
+                this.InitRounds(sameWeapon);
                 break;
         }
     }
 
-    private void InitDamage(bool isNew)
+    private void InitDamage(bool showEffect)
     {
         this.PropertyIcon.SetSprite("weapon_dps_icon");
         // A locked weapon shows an empty bar. The last index of the damage table is the highest
         // level, so a table of 7 entries gives a bar of 6 upgradable slots.
-        this.UpdateBar((!this._stats.Unlocked) ? 0 : this._stats.DamageLevel, this._stats.GetWeaponData(0).Damage.Length - 1, isNew);
+        this.UpdateBar((!this._stats.Unlocked) ? 0 : this._stats.DamageLevel, this._stats.GetWeaponData(0).Damage.Length - 1, showEffect);
         this.SetTotalAmount(this._stats.GetDamage(0), "0.0");
         if (!this._stats.IsDamagePropertyAtMax())
         {
@@ -72,10 +72,10 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
         }
     }
 
-    private void InitReload(bool isNew)
+    private void InitReload(bool showEffect)
     {
         this.PropertyIcon.SetSprite("weapon_reload_icon");
-        this.UpdateBar((!this._stats.Unlocked) ? 0 : this._stats.ReloadLevel, this._stats.GetWeaponData(0).Reload.Length - 1, isNew);
+        this.UpdateBar((!this._stats.Unlocked) ? 0 : this._stats.ReloadLevel, this._stats.GetWeaponData(0).Reload.Length - 1, showEffect);
         this.SetTotalAmount(this._stats.GetReload(0), "0.0");
         if (!this._stats.IsReloadPropertyAtMax())
         {
@@ -91,10 +91,10 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
         }
     }
 
-    private void InitRounds(bool isNew)
+    private void InitRounds(bool showEffect)
     {
         this.PropertyIcon.SetSprite("weapon_ammo_icon");
-        this.UpdateBar((!this._stats.Unlocked) ? 0 : this._stats.RoundsLevel, this._stats.GetWeaponData(0).Rounds.Length - 1, isNew);
+        this.UpdateBar((!this._stats.Unlocked) ? 0 : this._stats.RoundsLevel, this._stats.GetWeaponData(0).Rounds.Length - 1, showEffect);
         this.SetTotalAmount((float)this._stats.GetRounds(0), "0");
         if (!this._stats.IsRoundsPropertyAtMax())
         {
@@ -123,11 +123,11 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
     /// The loop always walks six slots, so UpgradeObjects must hold at least six entries. Each slot
     /// gets its predecessor so the slots can chain; slot 0 has none.
     /// </summary>
-    private void UpdateBar(int currentLevel, int maxLevel, bool isNew)
+    private void UpdateBar(int currentLevel, int maxLevel, bool showEffect)
     {
         for (int i = 0; i < 6; i++)
         {
-            this.UpgradeObjects[i].Setup(this._stats.Unlocked && i < currentLevel, (i == 0) ? null : this.UpgradeObjects[i - 1], i < maxLevel, isNew);
+            this.UpgradeObjects[i].Setup(this._stats.Unlocked && i < currentLevel, (i == 0) ? null : this.UpgradeObjects[i - 1], i < maxLevel, showEffect);
         }
     }
 
@@ -168,14 +168,14 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
 
     /// <summary>
     /// Buying takes the currency first and raises the level only if that succeeded. Afterwards the
-    /// whole screen is redrawn from the same stats and the profile is saved. On failure q is passed
+    /// whole screen is redrawn from the same stats and the profile is saved. On failure poverty is passed
     /// to the shortage popup.
     /// </summary>
     public void OnClick_UpgradeProperty()
     {
         int upgradePrice = this.GetUpgradePrice();
-        int q;
-        if (Profile.GetInventory().UseCurrency(upgradePrice, out q, false))
+        int poverty;
+        if (Profile.GetInventory().UseCurrency(upgradePrice, out poverty, false))
         {
             switch (this._propertyType)
             {
@@ -195,7 +195,7 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
         else
         {
             PopUpGUIController.Instance.Open("below_poverty_rate");
-            PovertyPopUp.Instance.SetPovertyRate(q, false, false);
+            PovertyPopUp.Instance.SetPovertyRate(poverty, false, false);
         }
     }
 
