@@ -149,12 +149,12 @@ public class WeeklyChallengeScoreDisplayController : MonoBehaviour
 		// With 5 entries, index 4 gets rank 1 and index 0 gets rank 5.
 		for (int i = leaderboard.Count - 1; i >= 0; i--)
 		{
-		    int idx = leaderboard.Count - i;
+		    int rank = leaderboard.Count - i;
 		    IQ.Player player = leaderboard[i];
 		    WeeklyChallengeScoreDisplay display = PoolingSystem.Instance.Get<WeeklyChallengeScoreDisplay>("Meta/FriendScoreTargetDisplay");
 		    // Rows are matched to the own player by foreignID, while GetLeaderboard checks for the
 		    // own player by id.
-		    display.Setup(player, player.foreignID == ownPlayer.foreignID, idx);
+		    display.Setup(player, player.foreignID == ownPlayer.foreignID, rank);
 
 			scoreDisplays.Add(display.GetComponent<GUICarouselItem>());
 		}
@@ -197,11 +197,11 @@ public class WeeklyChallengeScoreDisplayController : MonoBehaviour
 	/// Returns a new copy, so callers may append to it. Friends and city ask for 24 entries,
 	/// country and world for 49. Other types return null.
 	/// </summary>
-	public List<IQ.Player> GetIQPeopleData(HighScoreType _type)
+	public List<IQ.Player> GetIQPeopleData(HighScoreType type)
 	{
 		IQFrontHTTP IQF = BriraVel.IQLogic.GetInstance().IQF;
 
-		switch (_type)
+		switch (type)
 		{
 			// List for All friends
 			case HighScoreType.FRIENDS:
