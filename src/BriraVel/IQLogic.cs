@@ -145,18 +145,18 @@ namespace BriraVel {
 			// Nothing is trimmed, so the scope must be comma-separated without spaces. The current
 			// value gives three names.
 			string[] readPermissions = Config.APP_READ_SCOPE.Split(",".ToCharArray());
-			bool shouldAskPerms = true;
-			// shouldAskPerms becomes false as soon as any read permission is not granted. With
+			bool allPermissionsGranted = true;
+			// allPermissionsGranted becomes false as soon as any read permission is not granted. With
 			// three scopes, one missing is enough.
 			for(int i = 0; i < readPermissions.Length; i++) {
 				if(!IQF.facebookManager.Permissions.Contains(readPermissions[i])) {
-					shouldAskPerms = false;
+					allPermissionsGranted = false;
 					break;
 				}
 			}
 			if(!IQF.facebookManager.IsLoggedIn)
 				IQF.facebookManager.Login(HandleFBLoginReady);
-			else if(!shouldAskPerms && !PlayerPrefsPlus.GetBool("BRIRAVEL::FACEBOOKPERMISSIONSASKED", false)) {
+			else if(!allPermissionsGranted && !PlayerPrefsPlus.GetBool("BRIRAVEL::FACEBOOKPERMISSIONSASKED", false)) {
 				// The flag is stored before Login, so this re-login for missing permissions
 				// happens at most once across runs.
 				PlayerPrefsPlus.SetBool("BRIRAVEL::FACEBOOKPERMISSIONSASKED", true);
