@@ -235,14 +235,14 @@ namespace BriraVel
                 // A crystal ad adds one recharge period after the video ends, watched or not. A
                 // stored time in the past starts again from now, so unused idle time does not give
                 // extra charges.
-                _afterVideoAction = (obj) =>
+                _afterVideoAction = (watched) =>
                 {
-                    afterVideoAction(obj);
-                    int cur = DateTimeExtensions.ConvertToUnix(System.DateTime.Now);
-                    int at = PlayerPrefs.GetInt(BriraVelCrystalAdKey, cur);
-                    if (at < cur)
-                        at = cur;
-                    PlayerPrefs.SetInt(BriraVelCrystalAdKey, at + DataManager.GetSettings().CrystalAdRechargeTime);
+                    afterVideoAction(watched);
+                    int currentTime = DateTimeExtensions.ConvertToUnix(System.DateTime.Now);
+                    int rechargeAt = PlayerPrefs.GetInt(BriraVelCrystalAdKey, currentTime);
+                    if (rechargeAt < currentTime)
+                        rechargeAt = currentTime;
+                    PlayerPrefs.SetInt(BriraVelCrystalAdKey, rechargeAt + DataManager.GetSettings().CrystalAdRechargeTime);
                 };
             }
             else
