@@ -31,16 +31,16 @@ namespace BriraVel
             Dictionary<string, object> dictArgs = new Dictionary<string, object>();
             for (int i = 0; i < parameters.Length; i++)
             {
-                Parameter uep = parameters[i];
+                Parameter parameter = parameters[i];
                 // A parameter past the tenth drops the whole event: a warning is logged and
                 // nothing is sent to either service.
                 if (i < 10)
                 {
-                    dictArgs.Add(uep.Id, uep.Value);
+                    dictArgs.Add(parameter.Id, parameter.Value);
                     continue;
                 }
 
-                RaiseUnityWarning(UnityEngine.Analytics.AnalyticsResult.TooManyItems, eventId, uep.Id, uep.Value);
+                RaiseUnityWarning(UnityEngine.Analytics.AnalyticsResult.TooManyItems, eventId, parameter.Id, parameter.Value);
                 return;
             }
 
