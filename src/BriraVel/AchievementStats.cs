@@ -143,8 +143,8 @@ namespace BriraVel
 				return;
 			}
 			string[] achievementIDs = achievement.GetPlatformID();
-			int num = Mathf.Min(achievement.TargetValues.Length, achievementIDs.Length);
-			for(int i = 0; i < num; i++) {
+			int count = Mathf.Min(achievement.TargetValues.Length, achievementIDs.Length);
+			for(int i = 0; i < count; i++) {
 				if(i < this.LatestClaimedLevel) {
 					SocialPlatform.ReportAchievementProgress(achievementIDs[i], 100f);
 				} else {
