@@ -235,9 +235,9 @@ namespace BriraVel
                         new IQ.JSON.IQDataSaveRequest("BRIRAVEL::INVENTORY", json)));
                 }
 
-                int val = _instance.Inventory.Items.Sum(x => x.Value);
+                int boostersLeft = _instance.Inventory.Items.Sum(x => x.Value);
                 AnalyticsWrapper.Custom("BoostersLeft", true,
-                    AnalyticsWrapper.Param("boosters_left", val));
+                    AnalyticsWrapper.Param("boosters_left", boostersLeft));
             }
 
             if (saveWeapons)
@@ -410,9 +410,9 @@ namespace BriraVel
                 // Without an active source oldTime above is 0, and the else branch triggers the clip.
                 if (controller.ActiveAudioSource != null)
                 {
-                    AudioClip acceptNull = controller.ActiveAudioSource.clip;
+                    AudioClip activeClip = controller.ActiveAudioSource.clip;
 
-                    if (acceptNull == null || _currentMusic != music)
+                    if (activeClip == null || _currentMusic != music)
                     {
                         _currentMusic = music;
                         controller.TriggerPlaylistClip(_currentMusic);
