@@ -202,8 +202,8 @@ namespace BriraVel
 		public static void RegisterNotification(int delayInSeconds, string message,
 			System.Collections.IDictionary userInfo = null) {
 
-			AndroidJavaClass up = new AndroidJavaClass (fullClassName);
-			if (up != null) {
+			AndroidJavaClass notificationManager = new AndroidJavaClass (fullClassName);
+			if (notificationManager != null) {
 			
 				// ClearNotifications cancels every id from 1 up to the value stored under this
 				// same key, so ids handed out here must fall in that range.
@@ -213,7 +213,7 @@ namespace BriraVel
 				// billion.
 				long delay = (long)(delayInSeconds) * 1000L;
 				
-				up.CallStatic ("SetNotification",
+				notificationManager.CallStatic ("SetNotification",
 					id, delay, "BriraVel", message, message,
 					1, 0, 0, "notify_icon_big", "notify_icon_small", 0, 0, 
 					mainActivityClassName);
@@ -229,15 +229,15 @@ namespace BriraVel
 
 		static void ClearNotifications() {
 			Loom.QueueOnMainThread(() => {
-				AndroidJavaClass up = new AndroidJavaClass (fullClassName);
-				if (up != null) {
+				AndroidJavaClass notificationManager = new AndroidJavaClass (fullClassName);
+				if (notificationManager != null) {
 					// -1 means nothing has been registered since the last clear.
 					int id = PlayerPrefs.GetInt("AndroidNotificationSent", -1);
 					if (id != -1) {
 						// Ids are treated as the numbers 1 to id, so this loop cancels all of them
 						// without a stored list.
 						for (int i = 1; i <= id; i++) {
-							up.CallStatic ("CancelNotification", i);
+							notificationManager.CallStatic ("CancelNotification", i);
 						}
 					}
 					
