@@ -391,7 +391,7 @@ namespace BriraVel
 			return lzip.entry2Buffer(zip, entry, ref buffer, null) ? Encoding.UTF8.GetString(buffer) : string.Empty;
 		}
 
-		private static void IterateFilesFromZip(string zip, string prefix, Action<string, string> predicate)
+		private static void IterateFilesFromZip(string zip, string prefix, Action<string, string> handleEntry)
 		{
 			lzip.getFileInfo(zip, Application.persistentDataPath, null);
 
@@ -410,7 +410,7 @@ namespace BriraVel
 				// Cuts the prefix and the extension, keeping any subfolder path in the name.
 				string name = lzip.ninfo[i].Substring(prefixLenght, entry.Length - prefixLenght - extensionLength);
 
-				predicate(entry, name);
+				handleEntry(entry, name);
 			}
 		}
 
