@@ -28,8 +28,7 @@ namespace BriraVel
 						_distinctID = PlayerPrefs.GetString (MixPanelDistinctIDKey);
 					}
 					else {
-						var guid = Guid.NewGuid ().ToString ();
-						_distinctID = guid;
+						_distinctID = Guid.NewGuid ().ToString ();
 						PlayerPrefs.SetString (MixPanelDistinctIDKey, _distinctID);
 					}
 				}

@@ -423,9 +423,7 @@ namespace BriraVel
 			{
 				string json = Encoding.UTF8.GetString(buffer);
 
-				T ret = JsonConvert.DeserializeObject<T>(json);
-
-				return ret;
+				return JsonConvert.DeserializeObject<T>(json);
 			}
 
 			return default(T);

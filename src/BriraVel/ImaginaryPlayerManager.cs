@@ -37,15 +37,13 @@ namespace BriraVel
 		/// </summary>
 		public static List<ImaginaryFriend> GetImaginaryFriends ()
 		{
-			var list = new List<ImaginaryFriend> {
+			return new List<ImaginaryFriend> {
 				new ImaginaryFriend ("Gen. Turdezilla", 1000, "ImaginaryFriends/fly_general_1"),
 				new ImaginaryFriend ("Gen. Streptobuzz", 5000, "ImaginaryFriends/fly_general_2"),
 				new ImaginaryFriend ("Gen. BigFatBuzz", 10000, "ImaginaryFriends/fly_general_3"),
 				new ImaginaryFriend ("Gen. Buzztardo", 20000, "ImaginaryFriends/fly_general_4"),
 				new ImaginaryFriend ("Gen. Buzzkill", 30000, "ImaginaryFriends/fly_general_5"),
 			};
-			
-			return list;
 		}
 		
 		public static List<Player> GetImaginaryIQFriends ()
