@@ -251,8 +251,7 @@ namespace BriraVel
             long seconds = unixTime.HasValue ? unixTime.Value : TimeManager.GetCurrentTime();
             // Whole weeks since the reference instant, using truncating division. Times before it
             // give round 0 or a negative round.
-            int roundID = (int)(((seconds - (long)_iqEpoch) / _secondsInWeek)); 
-            return roundID;
+            return (int)((seconds - _iqEpoch) / _secondsInWeek);
         }
 
         public static int GetOfflineWeeklyResetIn(long? unixTime = null)
@@ -262,7 +261,7 @@ namespace BriraVel
             // gives the remainder. 10 days past the reference is round 1, which ends at 1209600,
             // so 345600 seconds remain.
             long secondsForNextRoundIdReset = (long)((GetOfflineRoundID(seconds) + 1) * _secondsInWeek); //When counting seconds in epoch time the next resetTime is calculated by adding the passed weeks
-            long secondsSinceEpoch = (seconds - (long)_iqEpoch); //Seconds since current epoch date
+            long secondsSinceEpoch = (seconds - _iqEpoch); //Seconds since current epoch date
             long weeklyResetIn = secondsForNextRoundIdReset - secondsSinceEpoch; //Current time remaining for next epoch round reset
             return (int)weeklyResetIn;
         }
