@@ -95,7 +95,7 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
     {
         this.PropertyIcon.SetSprite("weapon_ammo_icon");
         this.UpdateBar((!this._stats.Unlocked) ? 0 : this._stats.RoundsLevel, this._stats.GetWeaponData(0).Rounds.Length - 1, showEffect);
-        this.SetTotalAmount((float)this._stats.GetRounds(0), "0");
+        this.SetTotalAmount(this._stats.GetRounds(0), "0");
         if (!this._stats.IsRoundsPropertyAtMax())
         {
             // Rounds are whole numbers, cast to float so the ratio is not truncated: 30 now and 36
@@ -139,7 +139,7 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
     private void SetPrice(int price)
     {
         this.PriceButton.SetActive(true);
-        TextUtilities.IncrementNumbers(this.Price, (float)price, _updateTextTime, string.Empty, "0", string.Empty);
+        TextUtilities.IncrementNumbers(this.Price, price, _updateTextTime, string.Empty, "0", string.Empty);
     }
 
     private void SetNextPercentage(float percentage, string prefix)
