@@ -66,7 +66,7 @@ public class WeeklyChallengeScoreDisplay : GUICarouselItem
                 return;
             }
 
-            // A pooled row set up for another player since the request keeps that player's picture.
+            // A pooled row reused for another player while the picture loaded is left alone.
             Loom.QueueOnMainThread(() =>
             {
                 if (_player == player)
