@@ -168,8 +168,8 @@ public class WeaponPropertyUpgradeUI : MonoBehaviour
 
     /// <summary>
     /// Buying takes the currency first and raises the level only if that succeeded. Afterwards the
-    /// whole screen is redrawn from the same stats and the profile is saved. On failure poverty is passed
-    /// to the shortage popup.
+    /// whole screen is redrawn from the same stats and the profile is saved. On failure the missing
+    /// amount, poverty, is passed to the shortage popup.
     /// </summary>
     public void OnClick_UpgradeProperty()
     {
